@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct AchievementsCfg
+{
+    public RCAchievement achievementEnum;
+    public string achievementId;
+}

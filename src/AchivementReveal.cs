@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct AchivementReveal
+{
+    public RCAchievement achivementTrigger;
+    public RCAchievement achivementToReveal;
+}

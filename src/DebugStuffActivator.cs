@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DebugStuffActivator : MonoBehaviour
+{
+    void Awake()
+    {
+        gameObject.SetActive(Debug.isDebugBuild);
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class GoogleTagEditorMode : MonoBehaviour
+{
+    public TextAsset jsonFile;
+    public List<Value> editorValues;
+
+    [Serializable]
+    public class Value
+    {
+        public string key;
+        public string value;
+    }
+
+    public int GetAchievementFrequency()
+    {
+		string title = "AchievementFrequency";
+
+		// The cast truncates the long to int. Values outside int range wrap.
+		return (int)GoogleTagManagerPlugin.Instance.GetLong (title);
+	}
+
+    public string GetVariation()
+    {
+		string title = "siema";
+
+		// Reads through the plugin cache, so the value can be up to 1.5 hours old.
+		return GoogleTagManagerPlugin.Instance.GetString (title);
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Which room operation a join uses.
+/// </summary>
+internal enum JoinType
+{
+    CreateRoom,
+    JoinRoom,
+    JoinRandomRoom,
+    JoinOrCreateRoom
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Internal, so only code in this assembly can implement or call it.
+/// </summary>
+internal interface RefreshAble
+{
+    void Refresh();
+}

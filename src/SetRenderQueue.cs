@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[AddComponentMenu("Rendering/SetRenderQueue")]
+public class SetRenderQueue : MonoBehaviour
+{
+    [SerializeField]
+    protected int[] m_queues = new int[1] { 3000 };
+
+    protected void Awake()
+    {
+        Material[] materials = this.GetComponent<Renderer>().materials;
+        // Materials are matched to queues by index. Any extra materials or extra queue entries are
+        // left unchanged.
+        for (int i = 0; i < materials.Length && i < m_queues.Length; ++i)
+            materials[i].renderQueue = m_queues[i];
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class SingletonInstanced<T> : MonoBehaviour where T : MonoBehaviour 
+{
+	private static T _instance;
+
+	public static T Instance
+	{
+		get
+		{
+			if(SingletonInstanced<T>._instance == null)
+			{
+				GameObject gameObject = new GameObject();
+
+				SingletonInstanced<T>._instance = gameObject.AddComponent<T>() as T;
+
+				gameObject.name = "SingletonInstance_ " + typeof(T).ToString();
+			}
+			return SingletonInstanced<T>._instance;
+		}
+
+	}
+}
