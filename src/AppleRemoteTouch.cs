@@ -69,11 +69,11 @@ public class AppleRemoteTouch : MonoBehaviour
 
             if (Mathf.Sign(horDelta) > 0)
             {
-                OnExecuteDirection(Mathf.Sign(((touchPosition.y - lastPositionWhenTriggeredNavigation.y))) > 0 ? MenuNavigation.NavigationDirectionV2.DownLeft : MenuNavigation.NavigationDirectionV2.DownRight);
+                OnExecuteDirection(Mathf.Sign(((touchPosition.y - lastPositionWhenTriggeredNavigation.y))) > 0 ? MenuNavigation.NavigationDirectionV2.SWS : MenuNavigation.NavigationDirectionV2.SES);
             }
             else
             {
-                OnExecuteDirection(Mathf.Sign(((touchPosition.y - lastPositionWhenTriggeredNavigation.y))) > 0 ? MenuNavigation.NavigationDirectionV2.UpRight : MenuNavigation.NavigationDirectionV2.UpLeft);
+                OnExecuteDirection(Mathf.Sign(((touchPosition.y - lastPositionWhenTriggeredNavigation.y))) > 0 ? MenuNavigation.NavigationDirectionV2.NEN : MenuNavigation.NavigationDirectionV2.NWN);
             }
 
             lastPositionWhenTriggeredNavigation = new Vector2(lastPositionWhenTriggeredNavigation.x + (touchPosition.x > lastPositionWhenTriggeredNavigation.x ? 1 : -1) * OFFSET_TO_TRIGGER_NAVIGATION, touchPosition.y);
@@ -90,11 +90,11 @@ public class AppleRemoteTouch : MonoBehaviour
 
             if (Mathf.Sign(vertDelta) > 0)
             {
-                OnExecuteDirection(Mathf.Sign(((touchPosition.x - lastPositionWhenTriggeredNavigation.x))) > 0 ? MenuNavigation.NavigationDirectionV2.RightUp : MenuNavigation.NavigationDirectionV2.RightDown);
+                OnExecuteDirection(Mathf.Sign(((touchPosition.x - lastPositionWhenTriggeredNavigation.x))) > 0 ? MenuNavigation.NavigationDirectionV2.ENE : MenuNavigation.NavigationDirectionV2.ESE);
             }
             else
             {
-                OnExecuteDirection(Mathf.Sign(((touchPosition.x - lastPositionWhenTriggeredNavigation.x))) > 0 ? MenuNavigation.NavigationDirectionV2.LeftUp : MenuNavigation.NavigationDirectionV2.LeftDown);
+                OnExecuteDirection(Mathf.Sign(((touchPosition.x - lastPositionWhenTriggeredNavigation.x))) > 0 ? MenuNavigation.NavigationDirectionV2.WNW : MenuNavigation.NavigationDirectionV2.WSW);
             }
 
             lastPositionWhenTriggeredNavigation = new Vector2(touchPosition.x, lastPositionWhenTriggeredNavigation.y + (touchPosition.y > lastPositionWhenTriggeredNavigation.y ? 1 : -1) * OFFSET_TO_TRIGGER_NAVIGATION);

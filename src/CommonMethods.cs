@@ -305,4 +305,29 @@ public static class CommonExtensions
             element.gameObject.SetLayerRecursively(layer);
         }
     }
+
+    public static List<GameObject> RemoveListWithDestroyObjects(this List<GameObject> list)
+    {
+        return CommonMethods.RemoveListWithDestroyObjects(list);
+    }
+
+    public static List<T> MoveElement<T>(this List<T> list, int fromIndex, int toIndex)
+    {
+        return CommonMethods.MoveElement(list, fromIndex, toIndex);
+    }
+
+    public static void RemoveAndDestroy(this List<GameObject> list, int index)
+    {
+        CommonMethods.RemoveAndDestroy(list, index);
+    }
+
+    public static void SetZToTransformPosition(this Transform transform, float Z)
+    {
+        CommonMethods.SetZToTransformPosition(transform, Z);
+    }
+
+    public static Vector3 Vector3Multiply(this Vector3 first, Vector3 second)
+    {
+        return CommonMethods.Vector3Multiply(first, second);
+    }
 }

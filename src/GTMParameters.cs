@@ -75,7 +75,7 @@ public class GTMParameters : MonoBehaviour
         // The value is a comma-separated list of integers, e.g. "10,20,70" gives [10,20,70]. An
         // empty or non-numeric entry makes Convert.ToInt32 throw.
         string[] values = Singleton<GoogleTagManagerPlugin>.Instance.GetString("BundleChanceProbabilities", false).Split(',');
-        return values.Select<string, int>(Convert.ToInt32).ToArray();
+        return values.Select(v => Convert.ToInt32(v)).ToArray();
     }
 
     public static int[] GetCharacterPercentValue(int bundle)
@@ -85,7 +85,7 @@ public class GTMParameters : MonoBehaviour
         bundle++;
         string key = bundle >= 10 ? "BundleCharactersProbabilities_" + bundle : "BundleCharactersProbabilities_0" + bundle;
         string[] values = Singleton<GoogleTagManagerPlugin>.Instance.GetString(key, false).Split(',');
-        int[] percents = values.Select<string, int>(Convert.ToInt32).ToArray();
+        int[] percents = values.Select(v => Convert.ToInt32(v)).ToArray();
         // The first percentage is always 100, whatever the configured list holds.
         percents[0] = 100;
         return percents;

@@ -1,4 +1,4 @@
-using AvatarDefinitions;
+using static AvatarDefinitions;
 using UnityEngine;
 
 public class GiftingTutorial : MonoBehaviour

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum Side {
-    left,
-    right
-};
-
 /// <summary>
 /// Turns touches or gamepad input into left or right jump events. Touch is used only when IsTV is
 /// false, the pad only when it is true.

@@ -4,18 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public enum MultiplayerPopup
-{
-    Random,
-    Invite,
-    Join,
-    WaitingForOpponent,
-    OpponentLeft,
-    NoConnection,
-    Results,
-    ServerMaintenance,
-}
-
 /// <summary>
 /// One entry per popup type, set in the inspector. ShowPopup uses the first match, and a type with
 /// no entry throws.

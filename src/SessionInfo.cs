@@ -33,7 +33,7 @@ public class SessionInfo : Singleton<SessionInfo> {
     }
     private bool isRessurect = false;
 
-    protected override void Awake() {
+    new void Awake() {
         base.Awake();
         SessionCoins = 0;
         SessionDistance = 0;

@@ -142,7 +142,7 @@ public class StartAnimationJoin : MonoBehaviour
                 particle.transform.GetComponent<Rigidbody2D>().isKinematic = false;
             }
             GameManager.IsReadyToPlay = true;
-            playerManager.playerVisual.GetAvatarBody().SetVisible(true);
+            playerManager.playerVisual.GetAvatarBody().SetVisible(true, true);
         }
     }
 
