@@ -109,21 +109,21 @@ public class DummyRanking : PlayQueueCommand, IRanking {
     public void AchievementIncrement(RCAchievement achievement, int numsteps) {
         if (p_IsAuthenticated && numsteps > 0) {
             var achievementId = m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-            Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, numsteps);
+            SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, numsteps);
         }
     }
 
     public void AchievementUnlock(RCAchievement achievement) {
         if (p_IsAuthenticated) {
             var achievementId = m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-            Singleton<GooglePlayManager>.Instance.UnlockAchievementById(achievementId);
+            SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.UnlockAchievementById(achievementId);
         }
     }
 
     public void AchievementReveal(RCAchievement achievement) {
         if (p_IsAuthenticated) {
             var achievementId = m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-            Singleton<GooglePlayManager>.Instance.RevealAchievementById(achievementId);
+            SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.RevealAchievementById(achievementId);
         }
     }
 

@@ -30,7 +30,7 @@ public class GooglePlay : PlayQueueCommand, IRanking
     public bool p_IsAuthenticated  {
         get
         {
-            return m_isAuthenticated && Singleton<GooglePlayConnection>.Instance.IsAPIConnectedTelreNex;
+            return m_isAuthenticated && SA.Common.Pattern.Singleton<GooglePlayConnection>.Instance.IsAPIConnectedTelreNex;
         }
     }
 
@@ -51,7 +51,7 @@ public class GooglePlay : PlayQueueCommand, IRanking
         }
     }
     public string p_playerId {
-        get {return Singleton<GooglePlayManager>.Instance.player.playerId;}
+        get {return SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.player.playerId;}
     }
 
     /// <summary>
@@ -130,24 +130,24 @@ public class GooglePlay : PlayQueueCommand, IRanking
     {
         if (!p_WasLoggedIn)
             SendMessage("LoginShow");
-        Singleton<GooglePlayConnection>.Instance.Connect();
+        SA.Common.Pattern.Singleton<GooglePlayConnection>.Instance.Connect();
     }
 
     protected override void QSubmitScore(string leaderboardId, long scores)
     {
-        Singleton<GooglePlayManager>.Instance.SubmitScoreById(leaderboardId, scores, string.Empty);
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.SubmitScoreById(leaderboardId, scores, string.Empty);
     }
 
     protected override void QShowLeaderboard(string leaderboardId)
     {
         SendMessage("LeaderboardShown");
-        Singleton<GooglePlayManager>.Instance.ShowLeaderBoardById(leaderboardId);
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.ShowLeaderBoardById(leaderboardId);
     }
 
     protected override void QShowLeaderboardsUI()
     {
         SendMessage("LeaderboardShown");
-        Singleton<GooglePlayManager>.Instance.ShowLeaderBoardsUI();
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.ShowLeaderBoardsUI();
     }
 
     protected override void QUpdateRankings()
@@ -159,33 +159,33 @@ public class GooglePlay : PlayQueueCommand, IRanking
     /// </summary>
     protected override void QUpdateRanking(string leaderboardId)
     {
-        Singleton<GooglePlayManager>.Instance.LoadPlayerCenteredScores(leaderboardId, GPBoardTimeSpan.TIME_SPAN_ALL_TIME, GPCollectionType.GLOBAL, 1);
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.LoadPlayerCenteredScores(leaderboardId, GPBoardTimeSpan.TIME_SPAN_ALL_TIME, GPCollectionType.GLOBAL, 1);
     }
 
     protected override void QShowAchievements()
     {
         SendMessage("LeaderboardShown");
-        Singleton<GooglePlayManager>.Instance.ShowAchievementsUI();
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.ShowAchievementsUI();
     }
 
     protected override void QAchievementIncrement(string achievementId, int numSteps)
     {
-        Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, numSteps);
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, numSteps);
     }
 
     protected override void QAchievementUnlock(string achievementId)
     {
-        Singleton<GooglePlayManager>.Instance.UnlockAchievementById(achievementId);
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.UnlockAchievementById(achievementId);
     }
 
     protected override void QAchievementReveal(string achievementId)
     {
-        Singleton<GooglePlayManager>.Instance.RevealAchievementById(achievementId);
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.RevealAchievementById(achievementId);
     }
 
     protected override void QLoadAchievements()
     {
-        Singleton<GooglePlayManager>.Instance.LoadAchievements();
+        SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.LoadAchievements();
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ public class GooglePlay : PlayQueueCommand, IRanking
         if (p_IsAuthenticated && numsteps > 0)
         {
             string achievementId =  m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-            GPAchievement achiev = Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+            GPAchievement achiev = SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
             if(achiev != null && achiev.State == GPAchievementState.STATE_REVEALED)
                 QueueMethod(CommandType.AchievementIncrement,achievementId, numsteps.ToString());
         }
@@ -208,7 +208,7 @@ public class GooglePlay : PlayQueueCommand, IRanking
         if (p_IsAuthenticated)
         {
             string achievementId =  m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-            GPAchievement achiev = Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+            GPAchievement achiev = SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
             if(achiev != null && !isUnlocked(achievement) && achiev.State == GPAchievementState.STATE_REVEALED)
                 QueueMethod(CommandType.AchievementUnlock,achievementId);
         }
@@ -219,7 +219,7 @@ public class GooglePlay : PlayQueueCommand, IRanking
         if (p_IsAuthenticated)
         {
             string achievementId =  m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-            GPAchievement achiev = Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+            GPAchievement achiev = SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
             if(achiev != null && achiev.State == GPAchievementState.STATE_HIDDEN)
                 QueueMethod(CommandType.AchievementReveal, achievementId);
 
@@ -232,9 +232,9 @@ public class GooglePlay : PlayQueueCommand, IRanking
     /// </summary>
     public void CheckAchievementNeedReveal()
     {
-        if(Singleton<GooglePlayManager>.Instance == null)
+        if(SA.Common.Pattern.Singleton<GooglePlayManager>.Instance == null)
             return;
-            else if(Singleton<GooglePlayManager>.Instance.Achievements.Count <=0)
+            else if(SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.Achievements.Count <=0)
                 return;
 
         foreach(var achievement in m_hiddenAchievements)
@@ -251,7 +251,7 @@ public class GooglePlay : PlayQueueCommand, IRanking
     private bool isUnlocked (RCAchievement achievement)
     {
         string achievementId =  m_achievementMapping.First(v => v.achievementEnum == achievement).achievementId;
-        GPAchievement achiev = Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+        GPAchievement achiev = SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
         return achiev.State == GPAchievementState.STATE_UNLOCKED;
     }
     
@@ -340,9 +340,9 @@ public class GooglePlay : PlayQueueCommand, IRanking
         {
             string leaderboardId = leaderInfo.leaderboardId;
             RCLeaderboard leaderEnum = leaderInfo.leaderboardEnum;
-            if(Singleton<GooglePlayManager>.Instance.GetLeaderBoard(leaderboardId) != null)
+            if(SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetLeaderBoard(leaderboardId) != null)
             {          
-                if((score = Singleton<GooglePlayManager>.Instance.GetLeaderBoard(leaderboardId).GetCurrentPlayerScore(GPBoardTimeSpan.TIME_SPAN_ALL_TIME, GPCollectionType.GLOBAL)) !=null)
+                if((score = SA.Common.Pattern.Singleton<GooglePlayManager>.Instance.GetLeaderBoard(leaderboardId).GetCurrentPlayerScore(GPBoardTimeSpan.TIME_SPAN_ALL_TIME, GPCollectionType.GLOBAL)) !=null)
                 {
                     Debug.Log("VVVV" + score + " : " + leaderboardId);
                     // -1 means unranked; the previous RankingData is kept.

@@ -45,7 +45,7 @@ public class GoogleSaveGame : MonoBehaviour, ISavedGames
     {
         m_conflictResolver = conflictResolveDelegate;
         p_loadedGamestates = new Dictionary<string, string>();
-        Singleton<GooglePlaySavedGamesManager>.Instance.LoadAvailableSavedGames();
+        SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.LoadAvailableSavedGames();
     }
 
     public void SaveGame(string saveName, string data)
@@ -59,18 +59,18 @@ public class GoogleSaveGame : MonoBehaviour, ISavedGames
         // local time.
         long timeSpent = 20000; //20 seconds
         string description = "Modified data at: " + DateTime.Now.ToString("MM/dd/yyyy H:mm:ss");
-        Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(saveName, description, Texture2D.blackTexture, data, timeSpent);
+        SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(saveName, description, Texture2D.blackTexture, data, timeSpent);
     }
 
     private void ActionAvailableGameSavesLoaded(GooglePlayResult res)
     {
         // Every listed snapshot is loaded by title, and each answers separately. An empty list
         // sends "SaveLoadFailed".
-        if (Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves.Count > 0)
+        if (SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves.Count > 0)
         {
-            foreach (GP_SnapshotMeta meta in Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves)
+            foreach (GP_SnapshotMeta meta in SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves)
             {
-                Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName(meta.Title);
+                SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName(meta.Title);
             }
 
         }

@@ -45,9 +45,8 @@ public class PadController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		for (int i = 0; i < mMAXCONTROLLERS; i++) {
-			// Copies references only, so each Old slot points at the same packet the read methods
-			// overwrite; old and current hold the same values after a read unless ControllerPacket
-			// is a struct, and press and release detection depends on that.
+			// ControllerPacket is a struct, so this copies last frame's values, which press and
+			// release detection compares against.
 			mPadDataOld[i] = mPadData[i];
 		}
 

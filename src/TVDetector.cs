@@ -14,17 +14,17 @@ public class TVDetector : MonoBehaviour
         // Subscribe before starting the check so a result raised during the call is not missed.
         TVAppController.DeviceTypeChecked += OnDeviceTypeChecked;
         WasChecked = false;
-        Singleton<TVAppController>.Instance.CheckForATVDevice();
+        SA.Common.Pattern.Singleton<TVAppController>.Instance.CheckForATVDevice();
     }
 
     private void OnDeviceTypeChecked()
     {
         // Unsubscribes itself, so the handler runs only once per Start.
         TVAppController.DeviceTypeChecked -= OnDeviceTypeChecked;
-        GlobalSettings.IsTV = Singleton<TVAppController>.Instance.IsRuningOnTVDevice;
+        GlobalSettings.IsTV = SA.Common.Pattern.Singleton<TVAppController>.Instance.IsRuningOnTVDevice;
         WasChecked = true;
         // WasChecked is set before listeners are told, so a listener that reads it sees true.
-        OnTVCheck(Singleton<TVAppController>.Instance.IsRuningOnTVDevice);
+        OnTVCheck(SA.Common.Pattern.Singleton<TVAppController>.Instance.IsRuningOnTVDevice);
     }
 
 
