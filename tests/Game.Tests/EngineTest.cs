@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +18,7 @@ public abstract class EngineTest : IDisposable
     {
         Directory.CreateDirectory(DataFolder);
         Headless.DataPath = DataFolder;
-        Headless.Reset();
+        Restart();
         Headless.Output = Log.Add;
     }
 
@@ -24,6 +26,21 @@ public abstract class EngineTest : IDisposable
     protected void Restart()
     {
         Headless.Reset();
+        ResetGameStatics();
+    }
+
+    /// <summary>
+    /// A new process starts the game's static fields afresh; in one process the next test re-runs their initializers
+    /// (types with static readonly fields keep theirs, as code compiled against them may hold the old values).
+    /// </summary>
+    private static void ResetGameStatics()
+    {
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters || type.TypeInitializer == null || type.GetFields(statics).Any(f => f.IsInitOnly)) continue;
+            type.TypeInitializer.Invoke(null, null);
+        }
     }
 
     protected static T Add<T>(string name, params (string field, object value)[] fields) where T : Component

@@ -96,7 +96,6 @@ internal sealed class PhotonConnection
                 writer.Write(array.Length);
                 foreach (int item in array) writer.Write(item);
                 break;
-            case byte b: writer.Write((byte)9); writer.Write(b); break;
             case Enum e: WriteValue(writer, Convert.ToInt32(e)); break;
             default:
                 Debug.LogError("Photon: cannot serialize a value of type " + value.GetType().Name);
@@ -120,7 +119,6 @@ internal sealed class PhotonConnection
                 var array = new int[reader.ReadInt32()];
                 for (int i = 0; i < array.Length; i++) array[i] = reader.ReadInt32();
                 return array;
-            case 9: return reader.ReadByte();
             default: return null;
         }
     }

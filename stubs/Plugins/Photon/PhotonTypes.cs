@@ -17,8 +17,6 @@ public class PhotonPlayer
         this.isLocal = isLocal;
         ID = id;
     }
-
-    public override string ToString() { return "#" + ID.ToString("00") + (isLocal ? " (local)" : ""); }
 }
 
 public class Room

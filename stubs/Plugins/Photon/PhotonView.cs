@@ -40,9 +40,7 @@ public class PhotonView : MonoBehaviour
 
     public static PhotonView Get(Component component) { return component.GetComponent<PhotonView>(); }
 
-    public static PhotonView Get(GameObject gameObject) { return gameObject.GetComponent<PhotonView>(); }
-
-    /// <summary>All and AllBuffered run here at once, then go to the others (in an online room); Others only go.</summary>
+    /// <summary>Sent to the others in an online room; All and AllBuffered also run here, inside this call.</summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         PhotonNetwork.RPC(this, methodName, target, parameters ?? new object[0]);
