@@ -12,7 +12,7 @@ public class ConnectionManager : MonoBehaviour {
 	private ConnectAction connectAction = ConnectAction.None;
 	private string roomCode;
 
-	void Start(){
+	void Awake(){ // Before the level and the player wake, so single player is offline from the start
 		GoOffline ();
 	}
 

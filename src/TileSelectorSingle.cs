@@ -42,15 +42,13 @@ public class TileSelectorSingle : TileSelector
 
     protected override void Start()
     {
-        GameManager.OnSessionEnded += ManageNewSection;
-
         base.Start();
     }
 
     public override void TurnOn()
     {
-        // The same handler is added again on every call, so one session end can run
-        // ManageNewSection several times.
+        // TurnOn may come again without a TurnOff (an offline room joined while single player is on).
+        GameManager.OnSessionEnded -= ManageNewSection;
         GameManager.OnSessionEnded += ManageNewSection;
 
         base.TurnOn();
@@ -58,7 +56,7 @@ public class TileSelectorSingle : TileSelector
 
     public override void TurnOff()
     {
-        GameManager.OnSessionEnded += ManageNewSection;
+        GameManager.OnSessionEnded -= ManageNewSection;
 
         base.TurnOff();
     }
@@ -153,9 +151,10 @@ public class TileSelectorSingle : TileSelector
                 }
                 while (mainTilesSubset.Find(x => x.name == newSectionName) != null);
 
-                // Always swaps slot 0, relying on the removal and append to move the next old
-                // entry to the front.
+                // Always swaps slot 0, then moves the new section to the end, where UsedSections
+                // appends its name, so the next old entry comes to the front.
                 SwitchSectionInMainSet(0, index);
+                mainTilesSubset = mainTilesSubset.MoveElement(0, mainTilesSubset.Count);
             }
         }
     }
@@ -169,9 +168,8 @@ public class TileSelectorSingle : TileSelector
     }
 
     /// <summary>
-    /// UsedSections is kept parallel to mainTilesSubset, but the new name is appended while the
-    /// object is inserted at the same index, so the orders match only when indexToSwitch is the
-    /// last slot.
+    /// UsedSections is kept parallel to mainTilesSubset: the new name is appended while the object
+    /// is inserted at the same index, so every caller then moves the object to the end.
     /// </summary>
     private void SwitchSectionInMainSet(int indexToSwitch, int newSectionIndex)
     {
@@ -219,10 +217,11 @@ public class TileSelectorSingle : TileSelector
 
     protected override void RestartSections()
     {
+        bool firstBuild = mainTilesSubset == null;
         base.RestartSections();
 
         // Null only before the first build, so the daily rotation check runs once per launch.
-        if (mainTilesSubset == null)
+        if (firstBuild)
         {
             NextDayFeature();
         }

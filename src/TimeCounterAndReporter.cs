@@ -43,6 +43,7 @@ public class TimeCounterAndReporter : MonoBehaviour {
 
     void Start()
     {
+        PlayerPrefsAdapter.InstallTime = DateTime.Now;
         StartCoroutine(CounterCoroutine());
         ReportRetention();
     }

@@ -369,7 +369,7 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        private readonly List<Keyframe> k = new List<Keyframe>();
+        private List<Keyframe> k = new List<Keyframe>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }

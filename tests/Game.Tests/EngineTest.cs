@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -29,18 +31,32 @@ public abstract class EngineTest : IDisposable
         ResetGameStatics();
     }
 
+    private static List<(FieldInfo field, object value)> initialStatics;
+
     /// <summary>
-    /// A new process starts the game's static fields afresh; in one process the next test re-runs their initializers
-    /// (types with static readonly fields keep theirs, as code compiled against them may hold the old values).
+    /// A new process starts the game's static fields afresh; in one process each test sets them back to the values
+    /// they had before the first test ran (collections copied; static readonly fields are left as they are).
     /// </summary>
     private static void ResetGameStatics()
     {
         const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+        if (initialStatics == null)
         {
-            if (type.ContainsGenericParameters || type.TypeInitializer == null || type.GetFields(statics).Any(f => f.IsInitOnly)) continue;
-            type.TypeInitializer.Invoke(null, null);
+            initialStatics = new List<(FieldInfo, object)>();
+            foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (FieldInfo field in type.GetFields(statics).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    initialStatics.Add((field, Copy(field.GetValue(null))));
+            }
         }
+        foreach (var (field, value) in initialStatics) field.SetValue(null, Copy(value));
+    }
+
+    private static object Copy(object value)
+    {
+        if (value is Array array) return array.Clone();
+        return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
     protected static T Add<T>(string name, params (string field, object value)[] fields) where T : Component

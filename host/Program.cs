@@ -1,0 +1,97 @@
+// The start: builds the scene, runs the frames at real time (50 a second) and takes typed commands, one a line.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    private const float FrameTime = 0.02f;
+    private static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
+    private static int nextFinger;
+    private static Touch? lifting;
+
+    public static int Main(string[] args)
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        int i = Array.IndexOf(args, "--data");
+        string data = i >= 0 && i + 1 < args.Length ? args[i + 1] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".program-game");
+        Directory.CreateDirectory(data);
+        Headless.DataPath = Path.GetFullPath(data);
+        GameScene.Load();
+
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) commands.Add(line);
+            commands.CompleteAdding();
+        }) { IsBackground = true }.Start();
+
+        var clock = Stopwatch.StartNew();
+        long frame = 0;
+        int waitFrames = 0;
+        while (!Headless.QuitRequested)
+        {
+            if (waitFrames == 0)
+            {
+                if (commands.IsCompleted) break;
+                if (commands.TryTake(out string command) && !Run(command, ref waitFrames)) break;
+            }
+            else waitFrames--;
+            Headless.Frame(FrameTime);
+            Lift();
+            frame++;
+            long ahead = (long)(frame * FrameTime * 1000) - clock.ElapsedMilliseconds;
+            if (ahead > 0) Thread.Sleep((int)ahead);
+        }
+        Headless.ApplicationQuit();
+        return 0;
+    }
+
+    /// <summary>Runs one typed command; false ends the game.</summary>
+    private static bool Run(string line, ref int waitFrames)
+    {
+        int hash = line.IndexOf('#');
+        string[] words = (hash >= 0 ? line.Substring(0, hash) : line).Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
+        {
+            case "frames": waitFrames = int.Parse(words[1]); break;
+            case "wait": waitFrames = (int)Math.Round(float.Parse(words[1]) / FrameTime); break;
+            case "tap": Tap(words[1] == "left" ? 0.25f : 0.75f); break;
+            case "click": Headless.Click(string.Join(" ", words.Skip(1))); break;
+            case "type": Headless.SetInputText(words[1], words.Length > 2 ? words[2] : ""); break;
+            case "key": Headless.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+            case "pause": Headless.ApplicationPause(true); break;
+            case "resume": Headless.ApplicationPause(false); break;
+            case "screen": foreach (string shown in Headless.ScreenLines()) Console.WriteLine("  " + shown); break;
+            case "quit": return false;
+            default: Console.WriteLine("unknown command: " + words[0]); break;
+        }
+        return true;
+    }
+
+    /// <summary>A finger down on that part of the screen's width for one frame, lifted the next.</summary>
+    private static void Tap(float across)
+    {
+        var position = new Vector2(Headless.ScreenWidth * across, Headless.ScreenHeight / 2f);
+        Headless.SetMousePosition(position);
+        var touch = new Touch { fingerId = nextFinger++, phase = TouchPhase.Began, position = position };
+        Headless.SetTouches(touch);
+        lifting = touch;
+    }
+
+    private static void Lift()
+    {
+        if (lifting == null) return;
+        Touch touch = lifting.Value;
+        touch.phase = TouchPhase.Ended;
+        Headless.SetTouches(touch);
+        lifting = null;
+    }
+}

@@ -1,0 +1,199 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The single-player loop, through the scene as the host builds it, driven by taps and clicks.</summary>
+public class SinglePlayerTests : EngineTest
+{
+    private GameScene scene;
+    private int finger;
+
+    public SinglePlayerTests()
+    {
+        scene = GameScene.Load();
+    }
+
+    private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + $"\n({GameManager.CurrentState} {scene.continueScreen.gameObject.activeSelf} {scene.playerController.transform.position} {Time.time}) " + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
+
+    /// <summary>A finger down on that half of the screen for one frame, then up, then the frames after it.</summary>
+    private void Tap(bool left, int framesAfter = 14)
+    {
+        var position = new Vector2(left ? 200 : 880, 960);
+        Headless.SetMousePosition(position);
+        Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
+        Headless.Frame();
+        Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
+        Headless.Frames(framesAfter);
+    }
+
+    /// <summary>Waits for the intro, starts a run and climbs with alternating taps (untouchable, so the layout can't stop it).</summary>
+    private void Climb(int taps)
+    {
+        Headless.Frames(100);
+        scene.playerLife.godMode = true;
+        for (int i = 0; i < taps; i++) Tap(i % 2 == 0);
+        scene.playerLife.godMode = false;
+    }
+
+    /// <summary>Stops tapping until the player falls or drifts into a wall, and the continue offer pops in.</summary>
+    private void Fall()
+    {
+        for (int i = 0; i < 300 && !scene.continueScreen.gameObject.activeInHierarchy; i++) Headless.Frame();
+        Headless.Frames(60);
+    }
+
+    private bool Immortal { get { return (bool)typeof(PlayerLife).GetField("isImmortal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene.playerLife); } }
+
+    /// <summary>Declines the continue offer (when the run was long enough to get one) and takes an offer.</summary>
+    private void EndRunAndCollect(string button)
+    {
+        if (scene.continueScreen.gameObject.activeInHierarchy) Assert.True(Headless.Click("ContinueCancel"), Screen);
+        Headless.Frames(150);
+        Assert.True(Headless.Click(button), Screen);
+        Headless.Frames(200);
+    }
+
+    [Fact]
+    public void TheMenuShowsTheStarterAndTheIntroMakesThePlayerReady()
+    {
+        Headless.Frame();
+        Assert.True(Screen.Contains("Coins: 0"), Screen);
+        Assert.True(Screen.Contains("Record: 0"), Screen);
+        Assert.True(Screen.Contains("[button] Play"), Screen);
+        Assert.Equal(AvatarDefinitions.AvatarEnum.Bacteria, PlayerPrefsAdapter.SelectedAvatar);
+        Assert.False(GameManager.IsReadyToPlay);
+        Headless.Frames(100);
+        Assert.True(GameManager.IsReadyToPlay);
+    }
+
+    [Fact]
+    public void TapsStartTheRunJumpToTheTappedSideAndThreeQuickTapsTurnASomersault()
+    {
+        Headless.Frames(100);
+        float startX = scene.playerController.transform.position.x;
+        Tap(false);
+        Assert.Equal(GameManager.GameState.IsPlaying, GameManager.CurrentState);
+        Assert.True(Screen.Contains("Distance: 0"), Screen);
+        Assert.True(scene.playerController.transform.position.x > startX);
+        float y = scene.playerController.transform.position.y;
+        Tap(true, 5);
+        Tap(true, 5);
+        Tap(true, 5);
+        Assert.True(scene.playerController.transform.position.y > y);
+        float turned = 0;
+        for (int i = 0; i < 40; i++)
+        {
+            Headless.Frame();
+            float z = scene.playerController.transform.eulerAngles.z;
+            turned = Mathf.Max(turned, z > 180 ? 360 - z : z);
+        }
+        Assert.True(turned > 90, "the body turned " + turned);
+    }
+
+    [Fact]
+    public void ClimbingLaysSectionsAndMarkersRaiseTheDistanceTheRecordAndTheCoins()
+    {
+        Climb(30);
+        int distance = SessionInfo.Instance.SessionDistance;
+        Assert.True(distance >= 5, "distance " + distance);
+        Assert.Equal(distance, PlayerPrefsAdapter.RecordDistance);
+        Assert.DoesNotContain(distance.ToString(), PlayerPrefs.GetString("RecordDistance"));
+        Assert.True(SessionInfo.Instance.SessionCoins > 0);
+        Assert.Equal(SessionInfo.Instance.SessionCoins, PlayerPrefsAdapter.TotalCoins);
+        Assert.NotEmpty(PlayerPrefsAdapter.ExploredSections);
+        Tile[] tiles = scene.tileManager.GetComponentsInChildren<Tile>();
+        Assert.InRange(tiles.Length, 2, 6);
+        Assert.DoesNotContain(tiles, tile => tile.name.StartsWith("section_start"));
+    }
+
+    [Fact]
+    public void AFallOpensTheContinueOfferAndCoinsBringThePlayerBack()
+    {
+        PlayerPrefsAdapter.TotalCoins = 200;
+        Climb(20);
+        Fall();
+        Assert.Equal(GameManager.GameState.Crashed, GameManager.CurrentState);
+        Assert.True(Screen.Contains("[button] ContinueCoins"), Screen);
+        Assert.True(Screen.Contains("[button] ContinueVideo"), Screen);
+        int coins = PlayerPrefsAdapter.TotalCoins;
+        Assert.True(Headless.Click("ContinueCoins"), Screen);
+        Assert.Equal(coins - GTMParameters.ContinueCostInCoins, PlayerPrefsAdapter.TotalCoins);
+        Headless.Frames(10);
+        Assert.Equal(GameManager.GameState.IsPlaying, GameManager.CurrentState);
+        Assert.True(Immortal);
+        Headless.Frames(160);
+        Assert.False(Immortal);
+    }
+
+    [Fact]
+    public void WithoutEnoughCoinsTheVideoContinuesAndDecliningGoesOnToTheOffersAndTheSummary()
+    {
+        Climb(20);
+        Fall();
+        Assert.False(Screen.Contains("ContinueCoins"), Screen);
+        Assert.True(Headless.Click("ContinueVideo"), Screen);
+        Headless.Frames(5);
+        Assert.Equal(GameManager.GameState.IsPlaying, GameManager.CurrentState);
+
+        Fall();
+        int distance = SessionInfo.Instance.SessionDistance;
+        Assert.True(Headless.Click("ContinueCancel"), Screen);
+        Headless.Frames(150);
+        Assert.True(Screen.Contains("RunDistance: " + distance), Screen);
+        Assert.True(Screen.Contains("RunCoins: " + SessionInfo.Instance.SessionCoins), Screen);
+        Assert.True(Headless.Click("CollectGift"), Screen);
+        Headless.Frames(200);
+        Assert.Equal(GameManager.GameState.Menu, GameManager.CurrentState);
+        Assert.True(Screen.Contains("[button] Play"), Screen);
+    }
+
+    [Fact]
+    public void TheOffersAlternateAndANewRunCanStart()
+    {
+        Climb(20);
+        Fall();
+        EndRunAndCollect("CollectGift");
+        Headless.Frames(100);
+        Tap(true);
+        Assert.Equal(GameManager.GameState.IsPlaying, GameManager.CurrentState);
+        Fall();
+        Headless.Frames(150);
+        Assert.True(Screen.Contains("[button] WatchVideo"), Screen);
+        Assert.False(Screen.Contains("[button] CollectGift"), Screen);
+    }
+
+    [Fact]
+    public void PausingTheAppPausesTheRunAndUnpauseResumesIt()
+    {
+        Climb(4);
+        Headless.ApplicationPause(true);
+        Headless.Frames(2);
+        Assert.True(GameManager.isPaused);
+        float y = scene.playerController.transform.position.y;
+        Headless.Frames(50);
+        Assert.Equal(y, scene.playerController.transform.position.y);
+        Assert.True(Headless.Click("Unpause"), Screen);
+        Headless.Frames(2);
+        Assert.False(GameManager.isPaused);
+        Headless.Frames(20);
+        Assert.NotEqual(y, scene.playerController.transform.position.y);
+    }
+
+    [Fact]
+    public void CoinsRecordCharacterAndExploredSectionsSurviveARestart()
+    {
+        Climb(20);
+        Fall();
+        EndRunAndCollect("CollectGift");
+        int coins = PlayerPrefsAdapter.TotalCoins, record = PlayerPrefsAdapter.RecordDistance, explored = PlayerPrefsAdapter.ExploredSections.Count;
+        Assert.True(record > 0 && coins > 0 && explored > 0);
+
+        Restart();
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.True(Screen.Contains("Coins: " + coins), Screen);
+        Assert.True(Screen.Contains("Record: " + record), Screen);
+        Assert.Equal(AvatarDefinitions.AvatarEnum.Bacteria, PlayerPrefsAdapter.SelectedAvatar);
+        Assert.Equal(explored, PlayerPrefsAdapter.ExploredSections.Count);
+    }
+}
