@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -195,5 +196,44 @@ public class SinglePlayerTests : EngineTest
         Assert.True(Screen.Contains("Record: " + record), Screen);
         Assert.Equal(AvatarDefinitions.AvatarEnum.Bacteria, PlayerPrefsAdapter.SelectedAvatar);
         Assert.Equal(explored, PlayerPrefsAdapter.ExploredSections.Count);
+    }
+
+    [Fact]
+    public void WhenTheDistanceToTheNextSwitchRunsOutOneSectionOfTheMainSetIsSwapped()
+    {
+        Headless.Frames(2);
+        var before = PlayerPrefsAdapter.UsedSections.ToList();
+        PlayerPrefsAdapter.DistanceToNextSwitch = 1;
+        Climb(20);
+        Fall();
+        EndRunAndCollect("CollectGift");
+        var after = PlayerPrefsAdapter.UsedSections;
+        Assert.Equal(before.Count, after.Count);
+        Assert.Equal(before.Skip(1), after.Take(before.Count - 1));
+        Assert.NotEqual(before[0], after.Last());
+        Assert.Equal(10, PlayerPrefsAdapter.DistanceToNextSwitch);
+    }
+
+    [Fact]
+    public void TheSectionYouDiedInComesBackRightAfterTheStartOfTheNextRun()
+    {
+        Headless.Frames(2);
+        PlayerPrefsAdapter.DistanceToNextSwitch = 100;
+        Climb(20);
+        Fall();
+        string killer = SessionInfo.Instance.LastSectionName;
+        Assert.StartsWith("section_", killer);
+        EndRunAndCollect("CollectGift");
+        Headless.Frames(100);
+        scene.playerLife.godMode = true;
+        var laid = new List<string>();
+        for (int i = 0; i < 12; i++)
+        {
+            Tap(i % 2 == 0);
+            foreach (Tile tile in Object.FindObjectsOfType<Tile>().OrderBy(t => t.transform.position.y))
+                if (!laid.Contains(tile.name)) laid.Add(tile.name);
+        }
+        Assert.StartsWith("section_start", laid[0]);
+        Assert.Equal(killer, laid[1]);
     }
 }
