@@ -36,7 +36,7 @@ public partial class GameScene
     public GameObject coinPrefab;
     public GameObject distanceMarkerPrefab;
 
-    // Menus (Scene/Menus.cs)
+    // Menus (Scene/Menus.cs; the shop, multiplayer and services parts add theirs in Store.cs, Multiplayer.cs, Services.cs)
     public List<MenuScreen> menus = new List<MenuScreen>();
     public ContinueScreen continueScreen;
     public SpecialOffersManager specialOffersManager;
@@ -56,10 +56,16 @@ public partial class GameScene
         scene.CreatePlayer();
         scene.CreateLevel();
         scene.CreateMenus();
+        scene.CreateStore();
+        scene.CreateMultiplayer();
+        scene.CreateServices();
         scene.WireManagers();
         scene.WirePlayer();
         scene.WireLevel();
         scene.WireMenus();
+        scene.WireStore();
+        scene.WireMultiplayer();
+        scene.WireServices();
         foreach (GameObject root in scene.roots) root.SetActive(true);
         return scene;
     }
@@ -72,6 +78,12 @@ public partial class GameScene
     partial void WirePlayer();
     partial void WireLevel();
     partial void WireMenus();
+    partial void CreateStore();
+    partial void WireStore();
+    partial void CreateMultiplayer();
+    partial void WireMultiplayer();
+    partial void CreateServices();
+    partial void WireServices();
 
     /// <summary>A scene root, inactive until the whole scene is built.</summary>
     private GameObject Root(string name)

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public partial class GameScene
 {
-    private GameObject canvas;
+    public GameObject canvas, mainMenu;
     private GameObject play, pause, unpause, hud;
     private GameObject continueCoins, continueVideo, continueCancel;
     private GameObject collectGift, watchVideo, offersContinue, rate;
@@ -73,7 +73,7 @@ public partial class GameScene
     /// <summary>The main menu: a full-screen start button, the record, the selected character and the world explored.</summary>
     private void CreateMainMenu()
     {
-        GameObject mainMenu = Child(canvas, "MainMenu");
+        mainMenu = Child(canvas, "MainMenu");
         menus.Add(Add<MenuScreen>(mainMenu, ("screenType", MenuScreen.ScreenType.Menu)));
 
         play = Child(mainMenu, "Play");
