@@ -19,10 +19,12 @@ public static class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        int i = Array.IndexOf(args, "--data");
-        string data = i >= 0 && i + 1 < args.Length ? args[i + 1] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".program-game");
+        string data = Option(args, "--data") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".program-game");
         Directory.CreateDirectory(data);
         Headless.DataPath = Path.GetFullPath(data);
+        Headless.RedirectHost = Option(args, "--web") ?? "127.0.0.1:8085";
+        PhotonNetwork.ServerAddress = Option(args, "--photon") ?? PhotonNetwork.ServerAddress;
+        TVAppController.IsTVSetting = args.Contains("--tv");
         GameScene.Load();
 
         new Thread(() =>
@@ -69,11 +71,29 @@ public static class Program
             case "key": Headless.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
             case "pause": Headless.ApplicationPause(true); break;
             case "resume": Headless.ApplicationPause(false); break;
+            case "focus": Headless.ApplicationFocus(words[1] == "on"); break;
+            case "button": Headless.SetButton(Name(line), Last(line) == "on"); break;
+            case "axis": Headless.SetAxis(Name(line), float.Parse(Last(line))); break;
             case "screen": foreach (string shown in Headless.ScreenLines()) Console.WriteLine("  " + shown); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
         return true;
+    }
+
+    /// <summary>The words between the command and its last word ("button joystick 1 button 0 on").</summary>
+    private static string Name(string line)
+    {
+        string[] all = line.Trim().Split(' ');
+        return string.Join(" ", all.Skip(1).Take(all.Length - 2));
+    }
+
+    private static string Last(string line) { return line.Trim().Split(' ').Last(); }
+
+    private static string Option(string[] args, string name)
+    {
+        int i = Array.IndexOf(args, name);
+        return i >= 0 && i + 1 < args.Length ? args[i + 1] : null;
     }
 
     /// <summary>A finger down on that part of the screen's width for one frame, lifted the next.</summary>
