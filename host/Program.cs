@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public static class Program
 {
@@ -25,7 +26,7 @@ public static class Program
         Headless.RedirectHost = Option(args, "--web") ?? "127.0.0.1:8085";
         PhotonNetwork.ServerAddress = Option(args, "--photon") ?? PhotonNetwork.ServerAddress;
         TVAppController.IsTVSetting = args.Contains("--tv");
-        GameScene.Load();
+        GameScene.LoadFirstScene();
 
         new Thread(() =>
         {
@@ -68,6 +69,7 @@ public static class Program
             case "tap": Tap(words[1] == "left" ? 0.25f : 0.75f); break;
             case "click": Headless.Click(string.Join(" ", words.Skip(1))); break;
             case "type": Headless.SetInputText(words[1], words.Length > 2 ? words[2] : ""); break;
+            case "drag": Drag(Name(line), float.Parse(Last(line))); break;
             case "key": Headless.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
             case "pause": Headless.ApplicationPause(true); break;
             case "resume": Headless.ApplicationPause(false); break;
@@ -94,6 +96,36 @@ public static class Program
     {
         int i = Array.IndexOf(args, name);
         return i >= 0 && i + 1 < args.Length ? args[i + 1] : null;
+    }
+
+    /// <summary>
+    /// A finger pressed on the active object of that name, dragged up (a negative distance: down) that many pixels and
+    /// lifted, as the event system passes it on: potential drag, down, begin drag, drag, up, end drag.
+    /// </summary>
+    public static bool Drag(string objectName, float up)
+    {
+        GameObject target = Headless.Objects.LastOrDefault(go => go.name == objectName && go.activeInHierarchy && go.GetComponents<IDragHandler>().Any());
+        if (target == null)
+        {
+            UnityEngine.Debug.LogWarning("Drag: no active draggable object named '" + objectName + "'");
+            return false;
+        }
+        Vector3 start = Input.mousePosition;
+        var data = new PointerEventData(EventSystem.current) { position = start, delta = new Vector2(0f, up) };
+        ExecuteEvents.Execute(target, data, ExecuteEvents.initializePotentialDrag);
+        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+        foreach (IBeginDragHandler handler in Handlers<IBeginDragHandler>(target)) handler.OnBeginDrag(data);
+        foreach (IDragHandler handler in Handlers<IDragHandler>(target)) handler.OnDrag(data);
+        Headless.SetMousePosition(start + new Vector3(0f, up, 0f));
+        ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+        foreach (IEndDragHandler handler in Handlers<IEndDragHandler>(target)) handler.OnEndDrag(data);
+        Headless.SetMousePosition(start);
+        return true;
+    }
+
+    private static T[] Handlers<T>(GameObject target)
+    {
+        return target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
     }
 
     /// <summary>A finger down on that part of the screen's width for one frame, lifted the next.</summary>

@@ -84,11 +84,6 @@ public class AppleRemoteController : SingletonV2<AppleRemoteController>
             }
             Destroy(gameObject);
         }
-
-
-
-        Destroy(appleRemoteSimulator.gameObject);
-        Destroy(gameObject);
     }
 
     void Update()

@@ -111,8 +111,14 @@ public class FreePrizeMachineForAd : IsReadyAble
 
         GameManager.GameState lastGameState = GameManager.CurrentState;
         GameManager.CurrentState = GameManager.GameState.VideoAd;
-        // Only "ONLINE" pays out; "ORIGINAL" just closes the screen, and any other type leaves it
-        // open.
+        // "AD" pays from the ad layer's callback and "ONLINE" at once; "ORIGINAL" just closes the
+        // screen, and any other type leaves it open.
+        if (PlayerPrefs.GetString("GAMETYPE") == "AD")
+        {
+            AndroidJavaClass kds = new AndroidJavaClass("com.kdivs.KdTool");
+            kds.CallStatic("showKds", "video", 4, this.gameObject.name + ",reward,AdId");
+            screenObject.SetActive(false);
+        }
         if (PlayerPrefs.GetString("GAMETYPE") == "ONLINE")
         {
             reward();

@@ -40,8 +40,10 @@ public class GDPRManager : MonoBehaviour
         else
             userId.transform.parent.gameObject.SetActive(false);
 
-        // levelName loads at once, before any accept click.
-        SceneManager.LoadScene(levelName);
+        // levelName loads at once only when consent is already stored; otherwise the screen waits
+        // for the accept click.
+        if (WasGDPRAccepted)
+            SceneManager.LoadScene(levelName);
     }
 
     void Update()

@@ -66,11 +66,34 @@ public class GameManager : Singleton<GameManager>
     private void OnEnable()
     {
         OnContinueAfterAd += OnContinueAfterAdAction;
+        OnSessionSummary += OnSessionSummaryAction;
     }
 
     private void OnDisable()
     {
         OnContinueAfterAd -= OnContinueAfterAdAction;
+        OnSessionSummary -= OnSessionSummaryAction;
+    }
+
+    /// <summary>
+    /// A single-player run's distance adds to the total distance (the TOTAL leaderboard's score, which
+    /// the menu counts up), and the signed-in account is asked to take the local scores that beat its
+    /// own. Multiplayer runs count for neither, as for the record.
+    /// </summary>
+    private void OnSessionSummaryAction()
+    {
+        if (MultiplayerManager.GUIMultiplayerMode)
+        {
+            return;
+        }
+
+        PlayerPrefsAdapter.TotalDistance += Singleton<SessionInfo>.Instance.SessionDistance;
+
+        RankingCloudAdapter services = Singleton<RankingCloudAdapter>.Instance;
+        if (services != null && services.p_rankingInstance.p_IsAuthenticated && RankingCloudAdapter.OnScoreNeedSync != null)
+        {
+            RankingCloudAdapter.OnScoreNeedSync(false);
+        }
     }
 
     public bool isFirstGameInThisSession()
@@ -79,9 +102,10 @@ public class GameManager : Singleton<GameManager>
     }
 
     /// <summary>
-    /// With true a run starts: the player is unpaused before OnSessionStarted, so the multiplayer
-    /// handler can pause it again for its countdown. That handler calls this with false, which
-    /// only sets up the run.
+    /// With true a run starts: a single-player run is unpaused before OnSessionStarted. A race
+    /// stays paused (its countdown may already run, started by the opponent's RPC) until the first
+    /// jump after the countdown. The multiplayer handler calls this with false, which only sets up
+    /// the run.
     /// </summary>
     public void StartGame(bool raiseSessionStarted)
     {
@@ -100,7 +124,7 @@ public class GameManager : Singleton<GameManager>
 
         if (raiseSessionStarted)
         {
-            SetPause(false);
+            if (PhotonNetwork.offlineMode) SetPause(false);
             OnSessionStarted();
         }
     }

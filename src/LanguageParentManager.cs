@@ -28,8 +28,8 @@ public class LanguageParentManager : MonoBehaviour {
     {
         foreach (var item in languageList)
         {
-            // Shows only the objects tagged CN and hides all others.
-            if (item.LanguageProp == LanguageManager.Language.CN)
+            // Shows only the objects tagged with the chosen language and hides all others.
+            if (item.LanguageProp == (LanguageManager.Language)PlayerPrefsAdapter.Language)
             {
                 item.gameObject.SetActive(true);
             }

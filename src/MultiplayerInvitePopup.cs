@@ -13,6 +13,13 @@ public class MultiplayerInvitePopup : MonoBehaviour
     {
         // Creating the room returns the code shown to the player to share with the friend.
         codeText.text = SingletonPhoton<MultiplayerManager>.Instance.connectionManager.ConnectAndCreateRoomForFriend();
+        // Keeps the room when focus is lost to send the code, as the join popup does.
+        SingletonPhoton<MultiplayerManager>.Instance.blockDisconnectOnUnfocus = true;
+    }
+
+    private void OnDisable()
+    {
+        SingletonPhoton<MultiplayerManager>.Instance.blockDisconnectOnUnfocus = false;
     }
 
     private void Update()

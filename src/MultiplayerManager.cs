@@ -86,7 +86,7 @@ public class MultiplayerManager : SingletonPhoton<MultiplayerManager> {
 		if (!focused && GUIMultiplayerMode && !AdsGameAdapter.isShowingAd && !blockDisconnectOnUnfocus) { // Ad cannot close the game! Also if showing UI through blockDisconnectOnUnfocus
 			connectionManager.Disconnect ();
 			popupManager.HidePopups (true);
-			GameManager.OnSessionEnded ();
+			Singleton<GameManager>.Instance.RunEndSessionWithDelay (0); // Ends the session and brings the menu back (raising OnSessionEnded alone left a race's HUD on screen)
 		}
 	}
 
@@ -181,6 +181,7 @@ public class MultiplayerManager : SingletonPhoton<MultiplayerManager> {
 
 	void ExitCounting(){
 		counting = false;
+		meLoaded = false; // Else a session ended during the countdown keeps telling the next opponent this player has loaded
 		if (onSessionStartedActionCoroutine != null) {
 			StopCoroutine (onSessionStartedActionCoroutine);
 		}

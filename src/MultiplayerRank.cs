@@ -86,7 +86,8 @@ public class MultiplayerRank : MonoBehaviour
             }
             else if (CustomPrefs.RankLevel + 1 <= GetMaxRankLevel())
             {
-                // Level-up keeps the leftover points rather than subtracting the requirement.
+                // Level-up keeps the leftover points, as a rank-up does (keeping them all let a later loss rank up again).
+                CustomPrefs.RankPoints -= GetRequiredRankPoints();
                 CustomPrefs.Rank = 1;
                 CustomPrefs.RankLevel++;
             }

@@ -24,6 +24,9 @@ public class Prefs
 		
 		var str = new AntiHackString (name);
 		str.LoadFromPrefs ();
+		// A tampered value reads as null: the same as a missing key.
+		if (str.p_value == null)
+			return default(T);
 
 		XmlSerializer serializer = new XmlSerializer (typeof(T));
 		T result = default(T);

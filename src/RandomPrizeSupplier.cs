@@ -218,10 +218,13 @@ public class RandomPrizeSupplier : MonoBehaviour
     {
         var list = this.GetUnlockPrizeList(bundle);
         int index;
+        var tries = 0;
+        // As in GetPrizeForUnlock, a repeat is rejected only for the first 9 tries: with two owned
+        // characters, the last prize and the last fake prize may be both of them.
         do
         {
             index = Random.Range(0, list.Count);
-        } while (this.lastPrize == list[index] || this.lastFakePrize == list[index]);
+        } while ((this.lastPrize == list[index] || this.lastFakePrize == list[index]) && ++tries < 10);
 
         this.lastPrize = list[index];
         return list[index];

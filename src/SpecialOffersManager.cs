@@ -49,6 +49,11 @@ public class SpecialOffersManager : MonoBehaviour {
     }
 
     private void chooseButton() {
+        if (rateMe.IsRateMeTime()) {
+            rateMe.gameObject.SetActive(true);
+            return;
+        }
+
         if (changeCharacterOffer.IsReady()) {
             changeCharacterOffer.gameObject.SetActive(true);
             return;

@@ -216,7 +216,7 @@ public class StoreManager : MonoBehaviour
 
     void ClearStore()
     {
-        List<SeparatorItemInteraction> separators = itemHolder.GetComponentsInChildren<SeparatorItemInteraction>().ToList();
+        List<SeparatorItemInteraction> separators = itemHolder.GetComponentsInChildren<SeparatorItemInteraction>(true).ToList();
         foreach (var separator in separators)
         {
             Destroy(separator.gameObject);

@@ -82,7 +82,9 @@ public class TileSelectorManager : MonoBehaviour
         multiSelector.SetSeed(seed);
         if (refresh)
         {
-            multiSelector.Restart();
+            // The level is laid again from the seed (restarting the selector alone left the
+            // sections laid from the old seed in place, so the players' tracks differed).
+            tileManager.Restart();
         }
     }
 

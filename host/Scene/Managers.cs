@@ -9,14 +9,16 @@ public partial class GameScene
     /// <summary>The key of every encrypted pref and of the gift-code service (which the loopback server shares).</summary>
     public static readonly byte[] AESKey = Encoding.ASCII.GetBytes("headless-gift-16");
 
-    /// <summary>The character catalogue: bundles in order; Bacteria, the free starter, is the last of the first.</summary>
+    /// <summary>
+    /// The character catalogue: bundles in order; Bacteria, the free starter, is the last of the first. The Avatar_NN
+    /// values (45 and up) stay out: the game counts them unavailable (gift codes can't name them), and loading a save
+    /// maps every value from 45 on to an older one (PrefsDataAdapter.backwardCompatibility).
+    /// </summary>
     public static readonly AvatarDefinitions.AvatarEnum[][] Bundles = Catalogue(
         "Panda Skull Hedgehog Fish Zombie Lumberjack Frog Penguin Monkey Bacteria",
         "Clown Rudolph Pirate Astronaut Ogre Daft_Punk Doctor Professor Mandryl Virus",
         "Frog_Blue Orangutan Kupidyn Cat Cookie Apache Knight Fox Dark_Lord Parrot",
-        "Ninja Viking Sparrow Pigeon Clownfish Dory Koala Bear Mad_Clown Cola_Bear",
-        "Avatar_01 Avatar_02 Avatar_03 Avatar_04 Avatar_05 Avatar_06 Avatar_07 Avatar_08 Avatar_09",
-        "Avatar_10 Avatar_11 Avatar_12 Avatar_13 Avatar_14 Avatar_15 Avatar_16 Avatar_17");
+        "Ninja Viking Sparrow Pigeon Clownfish Dory Koala Bear Mad_Clown Cola_Bear");
 
     public StoreDB storeDB;
     public MultiplayerManager multiplayerManager;

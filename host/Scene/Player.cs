@@ -193,6 +193,10 @@ public partial class GameScene
             ("avatarCamera", avatarCamera),
             ("pieceExplosion", pieceHolder));
         Add<AvatarAnimator>(root);
+        // In a race the owner streams its avatar to the other player's copy, which smooths what it receives.
+        Add<PlayerSynchronizationPrediction>(root);
+        Set(root.GetComponent<PhotonView>(), ("synchronization", ViewSynchronization.UnreliableOnChange),
+            ("ObservedComponents", new System.Collections.Generic.List<Component> { Add<PlayerPhotonSynchronizer>(root) }));
         Add<AvatarEnvironment>(root);
         // The intro: the glows swell and fade while the pieces gather, then the avatar shows and play is allowed.
         Add<StartAnimationJoin>(root, ("smallGlow", smallGlow), ("bigGlow", bigGlow), ("holder", pieceHolder.transform),

@@ -30,8 +30,21 @@ public class ConsentTests : EngineTest
         Assert.False(StartEula().activeSelf);
     }
 
+    private GDPRManager StartGdpr(System.Action<string> loaded)
+    {
+        var label = new GameObject("UserIdLabel");
+        Text id = new GameObject("UserId").AddComponent<Text>();
+        id.transform.SetParent(label.transform);
+        Headless.SceneBuilder = name => loaded(name + ":" + id.text);
+        var splash = new GameObject("Splash");
+        splash.SetActive(false);
+        var gdpr = Add<GDPRManager>("GDPR", ("userId", id), ("defaultGameSplash", splash), ("levelName", "Game"));
+        Headless.Frame();
+        return gdpr;
+    }
+
     [Fact]
-    public void GdprScreenShowsTheUserIdLoadsTheGameAndKeepsTheConsent()
+    public void GdprScreenShowsTheUserIdWaitsForTheAcceptThenLoadsTheGameAtOnceNextTime()
     {
         GDPRManager.GenerateGDPRUserID();
         string first = GDPRManager.GDPRUserID;
@@ -40,19 +53,17 @@ public class ConsentTests : EngineTest
         Assert.NotEqual(first, GDPRManager.GDPRUserID);
 
         string shown = null;
-        var label = new GameObject("UserIdLabel");
-        Text id = new GameObject("UserId").AddComponent<Text>();
-        id.transform.SetParent(label.transform);
-        Headless.SceneBuilder = name => shown = name + ":" + id.text;
-        var splash = new GameObject("Splash");
-        splash.SetActive(false);
-        var gdpr = Add<GDPRManager>("GDPR", ("userId", id), ("defaultGameSplash", splash), ("levelName", "Game"));
+        GDPRManager gdpr = StartGdpr(loaded => shown = loaded);
+        Assert.Null(shown);
+        Assert.False(GDPRManager.WasGDPRAccepted);
+        gdpr.OnAcceptClicked();
         Headless.Frame();
         Assert.Equal("Game:" + GDPRManager.GDPRUserID, shown);
 
-        Assert.False(GDPRManager.WasGDPRAccepted);
-        gdpr.OnAcceptClicked();
         Restart();
         Assert.True(GDPRManager.WasGDPRAccepted);
+        shown = null;
+        StartGdpr(loaded => shown = loaded);
+        Assert.Equal("Game:" + GDPRManager.GDPRUserID, shown);
     }
 }

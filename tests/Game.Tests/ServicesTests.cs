@@ -1,0 +1,406 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// Sign-in, rankings, achievements, cloud saves, the update gate, consent, options, TV navigation and the menu's small
+/// services, through the scene as the host builds it.
+/// </summary>
+public class ServicesTests : EngineTest
+{
+    private GameScene scene;
+    private int finger;
+
+    private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
+
+    private string CloudPath { get { return Path.Combine(DataFolder, "PlayGamesCloud.json"); } }
+
+    /// <summary>The account's data on the game-services side: its id and leaderboard entries (board, player, score).</summary>
+    private void WriteCloud(string playerId, params (string board, string player, long score)[] entries)
+    {
+        var boards = new JsonObject();
+        foreach (var (board, player, score) in entries)
+        {
+            if (boards[board] == null) boards[board] = new JsonObject();
+            boards[board][player] = score;
+        }
+        File.WriteAllText(CloudPath, new JsonObject { ["PlayerId"] = playerId, ["Leaderboards"] = boards }.ToJsonString());
+    }
+
+    private JsonNode Cloud { get { return JsonNode.Parse(File.ReadAllText(CloudPath)); } }
+
+    private AvatarStoreInfo Owned(AvatarDefinitions.AvatarEnum avatar)
+    {
+        return Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(avatar);
+    }
+
+    private void Tap()
+    {
+        var position = new Vector2(880, 960);
+        Headless.SetMousePosition(position);
+        Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
+        Headless.Frame();
+        Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
+        Headless.Frames(10);
+    }
+
+    /// <summary>Starts a run after the intro and lets the player fall until the continue offer, then declines it.</summary>
+    private void PlayAndFall()
+    {
+        Headless.Frames(100);
+        Tap();
+        for (int i = 0; i < 400 && !scene.continueScreen.gameObject.activeInHierarchy; i++) Headless.Frame();
+        Headless.Frames(60);
+        if (scene.continueScreen.gameObject.activeInHierarchy) Assert.True(Headless.Click("ContinueCancel"), Screen);
+        Headless.Frames(150);
+    }
+
+    /// <summary>A press of a pad button or a push of a pad axis, one frame each way.</summary>
+    private static void Pad(string input, float value = 1f)
+    {
+        bool axis = input.Contains("axis");
+        if (axis) Headless.SetAxis(input, value); else Headless.SetButton(input, true);
+        Headless.Frames(2);
+        if (axis) Headless.SetAxis(input, 0f); else Headless.SetButton(input, false);
+        Headless.Frames(2);
+    }
+
+    private string Focused { get { return scene.navigationController.CurrentElement == null ? null : scene.navigationController.CurrentElement.name; } }
+
+    [Fact]
+    public void SignInPushesTheLocalScoresAndTheRankingPanelShowsTheRanksAndOpensTheBoards()
+    {
+        WriteCloud("me", ("leaderboard_best", "rival", 100), ("leaderboard_best", "third", 10),
+            ("leaderboard_total", "rival", 1000), ("leaderboard_total", "third", 500));
+        scene = GameScene.Load();
+        // Played before ever signing in.
+        PlayerPrefsAdapter.RecordDistance = 40;
+        PlayerPrefsAdapter.TotalDistance = 300;
+        Headless.Frames(400);
+
+        Assert.Equal(40, (long)Cloud["Leaderboards"]["leaderboard_best"]["me"]);
+        Assert.Equal(300, (long)Cloud["Leaderboards"]["leaderboard_total"]["me"]);
+        Assert.Contains("Record: 40", Screen);
+        Assert.Contains("RecordRank: 2", Screen);
+        Assert.Contains("TotalDistanceRank: 3", Screen);
+        Assert.DoesNotContain("[button] SignIn", Screen);
+
+        Assert.True(Headless.Click("BestLeaderboard"));
+        Assert.True(Headless.Click("GooglePlay"));
+        Assert.True(Headless.Click("Leaderboards"));
+        Headless.Frames(50);
+        Assert.Contains("Google Play leaderboard leaderboard_best: #1 100, #2 40 (you), #3 10", Log);
+        Assert.Contains("Google Play leaderboard leaderboard_total: #1 1000, #2 500, #3 300 (you)", Log);
+    }
+
+    [Fact]
+    public void TheBetterScoresWinBothWaysARunAddsToTheTotalAndAnotherAccountClearsTheLocalDistances()
+    {
+        WriteCloud("me", ("leaderboard_best", "me", 80), ("leaderboard_total", "me", 500), ("leaderboard_best", "other", 20));
+        scene = GameScene.Load();
+        PlayerPrefsAdapter.RecordDistance = 40;
+        PlayerPrefsAdapter.TotalDistance = 300;
+        Headless.Frames(400);
+        // The first sign-in pushes the local scores; the boards keep the better ones, which come back to the device.
+        Assert.Equal(80, (long)Cloud["Leaderboards"]["leaderboard_best"]["me"]);
+        Assert.Equal(80, PlayerPrefsAdapter.RecordDistance);
+        Assert.Equal(500, PlayerPrefsAdapter.TotalDistance);
+
+        // A single-player run is summed up (as the offers screen's Continue does): its distance adds to the total,
+        // and a total above the board's is pushed.
+        SessionInfo.Instance.SessionDistance = 30;
+        GameManager.OnSessionSummary();
+        Headless.Frames(200);
+        Assert.Equal(530, PlayerPrefsAdapter.TotalDistance);
+        Assert.Equal(530, (long)Cloud["Leaderboards"]["leaderboard_total"]["me"]);
+
+        // Another account signs in on this device: the local distances and ranks are cleared, then its own come down.
+        Restart();
+        JsonNode cloud = Cloud;
+        cloud["PlayerId"] = "other";
+        File.WriteAllText(CloudPath, cloud.ToJsonString());
+        scene = GameScene.Load();
+        Headless.Frames(5);
+        Assert.Equal(80, PlayerPrefsAdapter.RecordDistance);
+        Headless.Frames(400);
+        Assert.Equal("other", PlayerPrefsAdapter.PlayerAccount);
+        Assert.Equal(0, PlayerPrefsAdapter.TotalDistance);
+        Assert.Equal(20, PlayerPrefsAdapter.RecordDistance);
+        Assert.Contains("TotalDistance: 0", Screen);
+    }
+
+    [Fact]
+    public void ABundleARecordAndAFreeGiftUnlockTheirAchievementsAndTheHiddenOnesShowAtTheNextSignIn()
+    {
+        scene = GameScene.Load();
+        PlayerPrefsAdapter.RecordDistance = 30;
+        Headless.Frames(150);
+        // The debug tools buy the first bundle whole; the shop counts it unlocked when it opens.
+        Assert.True(Headless.Click("BuyBundle"));
+        Assert.True(Headless.Click("Shop"));
+        Headless.Frames(20);
+        Assert.True(Headless.Click("Back"));
+        Assert.Contains("Google Play: achievement unlocked achievement_buddies_bundle_1", Log);
+        PlayAndFall();
+        Assert.Contains("Google Play: achievement unlocked achievement_buddy_champion_1", Log);
+        Assert.DoesNotContain("Google Play: achievement unlocked achievement_buddy_champion_2", Log);
+        Assert.True(Headless.Click("CollectGift"), Screen);
+        Headless.Frames(50);
+        Assert.Contains("Google Play: achievement unlocked achievement_freebie_collector_1", Log);
+
+        Restart();
+        scene = GameScene.Load();
+        Headless.Frames(200);
+        Assert.True(Headless.Click("GooglePlay"));
+        Assert.True(Headless.Click("Achievements"));
+        Headless.Frames(20);
+        string shown = Log.Last(l => l.StartsWith("Google Play achievements:"));
+        Assert.Contains("achievement_buddy_champion_1 STATE_UNLOCKED", shown);
+        Assert.Contains("achievement_hidden1 STATE_REVEALED", shown);
+        Assert.Contains("achievement_hidden2 STATE_REVEALED", shown);
+        Assert.Contains("achievement_hidden3 STATE_REVEALED", shown);
+        Assert.Contains("achievement_hidden4 STATE_HIDDEN", shown);
+        Assert.Contains("achievement_freebie_collector_2 STATE_REVEALED (1 steps)", shown);
+    }
+
+    [Fact]
+    public void ProgressIsSavedToTheThreeSlotsAndComesBackOnANewInstall()
+    {
+        scene = GameScene.Load();
+        // Signed in; no save found; the load's no-save window is over. Closing the shop saves.
+        Headless.Frames(550);
+        Assert.True(Headless.Click("BuyBundle"));
+        Assert.True(Headless.Click("Shop"));
+        Headless.Frames(20);
+        Assert.True(Headless.Click("Back"));
+        Headless.Frames(5);
+        Assert.Equal(new[] { "CUSTOM_PREFS_DATA_SLOT", "NEW_PREFS_DATA", "SaveGame" },
+            Cloud["Snapshots"].AsObject().Select(slot => slot.Key).OrderBy(k => k, StringComparer.Ordinal));
+
+        Restart();
+        File.Delete(Path.Combine(DataFolder, "PlayerPrefs.txt"));
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.False(Owned(AvatarDefinitions.AvatarEnum.Panda).isBought);
+        Headless.Frames(200);
+        Assert.True(GameScene.Bundles[0].All(avatar => Owned(avatar).isBought));
+    }
+
+    [Fact]
+    public void TheCloudSaveWithMoreCharactersWinsOverMoreCoinsAndKeepsTheCharactersBoughtHere()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(550);
+        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = true;
+        Owned(AvatarDefinitions.AvatarEnum.Skull).isBought = true;
+        PlayerPrefsAdapter.TotalCoins = 100;
+        Singleton<PrefsDataAdapter>.Instance.SaveInfo();
+        scene.saveLoadManager.Save();
+        Headless.Frames(5);
+
+        // This device meanwhile has fewer characters, another one, and more coins.
+        Restart();
+        scene = GameScene.Load();
+        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = false;
+        Owned(AvatarDefinitions.AvatarEnum.Skull).isBought = false;
+        Owned(AvatarDefinitions.AvatarEnum.Fish).isBought = true;
+        PlayerPrefsAdapter.TotalCoins = 5000;
+        Headless.Frames(200);
+        Assert.True(Owned(AvatarDefinitions.AvatarEnum.Panda).isBought);
+        Assert.True(Owned(AvatarDefinitions.AvatarEnum.Skull).isBought);
+        Assert.True(Owned(AvatarDefinitions.AvatarEnum.Fish).isBought);
+        Assert.Equal(100, Singleton<PrefsDataAdapter>.Instance.prefsData.TotalCoins);
+    }
+
+    /// <summary>Builds the scene with the remote config's appVersion as the services console would publish it.</summary>
+    private GameScene LoadWithAppVersion(int appVersion)
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "RemoteConfig", "DefaultContainer.json");
+        string container = File.ReadAllText(path);
+        try
+        {
+            File.WriteAllText(path, Regex.Replace(container, "\"appVersion\":\\s*\\d+", "\"appVersion\": " + appVersion));
+            return GameScene.Load();
+        }
+        finally
+        {
+            File.WriteAllText(path, container);
+        }
+    }
+
+    [Fact]
+    public void AnAppVersionAboveTheGamesShowsTheUpdatePromptWhichOpensTheStoreAndQuits()
+    {
+        scene = LoadWithAppVersion(GameScene.VersionCode);
+        Headless.Frames(2);
+        Assert.Equal(30, GTMParameters.FreeGiftReward);
+        Assert.DoesNotContain("[button] UpdateOK", Screen);
+
+        Restart();
+        scene = LoadWithAppVersion(GameScene.VersionCode + 1);
+        Headless.Frames(2);
+        Assert.Contains("[button] UpdateOK", Screen);
+        Assert.True(Headless.Click("UpdateOK"));
+        Assert.Contains(Headless.OpenedUrls, url => url.StartsWith("market://details?id="));
+        Assert.True(Headless.QuitRequested);
+    }
+
+    [Fact]
+    public void TheConsentSceneComesFirstUntilAcceptedThenTheEulaAndWithdrawingBringsItBack()
+    {
+        GameScene.LoadFirstScene();
+        Headless.Frames(2);
+        Assert.Contains("UserId: " + GDPRManager.GDPRUserID, Screen);
+        Assert.DoesNotContain("[button] Play", Screen);
+        Assert.True(Headless.Click("TermsOfService"));
+        Assert.True(Headless.Click("PrivacyPolicy"));
+        Assert.Equal(new[] { GDPRManager.TosUrl, GDPRManager.PrivacyUrl }, Headless.OpenedUrls);
+        Assert.True(Headless.Click("Accept"));
+        Headless.Frames(2);
+        Assert.Contains("[button] Play", Screen);
+        Assert.Contains("[button] AcceptEula", Screen);
+        Assert.True(Headless.Click("AcceptEula"));
+        Assert.DoesNotContain("[button] AcceptEula", Screen);
+
+        Restart();
+        GameScene.LoadFirstScene();
+        Headless.Frames(2);
+        Assert.Contains("[button] Play", Screen);
+        Assert.DoesNotContain("[button] AcceptEula", Screen);
+        Assert.True(Headless.Click("Options"));
+        Assert.True(Headless.Click("Privacy"));
+        Headless.Frames(2);
+        Assert.Contains("UserId: USER ID: " + GDPRManager.GDPRUserID, Screen);
+        Assert.True(Headless.Click("WithdrawConsent"));
+        Assert.Contains("GoodbyeText", Screen);
+        Assert.False(GDPRManager.WasGDPRAccepted);
+
+        Restart();
+        GameScene.LoadFirstScene();
+        Headless.Frames(2);
+        Assert.Contains("[button] Accept", Screen);
+    }
+
+    [Fact]
+    public void TheOptionsStartOnAreKeptAndApplyAndTheLanguageSwitchShowsItsTexts()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.True(Headless.Click("Options"));
+        Headless.Frames(2);
+        Assert.Contains("SoundOn: Sound: on", Screen);
+        Assert.Contains("VibrationOn: Vibration: on", Screen);
+        Assert.Equal(1f, scene.soundSlider.value);
+
+        Assert.True(Headless.Click("Sound"));
+        Assert.Equal(0f, scene.soundSlider.value);
+        Assert.Contains("SoundOff: Sound: off", Screen);
+        // Dragging the slider up turns the sound back on at that volume.
+        scene.soundSlider.value = 0.4f;
+        ExecuteEvents.Execute(scene.soundSlider.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
+        Headless.Frames(2);
+        Assert.Contains("SoundOn: Sound: on", Screen);
+        Assert.True(Headless.Click("Vibration"));
+        Assert.Contains("VibrationOff: Vibration: off", Screen);
+        Assert.Contains("Title_EN: Jump up!", Screen);
+        Assert.True(Headless.Click("Language"));
+        Assert.Contains("LanguageCode: CN", Screen);
+        Assert.Contains("Title_CN: 向上跳!", Screen);
+        Assert.DoesNotContain("Title_EN", Screen);
+        Assert.True(Headless.Click("CloseOptions"));
+
+        PlayAndFall();
+        Assert.All(SoundManager.Instance.GetComponents<AudioSource>().Where(s => s.isPlaying), s => Assert.Equal(0.4f, s.volume));
+        Assert.Contains(SoundManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying);
+        Assert.DoesNotContain("Vibrate", Log);
+
+        Restart();
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.Contains("Title_CN: 向上跳!", Screen);
+        Assert.True(Headless.Click("Options"));
+        Headless.Frames(2);
+        Assert.Equal(0.4f, scene.soundSlider.value);
+        Assert.Contains("SoundOn: Sound: on", Screen);
+        Assert.Contains("VibrationOff: Vibration: off", Screen);
+        Assert.Contains("LanguageCode: CN", Screen);
+    }
+
+    [Fact]
+    public void OnTvThePadAndTheRemoteMoveTheFocusConfirmItAndThePadJumps()
+    {
+        TVAppController.IsTVSetting = true;
+        scene = GameScene.Load();
+        Headless.Frames(120);
+        Assert.True(GlobalSettings.IsTV);
+
+        // The first press only focuses the popup opened last: the EULA.
+        Pad("1_6th axis");
+        Assert.Equal("AcceptEula", Focused);
+        Pad("joystick 1 button 0");
+        Assert.DoesNotContain("[button] AcceptEula", Screen);
+        Pad("1_6th axis");
+        Assert.Equal("Play", Focused);
+
+        // A stroke to the right on the remote's touch surface steps the focus down.
+        Headless.SetTouches(new Touch { fingerId = 1, phase = TouchPhase.Moved, position = new Vector2(540, 960) });
+        for (float x = 0.1f; x < 0.65f; x += 0.1f)
+        {
+            Headless.SetAxis("Horizontal", x);
+            Headless.SetAxis("Vertical", 0.1f);
+            Headless.Frame();
+        }
+        Headless.SetTouches();
+        Headless.Frames(5);
+        Assert.Equal("GooglePlay", Focused);
+        // The remote's click confirms the focus.
+        Pad("TouchButton");
+        Assert.Contains("[button] Leaderboards", Screen);
+
+        Pad("1_6th axis", -1f);
+        Assert.Equal("Play", Focused);
+        Pad("joystick 1 button 0");
+        Assert.Equal(GameManager.GameState.IsPlaying, GameManager.CurrentState);
+        Headless.Frames(20);
+        float x0 = scene.playerController.transform.position.x;
+        Pad("1_X axis", -1f);
+        Headless.Frames(5);
+        Assert.True(scene.playerController.transform.position.x < x0 - 1f);
+
+        // The remote's menu button pauses; its click confirms the unpause button the pause shows.
+        Pad("Menu");
+        Assert.True(GameManager.isPaused);
+        Assert.Equal("Unpause", Focused);
+        Pad("TouchButton");
+        Assert.Contains("[button] Pause", Screen);
+    }
+
+    [Fact]
+    public void TheMenusSmallServicesActAsTheirCodeSays()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.True(Headless.Click("CrossPromo"));
+        Assert.Contains(Headless.OpenedUrls, url => url.StartsWith("market://details?id="));
+        // No promoted game was downloaded, so its button stays invisible.
+        Assert.DoesNotContain("CustomCrossPromo", Screen);
+        Assert.True(Headless.Click("Facebook"));
+        Assert.Contains("====>facebook按钮", Log);
+        int coins = PlayerPrefsAdapter.TotalCoins;
+        Assert.True(Headless.Click("AddCash"));
+        Assert.Equal(coins + 1000, PlayerPrefsAdapter.TotalCoins);
+
+        Headless.Frames(150);
+        Assert.InRange(PlayerPrefsAdapter.GamePlayTime, 2, 3);
+        Assert.Equal(PlayerPrefsAdapter.GamePlayTime, PlayerPrefsAdapter.TotalGamePlayTime);
+
+        Headless.PressKey(KeyCode.Escape);
+        Headless.Frame();
+        Assert.True(Headless.QuitRequested);
+    }
+}
