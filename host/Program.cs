@@ -26,6 +26,7 @@ public static class Program
         Headless.RedirectHost = Option(args, "--web") ?? "127.0.0.1:8085";
         PhotonNetwork.ServerAddress = Option(args, "--photon") ?? PhotonNetwork.ServerAddress;
         TVAppController.IsTVSetting = args.Contains("--tv");
+        Headless.DebugBuild = args.Contains("--debug");
         GameScene.LoadFirstScene();
 
         new Thread(() =>

@@ -10,6 +10,9 @@ namespace UnityEngine
         /// <summary>Where every Debug line goes (the console by default).</summary>
         public static Action<string> Output = Console.WriteLine;
 
+        /// <summary>A development build (Debug.isDebugBuild); a player's build is not one.</summary>
+        public static bool DebugBuild;
+
         /// <summary>Builds the named scene when the code calls SceneManager.LoadScene.</summary>
         public static Action<string> SceneBuilder;
 

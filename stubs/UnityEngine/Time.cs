@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
+        public static bool isDebugBuild { get { return Headless.DebugBuild; } }
         public static void Log(object message) { Headless.Write(LogType.Log, message); }
         public static void LogWarning(object message) { Headless.Write(LogType.Warning, message); }
         public static void LogError(object message) { Headless.Write(LogType.Error, message); }

@@ -75,6 +75,7 @@ public abstract class EngineTest : IDisposable
         Headless.Output = Console.WriteLine;
         Headless.DataPath = null;
         Headless.SceneBuilder = null;
+        Headless.DebugBuild = false;
         Directory.Delete(DataFolder, true);
     }
 }

@@ -137,6 +137,7 @@ public class ServicesTests : EngineTest
     [Fact]
     public void ABundleARecordAndAFreeGiftUnlockTheirAchievementsAndTheHiddenOnesShowAtTheNextSignIn()
     {
+        Headless.DebugBuild = true;
         scene = GameScene.Load();
         PlayerPrefsAdapter.RecordDistance = 30;
         Headless.Frames(150);
@@ -171,6 +172,7 @@ public class ServicesTests : EngineTest
     [Fact]
     public void ProgressIsSavedToTheThreeSlotsAndComesBackOnANewInstall()
     {
+        Headless.DebugBuild = true;
         scene = GameScene.Load();
         // Signed in; no save found; the load's no-save window is over. Closing the shop saves.
         Headless.Frames(550);
@@ -383,6 +385,7 @@ public class ServicesTests : EngineTest
     [Fact]
     public void TheMenusSmallServicesActAsTheirCodeSays()
     {
+        Headless.DebugBuild = true;
         scene = GameScene.Load();
         Headless.Frames(2);
         Assert.True(Headless.Click("CrossPromo"));
