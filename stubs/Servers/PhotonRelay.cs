@@ -61,9 +61,6 @@ namespace Servers
         /// <summary>The bound port, once started (a port of 0 picks a free one).</summary>
         public int Port { get; private set; }
 
-        /// <summary>While set, new connections are closed at once, as an unreachable server would leave them.</summary>
-        public bool RefuseConnections { get; set; }
-
         public PhotonRelay(int port) { requestedPort = port; }
 
         public void Start()
@@ -85,7 +82,7 @@ namespace Servers
                 var peer = new Peer { client = client };
                 lock (gate)
                 {
-                    if (disposed || RefuseConnections)
+                    if (disposed)
                     {
                         client.Close();
                         continue;

@@ -274,12 +274,6 @@ namespace UnityEngine
         public Vector3 extents => size * 0.5f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-
-        public bool Intersects(Bounds o)
-        {
-            Vector3 a0 = min, a1 = max, b0 = o.min, b1 = o.max;
-            return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-        }
     }
 
     public static class Mathf
@@ -310,7 +304,6 @@ namespace UnityEngine
         public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 
         public static float PingPong(float t, float length)
@@ -387,15 +380,6 @@ namespace UnityEngine
                 if (value != null) k.AddRange(value);
                 k.Sort((p, q) => p.time.CompareTo(q.time));
             }
-        }
-
-        public int AddKey(float time, float value)
-        {
-            int i = 0;
-            while (i < k.Count && k[i].time < time) i++;
-            if (i < k.Count && k[i].time == time) return -1;
-            k.Insert(i, new Keyframe(time, value));
-            return i;
         }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)

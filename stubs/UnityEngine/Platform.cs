@@ -23,8 +23,6 @@ namespace UnityEngine
         public static string RedirectHost;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
-        /// <summary>Every Java call as "class.method(arg, ...)", in order.</summary>
-        public static readonly List<string> JavaCalls = new List<string>();
 
         internal static readonly Dictionary<string, Func<Object>> resources = new Dictionary<string, Func<Object>>();
         internal static readonly Dictionary<string, Object> builtResources = new Dictionary<string, Object>();
@@ -47,7 +45,6 @@ namespace UnityEngine
         static partial void ResetPlatform()
         {
             OpenedUrls.Clear();
-            JavaCalls.Clear();
             QuitRequested = false;
             builtResources.Clear();
             reported.Clear();
@@ -299,7 +296,6 @@ namespace UnityEngine
         private object Dispatch(string member, object[] args)
         {
             args = args ?? new object[0];
-            Headless.JavaCalls.Add(className + "." + member + "(" + string.Join(", ", args.Select(a => a is AndroidJavaObject j ? j.className : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
             if (Headless.javaClasses.TryGetValue(className, out var handler)) return handler(member, args);
             Headless.ReportOnce("AndroidJavaObject: no handler for Java class " + className);
             return null;

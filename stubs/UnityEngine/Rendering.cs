@@ -32,8 +32,6 @@ namespace UnityEngine
             set { SetMaterials(new[] { value }, true); }
         }
 
-        public Material[] sharedMaterials { get { return (Material[])materialsValue.Clone(); } set { SetMaterials(value, false); } }
-
         public Material[] materials
         {
             get
@@ -135,20 +133,6 @@ namespace UnityEngine
             float hh = HalfHeight(position.z);
             var local = new Vector3((position.x * 2f - 1f) * hh * aspect, (position.y * 2f - 1f) * hh, position.z);
             return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float hh = HalfHeight(local.z);
-            if (hh == 0f) return new Vector3(0.5f, 0.5f, local.z);
-            return new Vector3(local.x / (hh * aspect) * 0.5f + 0.5f, local.y / hh * 0.5f + 0.5f, local.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
         // Culling test: the box is outside when all eight corners lie behind one of the six frustum planes.

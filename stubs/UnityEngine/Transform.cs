@@ -65,8 +65,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { MoveSibling(0); }
         public void SetAsLastSibling() { MoveSibling(int.MaxValue); }
-        public void SetSiblingIndex(int index) { MoveSibling(index); }
-        public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
 
         private void MoveSibling(int index)
         {
@@ -98,7 +96,6 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(localRotationValue) * (p - localPositionValue), localScaleValue);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public void Translate(Vector3 translation) { position += rotation * translation; }
         public void Rotate(Vector3 eulers) { localRotationValue = localRotationValue * Quaternion.Euler(eulers); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }

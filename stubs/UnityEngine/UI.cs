@@ -39,7 +39,6 @@ namespace UnityEngine.EventSystems
         private GameObject selected;
 
         public static EventSystem current { get { return FindObjectsOfType<EventSystem>().FirstOrDefault(e => e.enabled); } }
-        public GameObject currentSelectedGameObject { get { return selected; } }
         public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
     }
 
@@ -154,11 +153,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        private float minValueField, maxValueField = 1f, valueField;
+        private float valueField;
 
-        public float minValue { get { return minValueField; } set { minValueField = value; this.value = valueField; } }
-        public float maxValue { get { return maxValueField; } set { maxValueField = value; this.value = valueField; } }
-        public virtual float value { get { return valueField; } set { valueField = Mathf.Clamp(value, minValueField, maxValueField); } }
+        public virtual float value { get { return valueField; } set { valueField = Mathf.Clamp01(value); } }
     }
 
     public class InputField : Selectable
