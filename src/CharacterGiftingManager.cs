@@ -37,6 +37,17 @@ public class CharacterGiftingManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The gifting tip asks for a character's name in the code field: typed there, it gives that character as a claim does.
+    /// </summary>
+    private void Update()
+    {
+        if (storeManager.giftingTutorial != null && storeManager.giftingTutorial.CheckTutorial(codeInputField.text))
+        {
+            storeManager.OnBoughtAvatar(AvatarDefinitions.AvatarEnum.Monkey);
+        }
+    }
+
     public void SendRequestForCode(AvatarDefinitions.AvatarEnum avatarEnum)
     {
         requestedAvatar = avatarEnum;
@@ -122,12 +133,6 @@ public class CharacterGiftingManager : MonoBehaviour
 
         // Codes are lower case; the shared text shows them in upper case.
         string code = codeInputField.text.ToLower();
-
-        if (storeManager.giftingTutorial != null && storeManager.giftingTutorial.CheckTutorial(code))
-        {
-            storeManager.OnBoughtAvatar(AvatarDefinitions.AvatarEnum.Monkey);
-            return;
-        }
 
         AvatarDefinitions.AvatarEnum avatarEnum = giftProtocol.GetAvatarFromCode(code);
 

@@ -44,6 +44,7 @@ public class GUIManager : MonoBehaviour, RefreshAble
     private void Start()
     {
         CoinsCounting();
+        worldExplorationRefresh();
         rankingChoosed.Refresh();
     }
 

@@ -51,6 +51,7 @@ public class SpecialOffersManager : MonoBehaviour {
     private void chooseButton() {
         if (rateMe.IsRateMeTime()) {
             rateMe.gameObject.SetActive(true);
+            PlayerPrefsAdapter.RateMeShowTimes++;
             return;
         }
 

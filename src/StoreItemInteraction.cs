@@ -85,6 +85,11 @@ public class StoreItemInteraction : MonoBehaviour
         priceImage.gameObject.SetActive(false);
         selectButton.enabled = true;
         buyIconImage.enabled = true;
+        // The builder turned the buy button off while the bundle was locked.
+        if (!Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(GetComponent<StoreItemVisual>().avatarEnum).isBought)
+        {
+            buyButton.gameObject.SetActive(true);
+        }
     }
 
     public void Unlock()

@@ -10,7 +10,7 @@ public partial class GameScene
     public GameObject canvas, mainMenu;
     private GameObject play, pause, unpause, hud;
     private GameObject continueCoins, continueVideo, continueCancel;
-    private GameObject collectGift, watchVideo, offersContinue, rate;
+    private GameObject collectGift, watchVideo, offersContinue, rate, takeCharacter;
     private FreeGift freeGift;
     private FreeGiftWithAd videoGift;
     private RateMe rateMe;
@@ -48,7 +48,7 @@ public partial class GameScene
         Set(specialOffersManager, ("guiManager", guiManager));
         // Every way out of the offers screen brings the menu's record, total distance and world explored up to date
         // (GUIManager.RefreshMainMenu has no caller in code).
-        foreach (GameObject exit in new[] { offersContinue, collectGift, watchVideo, rate }) OnClick(exit, guiManager.RefreshMainMenu);
+        foreach (GameObject exit in new[] { offersContinue, collectGift, watchVideo, rate, takeCharacter }) OnClick(exit, guiManager.RefreshMainMenu);
 
         // PauseActivetor hears the session start through a subscription made in its Start, which a behaviour gets on the
         // first frame it is active. So the HUD is active while the scene loads and hidden after that frame.
@@ -83,6 +83,8 @@ public partial class GameScene
         GameObject selected = Child(mainMenu, "SelectedCharacter");
         Add<AvatarDynamicAdjuster>(selected, ("isSelectedAvatar", true), ("avatarBG", Add<Image>(selected)),
             ("avatarShadow", Add<Image>(Child(selected, "Shadow"))), ("avatarIcon", Add<Image>(Child(selected, "Icon"))));
+        // The badge of the double-coins offer, on the selected character while its games last.
+        Add<x2CoinsVisual>(selected, ("holders", new[] { Label(selected, "X2Coins", "x2").gameObject }));
 
         // The record and the total distance; the signed-in panel adds the ranks. The ranking shows the one that fits.
         GameObject ranking = Child(mainMenu, "Ranking");
@@ -171,16 +173,22 @@ public partial class GameScene
         rate = ButtonObject(rateObject, "Rate");
         OnClick(rate, rateMe.OnRateClicked);
 
+        // The change of character: another owned character, with double coins for some games.
+        GameObject change = Child(screen, "ChangeCharacterOffer", false);
+        var changeOffer = Add<ChangeCharacterOffer>(change, ("characterText", Label(change, "OfferedCharacter")));
+        takeCharacter = ButtonObject(change, "TakeCharacter");
+        OnClick(takeCharacter, changeOffer.OnButtonClick);
+
         offersContinue = ButtonObject(screen, "Continue");
         specialOffersManager = Add<SpecialOffersManager>(screen, ("freeGift", freeGift), ("giftForWaching", videoGift),
-            ("changeCharacterOffer", Add<AbsentOffer>(Child(screen, "ChangeCharacterOffer", false))),
-            ("vipOffer", Add<AbsentOffer>(Child(screen, "VipOffer", false))), ("rateMe", rateMe));
+            ("changeCharacterOffer", changeOffer), ("vipOffer", Add<AbsentOffer>(Child(screen, "VipOffer", false))), ("rateMe", rateMe));
         Add<OffersScreenAnimation>(screen, ("continueButton", PopIn(offersContinue)));
         OnClick(offersContinue, specialOffersManager.Continue);
 
         Set(freeGift, ("specialOffersManager", specialOffersManager));
         Set(videoGift, ("specialOffersManager", specialOffersManager));
         Set(rateMe, ("specialOffersManager", specialOffersManager));
+        Set(changeOffer, ("specialOffersManager", specialOffersManager));
     }
 
     /// <summary>The game-services root: the two leaderboards and every achievement the game unlocks.</summary>
@@ -228,8 +236,7 @@ public partial class GameScene
 }
 
 /// <summary>
-/// Stands in for the offers whose classes src lacks (the change of character and the VIP offer): never ready, so the
-/// offers screen only hides them.
+/// Stands in for the VIP offer, whose class src lacks: never ready, so the offers screen only hides it.
 /// </summary>
 public class AbsentOffer : IsReadyAble
 {

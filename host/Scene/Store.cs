@@ -302,7 +302,7 @@ public partial class GameScene
     private GameObject CreateGiftingTipPrefab()
     {
         GameObject tip = UiPrefab("GiftingTutorialHolder");
-        Label(tip, "GiftingTip", "Got a code from a friend? Type it here");
+        Label(tip, "GiftingTip", "Type MONKEY as a friend's code: he is yours");
         return tip;
     }
 

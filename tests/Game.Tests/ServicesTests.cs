@@ -138,6 +138,8 @@ public class ServicesTests : EngineTest
     public void ABundleARecordAndAFreeGiftUnlockTheirAchievementsAndTheHiddenOnesShowAtTheNextSignIn()
     {
         Headless.DebugBuild = true;
+        // With a bundle owned, the offers screen would offer a change of character instead of the gift.
+        GlobalSettings.TurnOffChangeCharacterOffer = true;
         scene = GameScene.Load();
         PlayerPrefsAdapter.RecordDistance = 30;
         Headless.Frames(150);

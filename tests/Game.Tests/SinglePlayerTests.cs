@@ -191,7 +191,9 @@ public class SinglePlayerTests : EngineTest
 
         Restart();
         scene = GameScene.Load();
-        Headless.Frames(2);
+        Headless.Frames(40);
+        Assert.True(GlobalSettings.WorldExpolored > 0);
+        Assert.True(Screen.Contains("WorldExplored: " + GlobalSettings.WorldExpolored), Screen);
         Assert.True(Screen.Contains("Coins: " + coins), Screen);
         Assert.True(Screen.Contains("Record: " + record), Screen);
         Assert.Equal(AvatarDefinitions.AvatarEnum.Bacteria, PlayerPrefsAdapter.SelectedAvatar);

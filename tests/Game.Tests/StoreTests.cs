@@ -84,14 +84,14 @@ public class StoreTests : EngineTest
         Assert.True(scene.specialOffersManager.gameObject.activeInHierarchy, Screen);
     }
 
-    private void Tap(bool left)
+    private void Tap(bool left, int framesAfter = 14)
     {
         var position = new Vector2(left ? 200 : 880, 960);
         Headless.SetMousePosition(position);
         Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
         Headless.Frame();
         Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
-        Headless.Frames(14);
+        Headless.Frames(framesAfter);
     }
 
     private static void WithGiftService(System.Action job)
@@ -194,10 +194,7 @@ public class StoreTests : EngineTest
         Frames(60);
         Assert.True(tile.enabled);
 
-        // Opened again, the next bundle's characters have their buy button.
-        Assert.True(Headless.Click("Back"));
-        OpenShop();
-        Assert.Equal(AvatarEnum.Panda, Centred);
+        // The next bundle's characters have their buy button at once.
         Assert.Single(Headless.ScreenLines(), "Bundle: 02");
         DragTo("Panda", 9 * 300 + 320);
         Assert.Equal(AvatarEnum.Clown, Centred);
@@ -317,6 +314,7 @@ public class StoreTests : EngineTest
         Assert.True(SessionInfo.Instance.SessionDistance > 0);
         Assert.Contains("[button] Rate", Screen);
         Assert.DoesNotContain("CollectGift", Screen);
+        Assert.Equal(1, PlayerPrefsAdapter.RateMeShowTimes);
         Assert.True(Headless.Click("Continue"));
         Headless.Frames(200);
 
@@ -325,6 +323,52 @@ public class StoreTests : EngineTest
         RunToOffers();
         Assert.DoesNotContain("[button] Rate", Screen);
         Assert.Contains("[button] CollectGift", Screen);
+    }
+
+    [Fact]
+    public void TheChangeOfCharacterSelectsAnotherOwnedOneThatCollectsDoubleCoinsForItsGames()
+    {
+        Own(AvatarEnum.Penguin);
+        RunToOffers();
+        Assert.Contains("OfferedCharacter: Penguin", Screen);
+        Assert.True(Headless.Click("TakeCharacter"), Screen);
+        Headless.Frames(200);
+        Assert.Equal(AvatarEnum.Penguin, PlayerPrefsAdapter.SelectedAvatar);
+        Assert.Contains("X2Coins: x2", Screen);
+
+        // Each coin picked up counts twice.
+        Headless.Frames(100);
+        scene.playerLife.godMode = true;
+        var gains = new System.Collections.Generic.List<int>();
+        for (int i = 0; i < 12; i++)
+        {
+            Tap(i % 2 == 0, 0);
+            for (int frame = 0; frame < 14; frame++)
+            {
+                int coins = SessionInfo.Instance.SessionCoins;
+                Headless.Frame();
+                gains.Add(SessionInfo.Instance.SessionCoins - coins);
+            }
+        }
+        Assert.Contains(2, gains);
+        Assert.All(gains, gain => Assert.Equal(0, gain % 2));
+        RunToOffers(0);
+        Assert.DoesNotContain("TakeCharacter", Screen);
+        Assert.True(Headless.Click("Continue"));
+        Headless.Frames(200);
+        Assert.Equal(2, PlayerPrefsAdapter.GamesWithMultipleCoins);
+    }
+
+    [Fact]
+    public void TypingTheNameTheGiftingTipAsksForGivesThatCharacter()
+    {
+        Own(AvatarEnum.Penguin);
+        OpenShop();
+        Assert.Contains("GiftingTip", Screen);
+        Assert.True(Headless.SetInputText("FriendCode", "monkey"));
+        Frames(2);
+        Assert.True(Info(AvatarEnum.Monkey).isBought);
+        Assert.DoesNotContain("GiftingTip", Screen);
     }
 
     [Fact]
