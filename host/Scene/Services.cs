@@ -55,6 +55,18 @@ public partial class GameScene
         OnClick(accept, gdpr.OnAcceptClicked);
         OnClick(privacy, gdpr.OnPrivacyClicked);
         OnClick(terms, gdpr.OnTOSClicked);
+
+        // On TV the pad moves the focus among the buttons; the focus (kept across scenes) goes on to the game's menus.
+        if (TVAppController.IsTVSetting) Headless.SetJoystickNames("Gamepad");
+        Add<TVDetector>(Child(root, "TVDetector"));
+        var navigation = new GameObject("NavigationController");
+        navigation.SetActive(false);
+        Add<NavigationController>(navigation, ("padController", Add<PadController>(Child(root, "PadController"))));
+        navigation.SetActive(true);
+        NavScope(root, false);
+        Focusable(accept, 0, 0);
+        Focusable(privacy, 0, -150);
+        Focusable(terms, 0, -300);
         root.SetActive(true);
     }
 
@@ -72,8 +84,8 @@ public partial class GameScene
         if (Find<TVDetector>() == null) Add<TVDetector>(Child(services, "TVDetector"));
         Add<QuitOnEscapeOrBack>(Child(services, "QuitOnEscapeOrBack"));
         Add<InstalledAppsReporter>(Child(services, "InstalledAppsReporter"), ("appPackages", new[] { "com.example.promoted.first", "com.example.promoted.second" }));
-        // The focus must exist before the menus wake, so their scopes open in it.
-        navigationController = Find<NavigationController>() ?? Add<NavigationController>(Child(managers, "NavigationController"));
+        // The focus must exist before the menus wake, so their scopes open in it; the consent scene's is kept.
+        navigationController = NavigationController.Instance ?? Find<NavigationController>() ?? Add<NavigationController>(Child(managers, "NavigationController"));
 
         DefineAchievements();
         CreateRankingButtons();
@@ -350,6 +362,53 @@ public partial class GameScene
         // The pause button's stand-in on screen while paused: its own modal scope.
         NavScope(unpause, true);
         Focusable(unpause, 0, 0);
+
+        // The menu's shop, mode switch, match buttons (in multiplayer mode) and gift (once it can be collected).
+        Focusable(shopButton, 0, -400);
+        Focusable(modeSwitch, 0, -200);
+        Transform matches = mainMenu.transform.Find("MultiplayerSubMenu/MultiplayerButtons");
+        Focusable(matches.Find("RandomMatch").gameObject, -250, -300);
+        Focusable(matches.Find("InviteFriend").gameObject, 0, -300);
+        Focusable(matches.Find("JoinFriend").gameObject, 250, -300);
+        Focusable(mainMenu.transform.Find("SpecialButtons/MenuGift/CollectMenuGift").gameObject, 0, 300);
+        Set(mainMenu.transform.Find("SpecialButtons/MenuGift/CollectMenuGift").GetComponent<MenuNavigation.Button>(), ("isAvailableWhenNotEnable", false));
+
+        // The shop: its panel (the list, whose tiles ShopScroll steps through, the handle, back) takes the focus back
+        // after a draw; the friend's code and its claim below; the code offer, the errors and the free top-up are modal.
+        NavScope(shop, true);
+        NavScope(shopPanel, false);
+        Add<ActiveChildScope>(shopPanel.transform.Find("ScrollView").gameObject);
+        Focusable(shopPanel.transform.Find("Back").gameObject, -400, 800);
+        Focusable(handle, 300, 500, true);
+        friendCode.transform.localPosition = new Vector3(0, -700, 0);
+        Add<MenuNavigation.InputField>(friendCode.gameObject);
+        Focusable(claim, 300, -700);
+        NavScope(giftCodeOffer, true);
+        Focusable(giftCodeOffer.transform.Find("Share").gameObject, 0, 0);
+        Focusable(giftCodeOffer.transform.Find("CloseGiftCode").gameObject, 0, -150);
+        NavScope(giftErrors, true);
+        Focusable(giftErrors.transform.Find("CloseGiftError").gameObject, 0, 0);
+        Transform freePrize = shop.transform.Find("FreePrize/FreePrizeScreen");
+        NavScope(freePrize.gameObject, true);
+        Focusable(freePrize.Find("FreePrizeVideo").gameObject, 0, 0);
+        Focusable(freePrize.Find("CloseFreePrize").gameObject, 0, -150);
+
+        // The match popups, each modal; the results popup focuses rematch or leave itself.
+        foreach (GameObject popup in new[] { randomPopup, invitePopup, joinPopup, waitingPopup, opponentLeftPopup, noConnectionPopup, resultsPopup })
+            NavScope(popup, true);
+        Focusable(randomPopup.transform.Find("CancelRandom").gameObject, 0, 0);
+        Focusable(invitePopup.transform.Find("CancelInvite").gameObject, 0, 0);
+        Transform joinCode = joinPopup.transform.Find("JoinCode");
+        joinCode.localPosition = Vector3.zero;
+        Add<MenuNavigation.InputField>(joinCode.gameObject);
+        Focusable(joinPopup.transform.Find("SubmitCode").gameObject, 0, -150);
+        Focusable(joinPopup.transform.Find("CancelJoin").gameObject, 0, -300);
+        Focusable(waitingPopup.transform.Find("CancelWaiting").gameObject, 0, 0);
+        Focusable(opponentLeftPopup.transform.Find("RunRandom").gameObject, 0, 0);
+        Focusable(opponentLeftPopup.transform.Find("CancelOpponentLeft").gameObject, 0, -150);
+        Focusable(noConnectionPopup.transform.Find("CancelNoConnection").gameObject, 0, 0);
+        resultsPopup.transform.Find("RematchHolder/Rematch").localPosition = new Vector3(0, -150, 0);
+        resultsPopup.transform.Find("LeaveMatch").localPosition = new Vector3(0, -300, 0);
     }
 
     private static void NavScope(GameObject go, bool popup)

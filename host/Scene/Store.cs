@@ -175,15 +175,19 @@ public partial class GameScene
         Image priceImage = Add<Image>(price);
         Add<CanvasGroup>(price);
 
+        // The buy button comes first, so on TV a tile's confirm buys while it shows; once bought, the focus goes on to
+        // the select button.
+        GameObject buy = UiChild(tile, "Buy");
+        Image buyIcon = Add<Image>(buy);
+        Add<CanvasGroup>(buy);
+        Button buyButton = Add<Button>(buy);
+        MenuNavigation.Button buyElement = Add<MenuNavigation.Button>(buy);
         // The select button passes drags to the list and clicks only when centred; Unity's own click is off.
         GameObject select = UiChild(tile, avatar.ToString());
         Add<Image>(select);
         Add<Button>(select).enabled = false;
         var selectButton = Add<ButtonWithCustomOffset>(select);
-        GameObject buy = UiChild(tile, "Buy");
-        Image buyIcon = Add<Image>(buy);
-        Add<CanvasGroup>(buy);
-        Button buyButton = Add<Button>(buy);
+        Set(buyElement, ("alternativeElement", Add<MenuNavigation.Button>(select)));
 
         GameObject rank = UiChild(tile, "MultiRank", false);
         Add<MultiRankObjectVisuals>(rank, ("shapeBGImage", Add<Image>(rank)), ("shapeImage", Add<Image>(UiChild(rank, "RankShape"))),

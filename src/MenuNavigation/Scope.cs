@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -70,6 +71,18 @@ namespace MenuNavigation {
                 }
 
                 controller.Activate(this);
+                StartCoroutine(ActivateWhenElementsAreEnabled(controller));
+            }
+        }
+
+        /// <summary>
+        /// Its elements are enabled after it (and the TV check may come after it), so the focus goes down to its
+        /// default element on the next frame, unless it has moved on.
+        /// </summary>
+        private IEnumerator ActivateWhenElementsAreEnabled(NavigationController controller) {
+            yield return null;
+            if (controller.CurrentElement == null || controller.CurrentElement == this) {
+                controller.Activate(this);
             }
         }
 
@@ -113,7 +126,7 @@ namespace MenuNavigation {
         /// navigationInfo.from is this scope or one of its elements. A target inside is focused at
         /// once; one outside goes through NavigateTo, which may refuse it.
         /// </summary>
-        internal void Navigate(NavigationInfo navigationInfo) {
+        internal virtual void Navigate(NavigationInfo navigationInfo) {
             NavigationElement target = FindTarget(navigationInfo.from, navigationInfo.direction);
             if (target == null) {
                 return;
@@ -169,7 +182,8 @@ namespace MenuNavigation {
             NavigationElement best = null;
             float bestScore = 0;
             foreach (NavigationElement element in GetElements()) {
-                if (element == from) {
+                // The items of a scrolled list are stepped through by their adapter, not by position.
+                if (element == from || (element is ScrollItemScope && from is ScrollItemScope)) {
                     continue;
                 }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace MenuNavigation {
     /// <summary>
-    /// One item of a scrolled list (the ScrollAdapter above it, e.g. the shop). Up and down step
+    /// One item of a scrolled list (the ScrollAdapter above it, e.g. the shop). Left and right step
     /// through the adapter item by item, so the list scrolls with the focus; coming in from outside
     /// the list lands on the adapter's default item.
     /// </summary>
@@ -24,20 +24,20 @@ namespace MenuNavigation {
         }
 
         /// <summary>
-        /// Leaving the item up or down moves to the previous or next item; at either end of the
-        /// list the adapter returns this item again and the focus may leave the list.
+        /// Left and right step to the previous or next item; at either end of the list the adapter returns this item
+        /// again and the focus may leave the list that way. Up and down leave the list.
         /// </summary>
-        protected override void NavigateTo(NavigationElement element, NavigationInfo navigationInfo) {
+        internal override void Navigate(NavigationInfo navigationInfo) {
             ScrollAdapter adapter = Adapter;
-            if (adapter != null && (navigationInfo.direction == NavigationDirection.Down || navigationInfo.direction == NavigationDirection.Up)) {
-                ScrollItemScope item = navigationInfo.direction == NavigationDirection.Down ? adapter.ScrollToNextItem() : adapter.ScrollToPreviousItem();
+            if (adapter != null && (navigationInfo.direction == NavigationDirection.Left || navigationInfo.direction == NavigationDirection.Right)) {
+                ScrollItemScope item = navigationInfo.direction == NavigationDirection.Right ? adapter.ScrollToNextItem() : adapter.ScrollToPreviousItem();
                 if (item != null && item != this) {
                     Singleton<NavigationController>.Instance.Activate(item);
                     return;
                 }
             }
 
-            base.NavigateTo(element, navigationInfo);
+            base.Navigate(navigationInfo);
         }
 
         private static bool IsInList(NavigationElement element, ScrollAdapter adapter) {

@@ -336,19 +336,38 @@ public class ServicesTests : EngineTest
     }
 
     [Fact]
-    public void OnTvThePadAndTheRemoteMoveTheFocusConfirmItAndThePadJumps()
+    public void OnTvThePadAndTheRemoteMoveTheFocusThroughTheMenuTheShopAndTheMatchButtonsAndThePadJumps()
     {
         TVAppController.IsTVSetting = true;
         scene = GameScene.Load();
         Headless.Frames(120);
         Assert.True(GlobalSettings.IsTV);
 
-        // The first press only focuses the popup opened last: the EULA.
-        Pad("1_6th axis");
+        // The popup opened last, the EULA, has the focus on its default element.
         Assert.Equal("AcceptEula", Focused);
         Pad("joystick 1 button 0");
         Assert.DoesNotContain("[button] AcceptEula", Screen);
         Pad("1_6th axis");
+        Assert.Equal("Play", Focused);
+        Pad("1_6th axis");
+        Pad("1_6th axis");
+        Assert.Equal("Shop", Focused);
+
+        // In the shop, left steps to the previous tile; a confirm buys it, the next chooses it and closes the shop.
+        Pad("joystick 1 button 0");
+        Assert.Equal("Bacteria", Focused);
+        Pad("1_5th axis", -1f);
+        Headless.Frames(60);
+        Assert.Equal(AvatarDefinitions.AvatarEnum.Monkey, scene.storeManager.shopScroll.GetClosestItem().GetComponent<StoreItemVisual>().avatarEnum);
+        Assert.Equal("Buy", Focused);
+        Pad("joystick 1 button 0");
+        Assert.True(Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(AvatarDefinitions.AvatarEnum.Monkey).isBought);
+        Assert.Equal("Monkey", Focused);
+        Pad("joystick 1 button 0");
+        Assert.False(scene.shop.activeSelf);
+        Assert.Equal(AvatarDefinitions.AvatarEnum.Monkey, PlayerPrefsAdapter.SelectedAvatar);
+        Pad("1_6th axis", -1f);
+        Pad("1_6th axis", -1f);
         Assert.Equal("Play", Focused);
 
         // A stroke to the right on the remote's touch surface steps the focus down.
@@ -361,10 +380,15 @@ public class ServicesTests : EngineTest
         }
         Headless.SetTouches();
         Headless.Frames(5);
-        Assert.Equal("GooglePlay", Focused);
-        // The remote's click confirms the focus.
+        Assert.Equal("ModeSwitch", Focused);
+        // The remote's click confirms the focus: two players, and the match buttons below.
         Pad("TouchButton");
-        Assert.Contains("[button] Leaderboards", Screen);
+        Assert.Contains("[button] InviteFriend", Screen);
+        Pad("1_6th axis");
+        Assert.Equal("InviteFriend", Focused);
+        Pad("1_6th axis", -1f);
+        Pad("joystick 1 button 0");
+        Assert.Contains("Mode: 1 PLAYER", Screen);
 
         Pad("1_6th axis", -1f);
         Assert.Equal("Play", Focused);
