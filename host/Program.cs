@@ -25,6 +25,7 @@ public static class Program
         Headless.DataPath = Path.GetFullPath(data);
         Headless.RedirectHost = Option(args, "--web") ?? "127.0.0.1:8085";
         PhotonNetwork.ServerAddress = Option(args, "--photon") ?? PhotonNetwork.ServerAddress;
+        GooglePlayConnection.AccountSetting = Option(args, "--account");
         TVAppController.IsTVSetting = args.Contains("--tv");
         Headless.DebugBuild = args.Contains("--debug");
         GameScene.LoadFirstScene();

@@ -99,7 +99,7 @@ public class ServicesTests : EngineTest
     }
 
     [Fact]
-    public void TheBetterScoresWinBothWaysARunAddsToTheTotalAndAnotherAccountClearsTheLocalDistances()
+    public void TheBetterScoresWinBothWaysARunAddsToTheTotalAndAnotherAccountClearsTheLocalDistancesButNotTheFirstsCloud()
     {
         WriteCloud("me", ("leaderboard_best", "me", 80), ("leaderboard_total", "me", 500), ("leaderboard_best", "other", 20));
         scene = GameScene.Load();
@@ -119,12 +119,18 @@ public class ServicesTests : EngineTest
         Assert.Equal(530, PlayerPrefsAdapter.TotalDistance);
         Assert.Equal(530, (long)Cloud["Leaderboards"]["leaderboard_total"]["me"]);
 
-        // Another account signs in on this device: the local distances and ranks are cleared, then its own come down.
+        Singleton<RankingCloudAdapter>.Instance.p_rankingInstance.AchievementUnlock(RCAchievement.achievement_buddies_bundle_1);
+        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = true;
+        Singleton<PrefsDataAdapter>.Instance.SaveInfo();
+        scene.saveLoadManager.Save();
+        Headless.Frames(5);
+
+        // Another account signs in on this device: the local distances and ranks are cleared, then its own come down;
+        // the first account's achievements and save stay its own.
         Restart();
-        JsonNode cloud = Cloud;
-        cloud["PlayerId"] = "other";
-        File.WriteAllText(CloudPath, cloud.ToJsonString());
+        GooglePlayConnection.AccountSetting = "other";
         scene = GameScene.Load();
+        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = false;
         Headless.Frames(5);
         Assert.Equal(80, PlayerPrefsAdapter.RecordDistance);
         Headless.Frames(400);
@@ -132,6 +138,11 @@ public class ServicesTests : EngineTest
         Assert.Equal(0, PlayerPrefsAdapter.TotalDistance);
         Assert.Equal(20, PlayerPrefsAdapter.RecordDistance);
         Assert.Contains("TotalDistance: 0", Screen);
+        Assert.False(Owned(AvatarDefinitions.AvatarEnum.Panda).isBought);
+        Assert.True(Headless.Click("GooglePlay"));
+        Assert.True(Headless.Click("Achievements"));
+        Headless.Frames(20);
+        Assert.Contains("achievement_buddies_bundle_1 STATE_REVEALED", Log.Last(l => l.StartsWith("Google Play achievements:")));
     }
 
     [Fact]
@@ -182,7 +193,7 @@ public class ServicesTests : EngineTest
         Assert.True(Headless.Click("Back"));
         Headless.Frames(5);
         Assert.Equal(new[] { "CUSTOM_PREFS_DATA_SLOT", "NEW_PREFS_DATA", "SaveGame" },
-            Cloud["Snapshots"].AsObject().Select(slot => slot.Key).OrderBy(k => k, StringComparer.Ordinal));
+            Cloud["Players"][PlayerPrefsAdapter.PlayerAccount]["Snapshots"].AsObject().Select(slot => slot.Key).OrderBy(k => k, StringComparer.Ordinal));
 
         Restart();
         File.Delete(Path.Combine(DataFolder, "PlayerPrefs.txt"));

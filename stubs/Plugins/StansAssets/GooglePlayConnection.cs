@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets GooglePlayConnection: sign-in, which accepts the local player of this data folder.
+// Stand-in for Stan's Assets GooglePlayConnection: sign-in, which accepts the account signed in on the device.
 using System;
 
 public enum GPConnectionState
@@ -22,6 +22,12 @@ public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnec
     public static event Action ActionPlayerConnected = delegate { };
     public static event Action ActionPlayerDisconnected = delegate { };
     public static event Action<GPConnectionState> ActionConnectionStateChanged = delegate { };
+
+    /// <summary>
+    /// Host setting: the account signed in on the device; its name is its player id. Null keeps the data folder's
+    /// account (a new one at the first sign-in).
+    /// </summary>
+    public static string AccountSetting;
 
     private GPConnectionState state = GPConnectionState.STATE_DISCONNECTED;
 

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets GooglePlayManager: leaderboards and achievements kept in the data folder, the native screens logged.
+// Stand-in for Stan's Assets GooglePlayManager: leaderboards and each player's achievements kept in the data folder, the native screens logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -183,7 +183,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
         {
             PlayGamesCloud cloud = PlayGamesCloud.Read();
             Achievements.Clear();
-            foreach (string achievementId in definitions.Keys.Union(cloud.Achievements.Keys))
+            foreach (string achievementId in definitions.Keys.Union(cloud.Player.Achievements.Keys))
                 Achievements.Add(new GPAchievement(achievementId, Record(cloud, achievementId).State));
             ActionAchievementsLoaded(new GooglePlayResult());
         });
@@ -223,7 +223,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
     public void ShowAchievementsUI()
     {
         PlayGamesCloud cloud = PlayGamesCloud.Read();
-        List<string> ids = definitions.Keys.Union(cloud.Achievements.Keys).ToList();
+        List<string> ids = definitions.Keys.Union(cloud.Player.Achievements.Keys).ToList();
         Debug.Log("Google Play achievements: " + (ids.Count == 0 ? "none" : string.Join(", ", ids.Select(id =>
         {
             PlayGamesCloud.AchievementRecord record = Record(cloud, id);
@@ -234,7 +234,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
     private static PlayGamesCloud.AchievementRecord Record(PlayGamesCloud cloud, string achievementId)
     {
         PlayGamesCloud.AchievementRecord record;
-        if (cloud.Achievements.TryGetValue(achievementId, out record))
+        if (cloud.Player.Achievements.TryGetValue(achievementId, out record))
             return record;
         bool hidden = definitions.TryGetValue(achievementId, out var definition) && definition.hidden;
         return new PlayGamesCloud.AchievementRecord { State = hidden ? GPAchievementState.STATE_HIDDEN : GPAchievementState.STATE_REVEALED };
@@ -246,7 +246,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
         PlayGamesCloud.AchievementRecord record = Record(cloud, achievementId);
         GPAchievementState before = record.State;
         change(record);
-        cloud.Achievements[achievementId] = record;
+        cloud.Player.Achievements[achievementId] = record;
         cloud.Write();
         GPAchievement loaded = GetAchievement(achievementId);
         if (loaded != null)

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets GooglePlaySavedGamesManager: saved-game snapshots kept in the data folder.
+// Stand-in for Stan's Assets GooglePlaySavedGamesManager: each player's saved-game snapshots kept in the data folder.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -90,7 +90,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
         NativeCallbacks.Post(() =>
         {
             AvailableGameSaves.Clear();
-            foreach (string title in PlayGamesCloud.Read().Snapshots.Keys)
+            foreach (string title in PlayGamesCloud.Read().Player.Snapshots.Keys)
                 AvailableGameSaves.Add(new GP_SnapshotMeta(title));
             ActionAvailableGameSavesLoaded(new GooglePlayResult());
         });
@@ -102,7 +102,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
         {
             PlayGamesCloud.SnapshotRecord record;
             GP_Snapshot snapshot = null;
-            if (PlayGamesCloud.Read().Snapshots.TryGetValue(title, out record))
+            if (PlayGamesCloud.Read().Player.Snapshots.TryGetValue(title, out record))
             {
                 knownVersions[title] = record.Version;
                 snapshot = new GP_Snapshot(title, record.Data);
@@ -122,7 +122,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
         {
             PlayGamesCloud.SnapshotRecord stored;
             int known;
-            if (PlayGamesCloud.Read().Snapshots.TryGetValue(name, out stored) && (!knownVersions.TryGetValue(name, out known) || known != stored.Version))
+            if (PlayGamesCloud.Read().Player.Snapshots.TryGetValue(name, out stored) && (!knownVersions.TryGetValue(name, out known) || known != stored.Version))
                 ActionConflict(new GP_SnapshotConflict(new GP_Snapshot(name, stored.Data), snapshot, Store));
             else
                 Store(snapshot);
@@ -134,8 +134,8 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
         string title = snapshot.meta.Title;
         PlayGamesCloud cloud = PlayGamesCloud.Read();
         PlayGamesCloud.SnapshotRecord stored;
-        int version = cloud.Snapshots.TryGetValue(title, out stored) ? stored.Version + 1 : 1;
-        cloud.Snapshots[title] = new PlayGamesCloud.SnapshotRecord { Version = version, Data = snapshot.bytes };
+        int version = cloud.Player.Snapshots.TryGetValue(title, out stored) ? stored.Version + 1 : 1;
+        cloud.Player.Snapshots[title] = new PlayGamesCloud.SnapshotRecord { Version = version, Data = snapshot.bytes };
         cloud.Write();
         knownVersions[title] = version;
         NativeCallbacks.Post(() => ActionGameSaveResult(new GP_SpanshotLoadResult(snapshot)));

@@ -1,4 +1,4 @@
-// Stand-in for the device side of Stan's Assets Google Play and Android native: the account's cloud data kept in a
+// Stand-in for the device side of Stan's Assets Google Play and Android native: the accounts' cloud data kept in a
 // file in the data folder, and the queue that hands the plug-in's answers to the scripts on the frame loop.
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,10 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using UnityEngine;
 
-/// <summary>What the services keep for the local player: its id, leaderboard entries, achievements and snapshots.</summary>
+/// <summary>
+/// What the services keep: the id of the account signed in on the device, the leaderboard entries of all players, and
+/// each player's own achievements and snapshots.
+/// </summary>
 internal class PlayGamesCloud
 {
     private const string FileName = "PlayGamesCloud.json";
@@ -23,8 +26,14 @@ internal class PlayGamesCloud
     public string PlayerId;
     /// <summary>Leaderboard id → player id → best score.</summary>
     public Dictionary<string, Dictionary<string, long>> Leaderboards = new Dictionary<string, Dictionary<string, long>>();
-    public Dictionary<string, AchievementRecord> Achievements = new Dictionary<string, AchievementRecord>();
-    public Dictionary<string, SnapshotRecord> Snapshots = new Dictionary<string, SnapshotRecord>();
+    /// <summary>Player id → that player's achievements and snapshots.</summary>
+    public Dictionary<string, PlayerRecord> Players = new Dictionary<string, PlayerRecord>();
+
+    internal class PlayerRecord
+    {
+        public Dictionary<string, AchievementRecord> Achievements = new Dictionary<string, AchievementRecord>();
+        public Dictionary<string, SnapshotRecord> Snapshots = new Dictionary<string, SnapshotRecord>();
+    }
 
     internal class AchievementRecord
     {
@@ -38,6 +47,18 @@ internal class PlayGamesCloud
         public byte[] Data;
     }
 
+    /// <summary>The signed-in player's achievements and snapshots.</summary>
+    internal PlayerRecord Player
+    {
+        get
+        {
+            PlayerRecord player;
+            if (!Players.TryGetValue(PlayerId, out player))
+                Players[PlayerId] = player = new PlayerRecord();
+            return player;
+        }
+    }
+
     private static string FilePath
     {
         get { return string.IsNullOrEmpty(Application.persistentDataPath) ? null : Path.Combine(Application.persistentDataPath, FileName); }
@@ -48,9 +69,10 @@ internal class PlayGamesCloud
         string path = FilePath;
         string text = path == null ? memory : File.Exists(path) ? File.ReadAllText(path) : null;
         PlayGamesCloud cloud = text == null ? new PlayGamesCloud() : JsonSerializer.Deserialize<PlayGamesCloud>(text, Options);
-        if (cloud.PlayerId == null)
+        string account = GooglePlayConnection.AccountSetting;
+        if (cloud.PlayerId == null || account != null && cloud.PlayerId != account)
         {
-            cloud.PlayerId = Guid.NewGuid().ToString("N");
+            cloud.PlayerId = account ?? Guid.NewGuid().ToString("N");
             cloud.Write();
         }
         return cloud;
