@@ -230,20 +230,12 @@ public class ServicesTests : EngineTest
         Assert.Equal(100, Singleton<PrefsDataAdapter>.Instance.prefsData.TotalCoins);
     }
 
-    /// <summary>Builds the scene with the remote config's appVersion as the services console would publish it.</summary>
+    /// <summary>Builds the scene after the services console published the shipped container with that appVersion.</summary>
     private GameScene LoadWithAppVersion(int appVersion)
     {
-        string path = Path.Combine(AppContext.BaseDirectory, "RemoteConfig", "DefaultContainer.json");
-        string container = File.ReadAllText(path);
-        try
-        {
-            File.WriteAllText(path, Regex.Replace(container, "\"appVersion\":\\s*\\d+", "\"appVersion\": " + appVersion));
-            return GameScene.Load();
-        }
-        finally
-        {
-            File.WriteAllText(path, container);
-        }
+        string container = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RemoteConfig", "DefaultContainer.json"));
+        File.WriteAllText(Path.Combine(DataFolder, "RemoteConfig.json"), Regex.Replace(container, "\"appVersion\":\\s*\\d+", "\"appVersion\": " + appVersion));
+        return GameScene.Load();
     }
 
     [Fact]

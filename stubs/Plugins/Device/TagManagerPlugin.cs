@@ -1,4 +1,5 @@
-// Stand-in for the remote-config Java plug-in com.telrenex.gtm.GTMPlugin: the default container only, read from RemoteConfig/<name>.json.
+// Stand-in for the remote-config Java plug-in com.telrenex.gtm.GTMPlugin: the container published to the device
+// (RemoteConfig.json in the data folder) when there is one, else the default container read from RemoteConfig/<name>.json.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,8 +15,11 @@ namespace Device
 
         private static Dictionary<string, string> container = new Dictionary<string, string>();
         private static Dictionary<string, string> dataLayer = new Dictionary<string, string>();
+        private static bool isDefault = true;
+        // Milliseconds since 1970 of the last read of the published container; 0 before one.
+        private static long lastRefreshTime;
 
-        // src/RemoteConfig/*.json, copied beside the program; there is no network, so the default container stays.
+        // src/RemoteConfig/*.json, copied beside the program.
         private static string ContainerPath(string binaryContainerName)
         {
             return Path.Combine(AppContext.BaseDirectory, "RemoteConfig", binaryContainerName + ".json");
@@ -28,6 +32,8 @@ namespace Device
                 case "<init>":
                     container = new Dictionary<string, string>();
                     dataLayer = new Dictionary<string, string>();
+                    isDefault = true;
+                    lastRefreshTime = 0L;
                     return null;
                 case "Initialize": return Initialize((string)args[1]);
                 case "GetString": return Get((string)args[0]);
@@ -40,27 +46,52 @@ namespace Device
                     return null;
                 case "GetValueFromDataLayer":
                     return dataLayer.TryGetValue((string)args[0], out string value) ? value : "";
-                case "Refresh": return null;
-                case "GetLastRefreshTime": return 0L;
-                case "IsDefault": return true;
+                case "Refresh":
+                    Refresh();
+                    return null;
+                case "GetLastRefreshTime": return lastRefreshTime;
+                case "IsDefault": return isDefault;
                 default: return null;
             }
         }
 
-        /// <summary>A flat JSON object of key to value; numbers and booleans are kept as their text.</summary>
+        /// <summary>The published container, or the default one when none was published.</summary>
         private static bool Initialize(string binaryContainerName)
         {
+            if (Refresh())
+                return true;
             string path = ContainerPath(binaryContainerName);
             container = new Dictionary<string, string>();
+            isDefault = true;
             if (!File.Exists(path))
             {
                 Debug.LogWarning("GTMPlugin: no default container at " + path);
                 return false;
             }
+            container = Read(path);
+            return true;
+        }
+
+        /// <summary>Reads the published container, when there is one, in place of the container in use.</summary>
+        private static bool Refresh()
+        {
+            string path = string.IsNullOrEmpty(Application.persistentDataPath) ? null : Path.Combine(Application.persistentDataPath, "RemoteConfig.json");
+            if (path == null || !File.Exists(path))
+                return false;
+            container = Read(path);
+            isDefault = false;
+            lastRefreshTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            return true;
+        }
+
+        /// <summary>A flat JSON object of key to value; numbers and booleans are kept as their text.</summary>
+        private static Dictionary<string, string> Read(string path)
+        {
+            var values = new Dictionary<string, string>();
             using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
                 foreach (JsonProperty property in document.RootElement.EnumerateObject())
-                    container[property.Name] = property.Value.ValueKind == JsonValueKind.String ? property.Value.GetString() : property.Value.GetRawText();
-            return true;
+                    values[property.Name] = property.Value.ValueKind == JsonValueKind.String ? property.Value.GetString() : property.Value.GetRawText();
+            return values;
         }
 
         /// <summary>A missing key reads as "", so as 0 and false too.</summary>
