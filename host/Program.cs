@@ -23,7 +23,7 @@ public static class Program
         string data = Option(args, "--data") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".program-game");
         Directory.CreateDirectory(data);
         Headless.DataPath = Path.GetFullPath(data);
-        Headless.RedirectHost = Option(args, "--web") ?? "127.0.0.1:8085";
+        Headless.RedirectHost = Option(args, "--web");
         PhotonNetwork.ServerAddress = Option(args, "--photon") ?? PhotonNetwork.ServerAddress;
         GooglePlayConnection.AccountSetting = Option(args, "--account");
         TVAppController.IsTVSetting = args.Contains("--tv");

@@ -1,5 +1,5 @@
 // Stand-in for Unity's platform side: Application, Screen, PlayerPrefs (a file in the data folder), Resources
-// (a host registry), TextAsset, WWW/WWWForm (real HTTP, optionally redirected to a local server) and the
+// (a host registry), TextAsset, WWW/WWWForm (real HTTP, redirected to a server on this machine) and the
 // Android Java bridge (dispatched to host handlers).
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,8 @@ namespace UnityEngine
         public static string DataPath;
         public static int ScreenWidth = 1080, ScreenHeight = 1920;
         public static SystemLanguage Language = SystemLanguage.English;
-        /// <summary>"host:port" that replaces the scheme, host and port of every WWW url; null sends urls as they are.</summary>
+        /// <summary>"host:port" that replaces the scheme, host and port of every WWW url; null: 127.0.0.1:8085, where the
+        /// loopback web services listen by default.</summary>
         public static string RedirectHost;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
@@ -258,8 +259,8 @@ namespace UnityEngine
 
         private static string Redirect(string url)
         {
-            if (string.IsNullOrEmpty(Headless.RedirectHost) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) return url;
-            return "http://" + Headless.RedirectHost + uri.PathAndQuery;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) return url;
+            return "http://" + (string.IsNullOrEmpty(Headless.RedirectHost) ? "127.0.0.1:8085" : Headless.RedirectHost) + uri.PathAndQuery;
         }
 
         private static async Task<Result> Send(string url, WWWForm form, CancellationToken token)
