@@ -1,5 +1,5 @@
 // Starts the loopback servers that stand in for the game's network services: the Photon relay and the
-// web services (gift codes, country lookup). Usage: dotnet run --project stubs/Servers -- [--photon PORT] [--web PORT]
+// gift-code web service. Usage: dotnet run --project stubs/Servers -- [--photon PORT] [--web PORT]
 using System;
 using System.Threading;
 

@@ -1,5 +1,5 @@
-// Stands in for the web services the game calls by fixed URL: the gift-code service (obtain and use a code) and the
-// country lookup by the caller's address. A minimal HTTP/1.1 server on 127.0.0.1; the game's WWW redirect points here.
+// Stands in for the web service the game calls by fixed URL: the gift-code service (obtain and use a code). A minimal
+// HTTP/1.1 server on 127.0.0.1; the game's WWW redirect points here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +21,6 @@ namespace Servers
 
         private const string ObtainPath = "/jumpbuddies/new/obtaincodeUSA.php";
         private const string UsePath = "/jumpbuddies/new/usecodeUSA.php";
-        private const string CountryPath = "/json/";
 
         // The gift protocol's framing: a control prefix, a 32-letter nonce echoed back, 8-letter codes, 4-letter statuses.
         private const string ControlCode = "AAVVXLLqqwE1200";
@@ -104,21 +103,18 @@ namespace Servers
                     string method = requestLine[0], target = requestLine[1];
                     int query = target.IndexOf('?');
                     string path = query >= 0 ? target.Substring(0, query) : target;
-                    var caller = ((IPEndPoint)client.Client.RemoteEndPoint).Address;
-                    Route(stream, method, path, Encoding.UTF8.GetString(body), caller);
+                    Route(stream, method, path, Encoding.UTF8.GetString(body));
                 }
                 catch (IOException) { }
             }
         }
 
-        private void Route(Stream stream, string method, string path, string body, IPAddress caller)
+        private void Route(Stream stream, string method, string path, string body)
         {
             if (method == "POST" && path == ObtainPath)
                 Answer(stream, Obtain(Field(body, "f1")));
             else if (method == "POST" && path == UsePath)
                 Answer(stream, Use(Field(body, "f1")));
-            else if (method == "GET" && (path == CountryPath || path == "/json"))
-                Respond(stream, 200, "application/json", Country(caller));
             else
                 Respond(stream, 404, "text/plain", "");
         }
@@ -223,16 +219,6 @@ namespace Servers
                 using (var crypto = new CryptoStream(output, transform, CryptoStreamMode.Write)) crypto.Write(data, 0, data.Length);
                 return output.ToArray();
             }
-        }
-
-        // The lookup answers for the caller's address; a loopback or private address has no country, so its fields are empty.
-        private static string Country(IPAddress caller)
-        {
-            return JsonSerializer.Serialize(new Dictionary<string, object>
-            {
-                ["ip"] = caller.ToString(), ["country_code"] = "", ["country_name"] = "", ["region_code"] = "", ["region_name"] = "",
-                ["city"] = "", ["zip_code"] = "", ["time_zone"] = "", ["latitude"] = 0, ["longitude"] = 0, ["metro_code"] = 0
-            });
         }
 
         private static string Field(string form, string name)

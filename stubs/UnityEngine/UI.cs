@@ -131,12 +131,9 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        private bool interactableValue = true;
         private Graphic targetGraphicValue;
 
-        public bool interactable { get { return interactableValue; } set { interactableValue = value; } }
         public Graphic targetGraphic { get { return targetGraphicValue; } set { targetGraphicValue = value; } }
-        public virtual bool IsInteractable() { return interactableValue; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -147,7 +144,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) onClickValue.Invoke();
+            if (IsActive()) onClickValue.Invoke();
         }
     }
 
@@ -203,19 +200,13 @@ namespace UnityEngine
     public static partial class Headless
     {
         /// <summary>Taps the newest active object of that name that has a pointer handler: potential drag, down, up,
-        /// click (Button.OnPointerClick runs onClick). False and a log line when there is none, or only uninteractable
-        /// Selectables.</summary>
+        /// click (Button.OnPointerClick runs onClick). False and a log line when there is none.</summary>
         public static bool Click(string objectName)
         {
             GameObject target = Loop.objects.LastOrDefault(go => go.name == objectName && IsClickable(go));
             if (target == null)
             {
                 Debug.LogWarning("Click: no active clickable object named '" + objectName + "'");
-                return false;
-            }
-            if (!ClickHandlers(target).Any(c => !(c is Selectable s) || s.IsInteractable()))
-            {
-                Debug.LogWarning("Click: '" + objectName + "' is not interactable");
                 return false;
             }
             var data = new PointerEventData(EventSystem.current) { position = Vector2.zero };
@@ -226,11 +217,11 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Sets the text of the newest active, interactable InputField on an object of that name.</summary>
+        /// <summary>Sets the text of the newest active InputField on an object of that name.</summary>
         public static bool SetInputText(string objectName, string text)
         {
             InputField field = Loop.objects.Where(go => go.name == objectName && go.activeInHierarchy)
-                .SelectMany(go => go.components.OfType<InputField>()).LastOrDefault(f => f.IsActive() && f.IsInteractable());
+                .SelectMany(go => go.components.OfType<InputField>()).LastOrDefault(f => f.IsActive());
             if (field == null)
             {
                 Debug.LogWarning("SetInputText: no active input field named '" + objectName + "'");
@@ -241,7 +232,7 @@ namespace UnityEngine
         }
 
         /// <summary>What a player would see, in hierarchy order: "name: text" per visible Text, "[button] name" per
-        /// clickable object (with " (not interactable)" when no handler would act), "[input] name: text" per InputField.
+        /// clickable object, "[input] name: text" per InputField.
         /// Inactive objects and anything under a CanvasGroup with alpha 0 are left out.</summary>
         public static List<string> ScreenLines()
         {
@@ -255,7 +246,7 @@ namespace UnityEngine
             if (go.destroyed || !go.activeInHierarchy) return;
             if (go.components.OfType<CanvasGroup>().Any(g => g.enabled && g.alpha <= 0f)) return;
             if (IsClickable(go))
-                lines.Add("[button] " + go.name + (ClickHandlers(go).Any(c => !(c is Selectable s) || s.IsInteractable()) ? "" : " (not interactable)"));
+                lines.Add("[button] " + go.name);
             foreach (InputField f in go.components.OfType<InputField>()) if (f.enabled) lines.Add("[input] " + go.name + ": " + OneLine(f.text));
             foreach (Text t in go.components.OfType<Text>())
                 if (t.enabled && t.text.Length > 0 && t.color.a > 0f) lines.Add(go.name + ": " + OneLine(t.text));

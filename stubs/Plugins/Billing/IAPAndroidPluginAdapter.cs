@@ -4,7 +4,6 @@ using UnityEngine;
 public class IAPAndroidPluginAdapter : MonoBehaviour, IStoresMethod
 {
     private bool isConnected;
-    private string pendingStoreId;
 
     public bool p_IsConnected
     {
@@ -31,19 +30,5 @@ public class IAPAndroidPluginAdapter : MonoBehaviour, IStoresMethod
     private void OnPurchaseRequested(string storeId)
     {
         Debug.Log("Billing: purchase of " + storeId + " waits for payment");
-        pendingStoreId = storeId;
-    }
-
-    /// <summary>
-    /// For tests only, never called by the game or the host: pays the pending purchase, which the store then
-    /// reports as successful.
-    /// </summary>
-    public void CompletePendingPurchase()
-    {
-        if (pendingStoreId == null)
-            return;
-        StoreTransactionInfo transactionInfo = new StoreTransactionInfo { productIdentifier = pendingStoreId };
-        pendingStoreId = null;
-        SendMessage("_OnPurchaseSuccessfull", transactionInfo);
     }
 }
