@@ -17,11 +17,6 @@ public class ChangeCharacterOffer : IsReadyAble
     private void OnEnable()
     {
         List<AvatarDefinitions.AvatarEnum> characters = OtherOwnedCharacters();
-        if (characters.Count == 0)
-        {
-            return;
-        }
-
         offeredCharacter = characters[Random.Range(0, characters.Count)];
         characterText.text = offeredCharacter.ToString();
     }

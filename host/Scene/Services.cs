@@ -59,10 +59,7 @@ public partial class GameScene
         // On TV the pad moves the focus among the buttons; the focus (kept across scenes) goes on to the game's menus.
         if (TVAppController.IsTVSetting) Headless.SetJoystickNames("Gamepad");
         Add<TVDetector>(Child(root, "TVDetector"));
-        var navigation = new GameObject("NavigationController");
-        navigation.SetActive(false);
-        Add<NavigationController>(navigation, ("padController", Add<PadController>(Child(root, "PadController"))));
-        navigation.SetActive(true);
+        Add<NavigationController>(new GameObject("NavigationController"), ("padController", Add<PadController>(Child(root, "PadController"))));
         NavScope(root, false);
         Focusable(accept, 0, 0);
         Focusable(privacy, 0, -150);
@@ -370,8 +367,9 @@ public partial class GameScene
         Focusable(matches.Find("RandomMatch").gameObject, -250, -300);
         Focusable(matches.Find("InviteFriend").gameObject, 0, -300);
         Focusable(matches.Find("JoinFriend").gameObject, 250, -300);
-        Focusable(mainMenu.transform.Find("SpecialButtons/MenuGift/CollectMenuGift").gameObject, 0, 300);
-        Set(mainMenu.transform.Find("SpecialButtons/MenuGift/CollectMenuGift").GetComponent<MenuNavigation.Button>(), ("isAvailableWhenNotEnable", false));
+        GameObject menuGift = mainMenu.transform.Find("SpecialButtons/MenuGift/CollectMenuGift").gameObject;
+        Focusable(menuGift, 0, 300);
+        Set(menuGift.GetComponent<MenuNavigation.Button>(), ("isAvailableWhenNotEnable", false));
 
         // The shop: its panel (the list, whose tiles ShopScroll steps through, the handle, back) takes the focus back
         // after a draw; the friend's code and its claim below; the code offer, the errors and the free top-up are modal.

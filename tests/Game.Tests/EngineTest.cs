@@ -59,6 +59,24 @@ public abstract class EngineTest : IDisposable
         return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
+    private int finger;
+
+    /// <summary>A finger down on that half of the screen for one frame, then up, then the frames after it.</summary>
+    protected void Tap(bool left, int framesAfter = 14)
+    {
+        var position = new Vector2(left ? 200 : 880, 960);
+        Headless.SetMousePosition(position);
+        Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
+        Headless.Frame();
+        Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
+        Headless.Frames(framesAfter);
+    }
+
+    protected static AvatarStoreInfo Info(AvatarDefinitions.AvatarEnum avatar)
+    {
+        return Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(avatar);
+    }
+
     protected static T Add<T>(string name, params (string field, object value)[] fields) where T : Component
     {
         var go = new GameObject(name);

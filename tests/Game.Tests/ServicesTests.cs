@@ -14,7 +14,6 @@ using Xunit;
 public class ServicesTests : EngineTest
 {
     private GameScene scene;
-    private int finger;
 
     private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
 
@@ -34,26 +33,11 @@ public class ServicesTests : EngineTest
 
     private JsonNode Cloud { get { return JsonNode.Parse(File.ReadAllText(CloudPath)); } }
 
-    private AvatarStoreInfo Owned(AvatarDefinitions.AvatarEnum avatar)
-    {
-        return Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(avatar);
-    }
-
-    private void Tap()
-    {
-        var position = new Vector2(880, 960);
-        Headless.SetMousePosition(position);
-        Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
-        Headless.Frame();
-        Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
-        Headless.Frames(10);
-    }
-
     /// <summary>Starts a run after the intro and lets the player fall until the continue offer, then declines it.</summary>
     private void PlayAndFall()
     {
         Headless.Frames(100);
-        Tap();
+        Tap(false, 10);
         for (int i = 0; i < 400 && !scene.continueScreen.gameObject.activeInHierarchy; i++) Headless.Frame();
         Headless.Frames(60);
         if (scene.continueScreen.gameObject.activeInHierarchy) Assert.True(Headless.Click("ContinueCancel"), Screen);
@@ -120,7 +104,7 @@ public class ServicesTests : EngineTest
         Assert.Equal(530, (long)Cloud["Leaderboards"]["leaderboard_total"]["me"]);
 
         Singleton<RankingCloudAdapter>.Instance.p_rankingInstance.AchievementUnlock(RCAchievement.achievement_buddies_bundle_1);
-        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = true;
+        Info(AvatarDefinitions.AvatarEnum.Panda).isBought = true;
         Singleton<PrefsDataAdapter>.Instance.SaveInfo();
         scene.saveLoadManager.Save();
         Headless.Frames(5);
@@ -130,7 +114,7 @@ public class ServicesTests : EngineTest
         Restart();
         GooglePlayConnection.AccountSetting = "other";
         scene = GameScene.Load();
-        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = false;
+        Info(AvatarDefinitions.AvatarEnum.Panda).isBought = false;
         Headless.Frames(5);
         Assert.Equal(80, PlayerPrefsAdapter.RecordDistance);
         Headless.Frames(400);
@@ -138,7 +122,7 @@ public class ServicesTests : EngineTest
         Assert.Equal(0, PlayerPrefsAdapter.TotalDistance);
         Assert.Equal(20, PlayerPrefsAdapter.RecordDistance);
         Assert.Contains("TotalDistance: 0", Screen);
-        Assert.False(Owned(AvatarDefinitions.AvatarEnum.Panda).isBought);
+        Assert.False(Info(AvatarDefinitions.AvatarEnum.Panda).isBought);
         Assert.True(Headless.Click("GooglePlay"));
         Assert.True(Headless.Click("Achievements"));
         Headless.Frames(20);
@@ -201,9 +185,9 @@ public class ServicesTests : EngineTest
         File.Delete(Path.Combine(DataFolder, "PlayerPrefs.txt"));
         scene = GameScene.Load();
         Headless.Frames(2);
-        Assert.False(Owned(AvatarDefinitions.AvatarEnum.Panda).isBought);
+        Assert.False(Info(AvatarDefinitions.AvatarEnum.Panda).isBought);
         Headless.Frames(200);
-        Assert.True(GameScene.Bundles[0].All(avatar => Owned(avatar).isBought));
+        Assert.True(GameScene.Bundles[0].All(avatar => Info(avatar).isBought));
     }
 
     [Fact]
@@ -211,8 +195,8 @@ public class ServicesTests : EngineTest
     {
         scene = GameScene.Load();
         Headless.Frames(550);
-        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = true;
-        Owned(AvatarDefinitions.AvatarEnum.Skull).isBought = true;
+        Info(AvatarDefinitions.AvatarEnum.Panda).isBought = true;
+        Info(AvatarDefinitions.AvatarEnum.Skull).isBought = true;
         PlayerPrefsAdapter.TotalCoins = 100;
         Singleton<PrefsDataAdapter>.Instance.SaveInfo();
         scene.saveLoadManager.Save();
@@ -221,14 +205,14 @@ public class ServicesTests : EngineTest
         // This device meanwhile has fewer characters, another one, and more coins.
         Restart();
         scene = GameScene.Load();
-        Owned(AvatarDefinitions.AvatarEnum.Panda).isBought = false;
-        Owned(AvatarDefinitions.AvatarEnum.Skull).isBought = false;
-        Owned(AvatarDefinitions.AvatarEnum.Fish).isBought = true;
+        Info(AvatarDefinitions.AvatarEnum.Panda).isBought = false;
+        Info(AvatarDefinitions.AvatarEnum.Skull).isBought = false;
+        Info(AvatarDefinitions.AvatarEnum.Fish).isBought = true;
         PlayerPrefsAdapter.TotalCoins = 5000;
         Headless.Frames(200);
-        Assert.True(Owned(AvatarDefinitions.AvatarEnum.Panda).isBought);
-        Assert.True(Owned(AvatarDefinitions.AvatarEnum.Skull).isBought);
-        Assert.True(Owned(AvatarDefinitions.AvatarEnum.Fish).isBought);
+        Assert.True(Info(AvatarDefinitions.AvatarEnum.Panda).isBought);
+        Assert.True(Info(AvatarDefinitions.AvatarEnum.Skull).isBought);
+        Assert.True(Info(AvatarDefinitions.AvatarEnum.Fish).isBought);
         Assert.Equal(100, Singleton<PrefsDataAdapter>.Instance.prefsData.TotalCoins);
     }
 
@@ -364,7 +348,7 @@ public class ServicesTests : EngineTest
         Assert.Equal(AvatarDefinitions.AvatarEnum.Monkey, scene.storeManager.shopScroll.GetClosestItem().GetComponent<StoreItemVisual>().avatarEnum);
         Assert.Equal("Buy", Focused);
         Pad("joystick 1 button 0");
-        Assert.True(Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(AvatarDefinitions.AvatarEnum.Monkey).isBought);
+        Assert.True(Info(AvatarDefinitions.AvatarEnum.Monkey).isBought);
         Assert.Equal("Monkey", Focused);
         Pad("joystick 1 button 0");
         Assert.False(scene.shop.activeSelf);

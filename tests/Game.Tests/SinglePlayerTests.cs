@@ -7,7 +7,6 @@ using Xunit;
 public class SinglePlayerTests : EngineTest
 {
     private GameScene scene;
-    private int finger;
 
     public SinglePlayerTests()
     {
@@ -15,17 +14,6 @@ public class SinglePlayerTests : EngineTest
     }
 
     private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + $"\n({GameManager.CurrentState} {scene.continueScreen.gameObject.activeSelf} {scene.playerController.transform.position} {Time.time}) " + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
-
-    /// <summary>A finger down on that half of the screen for one frame, then up, then the frames after it.</summary>
-    private void Tap(bool left, int framesAfter = 14)
-    {
-        var position = new Vector2(left ? 200 : 880, 960);
-        Headless.SetMousePosition(position);
-        Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
-        Headless.Frame();
-        Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
-        Headless.Frames(framesAfter);
-    }
 
     /// <summary>Waits for the intro, starts a run and climbs with alternating taps (untouchable, so the layout can't stop it).</summary>
     private void Climb(int taps)

@@ -16,7 +16,6 @@ public class StoreTests : EngineTest
     private const int DrawFrames = 400;
 
     private GameScene scene;
-    private int finger;
 
     public StoreTests()
     {
@@ -25,11 +24,6 @@ public class StoreTests : EngineTest
     }
 
     private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
-
-    private static AvatarStoreInfo Info(AvatarEnum avatar)
-    {
-        return Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(avatar);
-    }
 
     private static void Own(params AvatarEnum[] avatars)
     {
@@ -82,16 +76,6 @@ public class StoreTests : EngineTest
         }
         Headless.Frames(30);
         Assert.True(scene.specialOffersManager.gameObject.activeInHierarchy, Screen);
-    }
-
-    private void Tap(bool left, int framesAfter = 14)
-    {
-        var position = new Vector2(left ? 200 : 880, 960);
-        Headless.SetMousePosition(position);
-        Headless.SetTouches(new Touch { fingerId = ++finger, phase = TouchPhase.Began, position = position });
-        Headless.Frame();
-        Headless.SetTouches(new Touch { fingerId = finger, phase = TouchPhase.Ended, position = position });
-        Headless.Frames(framesAfter);
     }
 
     private static void WithGiftService(System.Action job)
