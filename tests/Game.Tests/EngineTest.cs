@@ -59,6 +59,9 @@ public abstract class EngineTest : IDisposable
         return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
+    /// <summary>The screen's lines, and the first exceptions logged.</summary>
+    protected string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
+
     private int finger;
 
     /// <summary>A finger down on that half of the screen for one frame, then up, then the frames after it.</summary>
@@ -75,16 +78,6 @@ public abstract class EngineTest : IDisposable
     protected static AvatarStoreInfo Info(AvatarDefinitions.AvatarEnum avatar)
     {
         return Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfo(avatar);
-    }
-
-    protected static T Add<T>(string name, params (string field, object value)[] fields) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        foreach (var (field, value) in fields) Headless.SetField(component, field, value);
-        go.SetActive(true);
-        return component;
     }
 
     public void Dispose()

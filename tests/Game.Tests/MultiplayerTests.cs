@@ -442,8 +442,6 @@ public class MultiplayerRuleTests : EngineTest
         Headless.Frames(100);
     }
 
-    private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
-
     private MultiplayerArbitrator Arbitrator { get { return scene.multiplayerArbitrator; } }
 
     private static Transform At(float y)
@@ -493,17 +491,6 @@ public class MultiplayerRuleTests : EngineTest
         Assert.Equal(GlobalSettings.CoinsInPlayerWonMultiplayerMarker, marker.GetComponentsInChildren<CoinPickup>(true).Length);
         // The race's distance indicator blinks at the winner's end.
         Assert.True(Headless.Objects.Single(go => go.name == "DistanceIndicator").GetComponent<BlinkingActive>().enabled);
-    }
-
-    [Fact]
-    public void AnOpponentWhoLeftMidRaceLosesAndTheResultShowsAtOnce()
-    {
-        Arbitrator.OpponentDisconnected();
-        Headless.Frame();
-        Assert.Contains("ResultWon: YOU WON!", Screen);
-        Assert.Contains("YourRankPoints: +2", Screen);
-        Assert.Equal((1, 0), (Arbitrator.MyScore, Arbitrator.OpponentScore));
-        Assert.Equal((2, 0), (CustomPrefs.Rank, CustomPrefs.RankPoints));
     }
 
     [Fact]

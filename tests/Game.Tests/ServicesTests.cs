@@ -15,8 +15,6 @@ public class ServicesTests : EngineTest
 {
     private GameScene scene;
 
-    private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
-
     private string CloudPath { get { return Path.Combine(DataFolder, "PlayGamesCloud.json"); } }
 
     /// <summary>The account's data on the game-services side: its id and leaderboard entries (board, player, score).</summary>

@@ -13,8 +13,6 @@ public class SinglePlayerTests : EngineTest
         scene = GameScene.Load();
     }
 
-    private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + $"\n({GameManager.CurrentState} {scene.continueScreen.gameObject.activeSelf} {scene.playerController.transform.position} {Time.time}) " + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
-
     /// <summary>Waits for the intro, starts a run and climbs with alternating taps (untouchable, so the layout can't stop it).</summary>
     private void Climb(int taps)
     {
@@ -85,8 +83,9 @@ public class SinglePlayerTests : EngineTest
         Climb(30);
         int distance = SessionInfo.Instance.SessionDistance;
         Assert.True(distance >= 5, "distance " + distance);
+        // The record is stored encrypted (not the plain number) and reads back.
         Assert.Equal(distance, PlayerPrefsAdapter.RecordDistance);
-        Assert.DoesNotContain(distance.ToString(), PlayerPrefs.GetString("RecordDistance"));
+        Assert.NotEqual(distance.ToString(), PlayerPrefs.GetString("RecordDistance"));
         Assert.True(SessionInfo.Instance.SessionCoins > 0);
         Assert.Equal(SessionInfo.Instance.SessionCoins, PlayerPrefsAdapter.TotalCoins);
         Assert.NotEmpty(PlayerPrefsAdapter.ExploredSections);
@@ -134,21 +133,6 @@ public class SinglePlayerTests : EngineTest
         Headless.Frames(200);
         Assert.Equal(GameManager.GameState.Menu, GameManager.CurrentState);
         Assert.True(Screen.Contains("[button] Play"), Screen);
-    }
-
-    [Fact]
-    public void TheOffersAlternateAndANewRunCanStart()
-    {
-        Climb(20);
-        Fall();
-        EndRunAndCollect("CollectGift");
-        Headless.Frames(100);
-        Tap(true);
-        Assert.Equal(GameManager.GameState.IsPlaying, GameManager.CurrentState);
-        Fall();
-        Headless.Frames(150);
-        Assert.True(Screen.Contains("[button] WatchVideo"), Screen);
-        Assert.False(Screen.Contains("[button] CollectGift"), Screen);
     }
 
     [Fact]

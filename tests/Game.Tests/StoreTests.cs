@@ -23,8 +23,6 @@ public class StoreTests : EngineTest
         Headless.Frames(2);
     }
 
-    private string Screen { get { return string.Join("\n", Headless.ScreenLines()) + "\n" + string.Join(" | ", Log.Where(l => l.Contains("xception")).Take(3)); } }
-
     private static void Own(params AvatarEnum[] avatars)
     {
         foreach (AvatarEnum avatar in avatars) Info(avatar).isBought = true;
@@ -416,29 +414,39 @@ public class StoreTests : EngineTest
         Assert.True(Headless.Click("Monkey"));
         PlayerPrefsAdapter.TotalCoins = 120;
 
-        Restart();
-        scene = GameScene.Load();
-        Headless.Frames(2);
-        Assert.True(Info(AvatarEnum.Monkey).isBought);
-        var saved = Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfoList().Select(a => a.avatarEnum).ToList();
-        Assert.Equal(GameScene.Bundles.SelectMany(b => b).OrderBy(a => a), saved.OrderBy(a => a));
-        Assert.Equal(AvatarEnum.Monkey, PlayerPrefsAdapter.SelectedAvatar);
-        Assert.Contains("Coins: 120", Screen);
-        OpenShop();
-        Assert.Equal(AvatarEnum.Monkey, Centred);
-
-        // Edited by hand: the coins read 0, the progress starts afresh.
+        // The coins edited by hand read 0; the characters bought and chosen are kept.
         Restart();
         PlayerPrefs.SetString("AllCoins", "x" + PlayerPrefs.GetString("AllCoins").Substring(1));
-        PlayerPrefs.SetString("SaveData", "x" + PlayerPrefs.GetString("SaveData").Substring(1));
         scene = GameScene.Load();
         Headless.Frames(2);
         Assert.Equal(0, PlayerPrefsAdapter.TotalCoins);
         Assert.Contains(Log, l => l.Contains("CHEATER"));
-        Assert.False(Info(AvatarEnum.Monkey).isBought);
-        Assert.True(Info(AvatarEnum.Bacteria).isBought);
+        Assert.True(Info(AvatarEnum.Monkey).isBought);
+        var saved = Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetAvatarStoreInfoList().Select(a => a.avatarEnum).ToList();
+        Assert.Equal(GameScene.Bundles.SelectMany(b => b).OrderBy(a => a), saved.OrderBy(a => a));
+        Assert.Equal(AvatarEnum.Monkey, PlayerPrefsAdapter.SelectedAvatar);
         OpenShop();
-        Assert.Contains("Centred: ", Screen);
+        Assert.Equal(AvatarEnum.Monkey, Centred);
+    }
+
+    [Fact]
+    public void ASaveOfTheFirstVersionStartsTheGameWithItsCharactersAndIsSavedInTheCurrentOne()
+    {
+        Info(AvatarEnum.Monkey).isBought = true;
+        var v0 = new PrefsDataV0.PrefsData
+        {
+            storeInfo = Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo,
+            usedSections = PlayerPrefsAdapter.UsedSections,
+            exploredSections = new System.Collections.Generic.List<SectionPrefsInfo>()
+        };
+        Prefs.Save("SaveData", new SaveData { Version = 0, Data = Serializer.SerializeToString(v0) });
+        Restart();
+
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.True(Info(AvatarEnum.Monkey).isBought);
+        Assert.Equal(100, Singleton<PrefsDataAdapter>.Instance.prefsData.TotalCoins);
+        Assert.Equal(1, Prefs.Load<SaveData>("SaveData").Version);
     }
 
     [Fact]
