@@ -427,6 +427,14 @@ public class StoreTests : EngineTest
         Assert.Equal(AvatarEnum.Monkey, PlayerPrefsAdapter.SelectedAvatar);
         OpenShop();
         Assert.Equal(AvatarEnum.Monkey, Centred);
+
+        // The characters' save edited by hand: the progress starts afresh.
+        Restart();
+        PlayerPrefs.SetString("SaveData", "x" + PlayerPrefs.GetString("SaveData").Substring(1));
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.False(Info(AvatarEnum.Monkey).isBought);
+        Assert.True(Info(AvatarEnum.Bacteria).isBought);
     }
 
     [Fact]
