@@ -78,7 +78,7 @@ public static class Program
             case "focus": Headless.ApplicationFocus(words[1] == "on"); break;
             case "button": Headless.SetButton(Name(line), Last(line) == "on"); break;
             case "axis": Headless.SetAxis(Name(line), float.Parse(Last(line))); break;
-            case "screen": foreach (string shown in Headless.ScreenLines()) Console.WriteLine("  " + shown); break;
+            case "screen": string focus = MenuNavigation.NavigationController.Instance?.CurrentElement?.name; foreach (string shown in Headless.ScreenLines()) Console.WriteLine((shown.Split(": ")[0].EndsWith("] " + focus) ? "> " : "  ") + shown); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }

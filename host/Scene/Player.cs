@@ -62,7 +62,9 @@ public partial class GameScene
     private void CreateInput()
     {
         GameObject go = Root("Input");
-        padController = Add<PadController>(go);
+        // The consent scene's pad, kept with the focus, when the game was loaded from there.
+        MenuNavigation.NavigationController kept = MenuNavigation.NavigationController.Instance;
+        padController = (kept != null ? kept.GetComponent<PadController>() : null) ?? Add<PadController>(go);
         inputManager = Add<InputManager>(go, ("padController", padController));
         // After the InputManager: it reads the start tap while its input is still off (it is, after a run), so the run's
         // first jump comes from InputManager.Restart alone.

@@ -56,10 +56,12 @@ public partial class GameScene
         OnClick(privacy, gdpr.OnPrivacyClicked);
         OnClick(terms, gdpr.OnTOSClicked);
 
-        // On TV the pad moves the focus among the buttons; the focus (kept across scenes) goes on to the game's menus.
+        // On TV the pad moves the focus among the buttons; the focus and the pad (kept across scenes, so a button held
+        // through the load stays one press) go on to the game's menus.
         if (TVAppController.IsTVSetting) Headless.SetJoystickNames("Gamepad");
         Add<TVDetector>(Child(root, "TVDetector"));
-        Add<NavigationController>(new GameObject("NavigationController"), ("padController", Add<PadController>(Child(root, "PadController"))));
+        GameObject navigation = new GameObject("NavigationController");
+        Add<NavigationController>(navigation, ("padController", Add<PadController>(navigation)));
         NavScope(root, false);
         Focusable(accept, 0, 0);
         Focusable(privacy, 0, -150);
@@ -354,6 +356,7 @@ public partial class GameScene
         NavScope(specialOffersManager.gameObject, true);
         Focusable(collectGift, 0, 200);
         Focusable(watchVideo, 0, 200);
+        Focusable(takeCharacter, 0, 200);
         Focusable(rate, 0, 0);
         Focusable(offersContinue, 0, -300);
         // The pause button's stand-in on screen while paused: its own modal scope.

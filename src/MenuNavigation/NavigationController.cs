@@ -113,9 +113,17 @@ namespace MenuNavigation {
             }
         }
 
+        /// <summary>
+        /// A scope that does not block opens behind the blocking ones open now, which keep the focus.
+        /// </summary>
         internal void OpenScope(Scope scope) {
             openedScopes.Remove(scope);
-            openedScopes.Add(scope);
+            int index = openedScopes.Count;
+            while (!scope.BlocksScopesHierarchy && index > 0 && openedScopes[index - 1] != null && openedScopes[index - 1].BlocksScopesHierarchy && openedScopes[index - 1].IsElementAvailable()) {
+                index--;
+            }
+
+            openedScopes.Insert(index, scope);
         }
 
         internal void CloseScope(Scope scope) {

@@ -324,7 +324,11 @@ public class ServicesTests : EngineTest
     public void OnTvThePadAndTheRemoteMoveTheFocusThroughTheMenuTheShopAndTheMatchButtonsAndThePadJumps()
     {
         TVAppController.IsTVSetting = true;
-        scene = GameScene.Load();
+        GameScene.LoadFirstScene();
+        Headless.SceneBuilder = name => scene = GameScene.Load();
+        Headless.Frames(2);
+        // The consent's Accept loads the game while the button is still down: one press, so the EULA stays up.
+        Pad("joystick 1 button 0");
         Headless.Frames(120);
         Assert.True(GlobalSettings.IsTV);
 
@@ -332,7 +336,6 @@ public class ServicesTests : EngineTest
         Assert.Equal("AcceptEula", Focused);
         Pad("joystick 1 button 0");
         Assert.DoesNotContain("[button] AcceptEula", Screen);
-        Pad("1_6th axis");
         Assert.Equal("Play", Focused);
         Pad("1_6th axis");
         Pad("1_6th axis");
@@ -391,6 +394,33 @@ public class ServicesTests : EngineTest
         Assert.Equal("Unpause", Focused);
         Pad("TouchButton");
         Assert.Contains("[button] Pause", Screen);
+
+        // The run's end offers the other owned character, and the focus is on it.
+        for (int i = 0; i < 600 && !scene.specialOffersManager.gameObject.activeInHierarchy; i++) Headless.Frame();
+        Headless.Frames(60);
+        Assert.Equal("TakeCharacter", Focused);
+        Pad("joystick 1 button 0");
+        Assert.Equal(AvatarDefinitions.AvatarEnum.Bacteria, PlayerPrefsAdapter.SelectedAvatar);
+        Headless.Frames(60);
+        Assert.Equal("Play", Focused);
+
+        // A duplicate draw's popup (here the gift code's error, offline) keeps the focus as the shop comes back behind it.
+        Headless.RedirectHost = "127.0.0.1:1";
+        Info(AvatarDefinitions.AvatarEnum.Panda).isBought = Info(AvatarDefinitions.AvatarEnum.Skull).isBought = true;
+        PlayerPrefsAdapter.FirstDrawAfterNewVersion = false;
+        PlayerPrefsAdapter.TotalCoins = 250;
+        Pad("1_6th axis");
+        Pad("1_6th axis");
+        Assert.Equal("Shop", Focused);
+        Pad("joystick 1 button 0");
+        Pad("1_6th axis", -1f);
+        Assert.Equal("Handle", Focused);
+        Pad("joystick 1 button 0");
+        Headless.Frames(400);
+        Assert.Equal("CloseGiftError", Focused);
+        Pad("joystick 1 button 0");
+        Assert.DoesNotContain("CloseGiftError", Screen);
+        Headless.RedirectHost = null;
     }
 
     [Fact]
