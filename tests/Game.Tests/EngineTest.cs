@@ -86,6 +86,7 @@ public abstract class EngineTest : IDisposable
         Headless.Output = Console.WriteLine;
         Headless.DataPath = null;
         Headless.SceneBuilder = null;
+        Headless.RedirectHost = null;
         Headless.DebugBuild = false;
         Directory.Delete(DataFolder, true);
     }

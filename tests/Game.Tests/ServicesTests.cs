@@ -420,7 +420,6 @@ public class ServicesTests : EngineTest
         Assert.Equal("CloseGiftError", Focused);
         Pad("joystick 1 button 0");
         Assert.DoesNotContain("CloseGiftError", Screen);
-        Headless.RedirectHost = null;
     }
 
     [Fact]
