@@ -86,12 +86,14 @@ public class PlayerWonMultiplayerMarker : MonoBehaviour
 
         while (time < animationDuration)
         {
+            time += Time.deltaTime;
+
+            // From the spawn place to the holder in animationDuration; Lerp stops at the holder.
             for (int i = 0; i < limit; i++)
             {
-                bonusCoins[i].transform.position = Vector3.Lerp(bonusCoins[i].transform.position, bonusCoinHolders[i].transform.position, (1 / animationDuration * Time.deltaTime));
+                bonusCoins[i].transform.position = Vector3.Lerp(spawnPlace.transform.position, bonusCoinHolders[i].transform.position, time / animationDuration);
             }
 
-            time += Time.deltaTime;
             yield return null;
         }
 

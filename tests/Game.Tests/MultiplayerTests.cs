@@ -489,6 +489,13 @@ public class MultiplayerRuleTests : EngineTest
         PlayerWonMultiplayerMarker marker = UnityEngine.Object.FindObjectOfType<PlayerWonMultiplayerMarker>();
         Assert.NotNull(marker);
         Assert.Equal(GlobalSettings.CoinsInPlayerWonMultiplayerMarker, marker.GetComponentsInChildren<CoinPickup>(true).Length);
+        // After the marker's second of flight the bonus coins sit on their holders, collectable.
+        Headless.Frames(55);
+        foreach (CoinPickup coin in marker.GetComponentsInChildren<CoinPickup>(true))
+        {
+            Assert.Equal(coin.transform.parent.position.y, coin.transform.position.y, 2);
+            Assert.True(coin.GetComponent<Collider2D>().enabled);
+        }
         // The race's distance indicator blinks at the winner's end.
         Assert.True(Headless.Objects.Single(go => go.name == "DistanceIndicator").GetComponent<BlinkingActive>().enabled);
     }
