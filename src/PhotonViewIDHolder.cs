@@ -8,9 +8,10 @@ public class PhotonViewIDHolder : MonoBehaviour
 
 
     /// <summary>
-    /// Applies only to scene views. It fails if the type is unset or another holder already claimed
-    /// it. The first holder to run registers the type, and later calls by that same holder still
-    /// pass. Non-scene views always return true and are left untouched.
+    /// Applies only to scene views. It fails if the type is unset or another live holder already
+    /// claimed it. The first holder to run registers the type, and later calls by that same holder
+    /// still pass; a holder destroyed with an earlier scene gives its type up. Non-scene views
+    /// always return true and are left untouched.
     /// </summary>
     public bool CheckAndApply()
     {
@@ -25,15 +26,14 @@ public class PhotonViewIDHolder : MonoBehaviour
             }
             else if( viewID != ViewIDType.NotAssigned )
             {
-                // if key exists but is not for this gameobject
-                if( usedIds.ContainsKey( viewID ) && usedIds[viewID] != this )
+                // if key exists but is not for this gameobject (a destroyed holder reads as null)
+                if( usedIds.ContainsKey( viewID ) && usedIds[viewID] != null && usedIds[viewID] != this )
                 {
                     Debug.LogError( "ViewID is duplicated ! Multiplayer won't work. ID = " + viewID + "\nID is used in object1: " + usedIds[viewID].gameObject.name + "\n and object2: " + gameObject.name );
                     return false;
                 }
 
-                if( !usedIds.ContainsKey( viewID ) )
-                    usedIds.Add( viewID, this );
+                usedIds[viewID] = this;
             }
 
             // The ID comes from the fixed table, so every peer gives the same scene object the
