@@ -17,13 +17,19 @@ public class MultiplayerJoinPopup : MonoBehaviour
     private string connectingText = "WAIT...";
 
     /// <summary>
-    /// Subscribed in Start and never removed, so the handlers keep firing while the popup is
+    /// Subscribed in Start and removed in OnDestroy, so the handlers keep firing while the popup is
     /// hidden.
     /// </summary>
     private void Start()
     {
         MultiplayerManager.OnPlayerJoinRoomFailed += OnFailedJoin;
         MultiplayerManager.OnPlayerJoinedRoom += OnJoinedRoom;
+    }
+
+    private void OnDestroy()
+    {
+        MultiplayerManager.OnPlayerJoinRoomFailed -= OnFailedJoin;
+        MultiplayerManager.OnPlayerJoinedRoom -= OnJoinedRoom;
     }
 
     private void OnEnable()

@@ -24,6 +24,11 @@ public class MultiplayerRank : MonoBehaviour
         SaveLoadManager.OnNewSaveLoaded += Refresh;
     }
 
+    void OnDestroy()
+    {
+        SaveLoadManager.OnNewSaveLoaded -= Refresh;
+    }
+
     private void Refresh()
     {
         OnRankPointsChanged();

@@ -40,12 +40,17 @@ public class MultiplayerResultsPopup : MonoBehaviour
     public static Action OnExitAd = delegate { };
 
     /// <summary>
-    /// Subscribed in Awake and never removed. A rematch continues only when OnExitAd fires after
-    /// the ad.
+    /// Subscribed in Awake and removed in OnDestroy. A rematch continues only when OnExitAd fires
+    /// after the ad.
     /// </summary>
     void Awake()
     {
         OnExitAd += OnExitAdAction;
+    }
+
+    void OnDestroy()
+    {
+        OnExitAd -= OnExitAdAction;
     }
 
     private void OnEnable()

@@ -11,6 +11,11 @@ public class MultiplayerWinningByDistanceIndicator : MonoBehaviour {
 		GameManager.OnSessionStarted += Reset;
 		GameManager.OnSessionEnded += Reset;
 	}
+
+	void OnDestroy () {
+		GameManager.OnSessionStarted -= Reset;
+		GameManager.OnSessionEnded -= Reset;
+	}
 	
 	void Update () {
 		if (working)

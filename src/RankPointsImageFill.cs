@@ -21,9 +21,15 @@ public class RankPointsImageFill : MonoBehaviour
         fillImage = GetComponent<FillImage>();
         shopButtonFill = GetComponent<Image>();
 
-        // These subscriptions are never removed.
+        // These subscriptions are removed in OnDestroy.
         MultiplayerRank.OnRankPointsChanged += UpdateFill;
         MultiplayerManager.OnMultiGUImodeChanged += OnChangeGUIMode;
+    }
+
+    private void OnDestroy()
+    {
+        MultiplayerRank.OnRankPointsChanged -= UpdateFill;
+        MultiplayerManager.OnMultiGUImodeChanged -= OnChangeGUIMode;
     }
 
     private void UpdateFill()
