@@ -53,8 +53,9 @@ public class MultiplayerJoinPopup : MonoBehaviour
 
     public void OnSubmitClicked()
     {
-        // Empty input shows the error text instead of connecting.
-        if( inputField.text.Length > 0 )
+        // Empty input, or the popup's own placeholder, error or wait text, shows the error text
+        // instead of connecting.
+        if( inputField.text.Length > 0 && inputField.text != defaultText && inputField.text != errorText && inputField.text != connectingText )
         {
             SingletonPhoton<MultiplayerManager>.Instance.connectionManager.ConnectToFriend( inputField.text.ToUpper() );
             inputField.text = connectingText;
