@@ -19,6 +19,16 @@ public class PlayerManager : MonoBehaviour
 		GameManager.OnSessionStarted += OnSessionStartedAction;
 	}
 
+	void OnDestroy()
+	{
+		GameManager.OnPlayerDied -= OnPlayerDiedAction;
+		GameManager.OnPlayerCrash -= OnPlayerCrashAction;
+		GameManager.OnContinueAfterAd -= OnContinueAfterAdAction;
+		GameManager.OnSessionEnded -= OnSessionEndedAction;
+		GameManager.OnSessionRestarted -= OnSessionRestartedAction;
+		GameManager.OnSessionStarted -= OnSessionStartedAction;
+	}
+
 	public void OnPlayerDiedAction()
 	{
 		SetPlayerEnabled(false, true);

@@ -45,6 +45,12 @@ public class PlayerVisual : MonoBehaviour
 		MultiplayerManager.OnPlayerJoinedRoom -= SetSelectedAvatar;
 	}
 
+	void OnDestroy()
+	{
+		GameManager.OnPlayerDied -= OnPlayerDiedAction;
+		GameManager.OnSessionEnded -= OnSessionEndedAction;
+	}
+
 	private void Update()
 	{
 		// Polled every frame, so a selection saved elsewhere rebuilds the avatar on the next
