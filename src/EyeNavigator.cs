@@ -44,13 +44,13 @@ public class EyeNavigator : CollisionAdapter {
         }
         // Assumes all eyes share the first eye's parent. An empty list throws here.
         eyesParent = eyes[0].transform.parent;
-        // Subscribed in Awake but removed in OnDisable, so after a disable and re-enable the
-        // handlers stay detached.
+        // Subscribed in Awake and removed in OnDestroy, so a disable and re-enable keeps the
+        // handlers.
         GameManager.OnPlayerDied += OnPlayerDie;
         GameManager.OnSessionStarted += OnSessionStart;
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         GameManager.OnPlayerDied -= OnPlayerDie;
         GameManager.OnSessionStarted -= OnSessionStart;
@@ -140,11 +140,19 @@ public class EyeNavigator : CollisionAdapter {
 
     private void setStartPosition()
     {
+        if (resetPosition != null)
+        {
+            StopCoroutine(resetPosition);
+        }
         resetPosition = StartCoroutine(resetPositionMethod());
     }
 
     private void setStartRotation() 
     {
+        if (resetRotation != null)
+        {
+            StopCoroutine(resetRotation);
+        }
         resetRotation = StartCoroutine(resetRotationMethod());
     }
 
@@ -225,8 +233,8 @@ public class EyeNavigator : CollisionAdapter {
     {
         if (col.GetComponent<Collider2D>().tag == "Environment")
         {
-            // The ease-back starts even while tracking is disabled; the handles are overwritten
-            // without stopping earlier runs.
+            // The ease-back starts even while tracking is disabled; an earlier run is stopped
+            // before its handle is overwritten.
             setStartPosition();
             setStartRotation();
         }
