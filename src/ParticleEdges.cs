@@ -27,16 +27,27 @@ public class ParticleEdges : CollisionAdapter
 	void Start()
 	{
 		GameManager.OnPlayerCrash += Disable;
-        GameManager.OnContinueAfterAd += (bool state) => 
-        { 
-            enable = true; 
-        };
-        GameManager.OnSessionStarted += () => 
-        { 
-            enable = true; 
-        };
+        GameManager.OnContinueAfterAd += Enable;
+        GameManager.OnSessionStarted += Enable;
+	}
+
+	void OnDestroy()
+	{
+		GameManager.OnPlayerCrash -= Disable;
+		GameManager.OnContinueAfterAd -= Enable;
+		GameManager.OnSessionStarted -= Enable;
 	}
 	#endregion
+
+	void Enable()
+	{
+		enable = true;
+	}
+
+	void Enable(bool state)
+	{
+		enable = true;
+	}
 
 	void Disable()
 	{
@@ -54,7 +65,7 @@ public class ParticleEdges : CollisionAdapter
 		if (sizer > 0) 
 		{
 			// Moves the emitter to a contact point. With no contacts it stays where it was.
-			particles.transform.position = col.contacts[Random.Range (0, sizer - 1)].point;
+			particles.transform.position = col.contacts[Random.Range (0, sizer)].point;
 		}
 
 		animator.RunAnimation (AvatarAnimator.PlayerAnim.Scared);
