@@ -9,15 +9,16 @@ public class CameraFollowPlayer : MonoBehaviour
 		// accumulating.
 		this.startRotation = base.transform.rotation;
 		GameManager.OnPlayerCrash += new Action(this.StopWorking);
-		GameManager.OnSessionEnded += delegate()
-		{
-			this.working = true;
-		};
-		GameManager.OnContinueAfterAd += delegate(bool state)
-		{
-			this.working = state;
-		};
+		GameManager.OnSessionEnded += new Action(this.StartWorking);
+		GameManager.OnContinueAfterAd += new Action<bool>(this.SetWorking);
 		this.startYPos = base.transform.position.y;
+	}
+
+	private void OnDestroy()
+	{
+		GameManager.OnPlayerCrash -= new Action(this.StopWorking);
+		GameManager.OnSessionEnded -= new Action(this.StartWorking);
+		GameManager.OnContinueAfterAd -= new Action<bool>(this.SetWorking);
 	}
 
 	private void FixedUpdate()
@@ -54,6 +55,16 @@ public class CameraFollowPlayer : MonoBehaviour
 	private void StopWorking()
 	{
 		this.working = false;
+	}
+
+	private void StartWorking()
+	{
+		this.working = true;
+	}
+
+	private void SetWorking(bool state)
+	{
+		this.working = state;
 	}
 
 	public Transform player;
