@@ -72,11 +72,11 @@ public class AvatarBody : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Equals(null) catches Unity's destroyed objects as well as real nulls.
-        if (!avatarCamera.Equals(null))
+        // Unity's != null catches destroyed objects as well as real nulls.
+        if (avatarCamera != null)
             Destroy(avatarCamera);
 
-        if (!pieceExplosion.Equals(null))
+        if (pieceExplosion != null)
             Destroy(pieceExplosion);
     }
     
