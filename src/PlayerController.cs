@@ -266,12 +266,11 @@ public class PlayerController : MonoBehaviour
 			sameSideTapQuantity = 1;
 			finalSmoothFactor = 50;
 		}
+		tapQuantity = Mathf.Clamp( tapQuantity, 0, requiredTap );
 		// Target factor grows with the streak length. With maxSpeedFactor.x = 2 and 3 taps, the
 		// target is 1 + 1 * 3 / 6 = 1.5.
 		tapFactorX = Mathf.Lerp( tapFactorX, 1 + ( ( maxSpeedFactor.x - 1 ) * tapQuantity / requiredTap ), finalSmoothFactor * Time.deltaTime );
 		tapFactorY = Mathf.Lerp( tapFactorY, 1 + ( ( maxSpeedFactor.y - 1 ) * tapQuantity / requiredTap ), finalSmoothFactor * Time.deltaTime );
-
-		tapQuantity = Mathf.Clamp( tapQuantity, 0, requiredTap );
 
 
 		float vel_x = ( intSide * jumpSpeed.x ) * tapFactorX;
