@@ -56,9 +56,10 @@ public class RandomPrizeSupplier : MonoBehaviour
         var num = this.LastUnLockBundleNumber();
         var value = Random.value;
         // VIP accounts always draw from the next locked bundle when allowVIP is true. Otherwise
-        // the chance is the tuned percent, for example 25 gives value < 0.25.
-        if (value < this.GatBundleChanceProbabilities(num + 1) / 100f ||
-            allowVIP && VIP.IsVIPAccount)
+        // the chance is the tuned percent, for example 25 gives value < 0.25. With every bundle
+        // unlocked there is no next bundle.
+        if (num + 1 < Singleton<StoreDB>.Instance.GetBoundles().Length &&
+            (value < this.GatBundleChanceProbabilities(num + 1) / 100f || allowVIP && VIP.IsVIPAccount))
         {
             return num + 1;
         }
@@ -200,9 +201,8 @@ public class RandomPrizeSupplier : MonoBehaviour
             var num = this.ItemsCountInBoundle(i);
             for (var j = 0; j < num; j++)
             {
-                // Ownership is checked against the drawn bundle's store entry for items of every
-                // earlier bundle too.
-                if (!Singleton<StoreDB>.Instance.GetBoundle(bundle).isCharacterBought(this.GetAvatar(this.prizeList[i][j])))
+                // Ownership is checked against each item's own bundle.
+                if (!Singleton<StoreDB>.Instance.GetBoundle(i).isCharacterBought(this.GetAvatar(this.prizeList[i][j])))
                 {
                     continue;
                 }
@@ -217,6 +217,13 @@ public class RandomPrizeSupplier : MonoBehaviour
     private Prize GetUnlockPrize(int bundle)
     {
         var list = this.GetUnlockPrizeList(bundle);
+        // With no owned character to repeat (the starter is not drawn), a locked one is given.
+        if (list.Count == 0)
+        {
+            PlayerPrefsAdapter.HowManyDraw = 0;
+            return this.GetPrizeForUnlock(bundle);
+        }
+
         int index;
         var tries = 0;
         // As in GetPrizeForUnlock, a repeat is rejected only for the first 9 tries: with two owned
@@ -244,8 +251,8 @@ public class RandomPrizeSupplier : MonoBehaviour
         var num = this.GetBundleToDraw(true);
         var num2 = this.IncrementDrawingNumber();
         // Subtracts one when bundle 0 was drawn. For example, if 3 characters are unlocked in the
-        // next bundle and num is 0, num3 is 2.
-        var num3 = Singleton<StoreDB>.Instance.GetBoundle(this.LastUnLockBundleNumber() + 1).HowManyUnlocked() -
+        // drawn bundle and num is 0, num3 is 2.
+        var num3 = Singleton<StoreDB>.Instance.GetBoundle(num).HowManyUnlocked() -
                    (num == 0 ? 1 : 0);
         // The first draw after the flag is set resets the draw counter and always gives a locked
         // prize, skipping the odds below.

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -458,7 +459,7 @@ public class StoreTests : EngineTest
     }
 
     [Fact]
-    public void TheNextBundleIsDrawnWithTheRemoteConfigsChance()
+    public void TheNextBundleIsDrawnWithTheRemoteConfigsChanceAndOnceAllAreOpenTheDrawsStayInThem()
     {
         Own(GameScene.Bundles[0]);
         PlayerPrefsAdapter.FirstDrawAfterNewVersion = false;
@@ -473,6 +474,14 @@ public class StoreTests : EngineTest
         }
         float chance = GTMParameters.GetBundlePercentValue()[1] / 100f;
         Assert.InRange(next / (float)draws, chance - 0.04f, chance + 0.04f);
+
+        // Every bundle open: there is no next one to draw from.
+        Own(GameScene.Bundles.SelectMany(b => b).ToArray());
+        for (int i = 0; i < 50; i++)
+        {
+            Assert.NotNull(scene.randomPrizeSupplier.GetRandomPrize());
+            Assert.NotNull(scene.randomPrizeSupplier.GetFakeRandomPrize());
+        }
     }
 
     [Fact]
@@ -492,6 +501,21 @@ public class StoreTests : EngineTest
         var second = (AvatarPrize)supplier.GetRandomPrize();
         Assert.False(Info(second.avatarEnum).isBought);
         Assert.Equal(0, PlayerPrefsAdapter.HowManyDraw);
+    }
+
+    [Fact]
+    public void WhenAFirstCharacterCostsTwoDrawsTheDrawBeforeAnyWinGivesANewOne()
+    {
+        // A published remote config; the starter alone is owned, and it is never drawn.
+        Restart();
+        string container = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "RemoteConfig", "DefaultContainer.json"));
+        File.WriteAllText(Path.Combine(DataFolder, "RemoteConfig.json"), container.Replace("\"1;1;2;", "\"2;1;2;"));
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        PlayerPrefsAdapter.FirstDrawAfterNewVersion = false;
+        scene.randomPrizeSupplier.Refresh();
+        var prize = (AvatarPrize)scene.randomPrizeSupplier.GetRandomPrize();
+        Assert.False(Info(prize.avatarEnum).isBought);
     }
 
     [Fact]
