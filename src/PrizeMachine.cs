@@ -209,9 +209,9 @@ public class PrizeMachine : MonoBehaviour
         continue;
 
       var prize = prizeList[id - 1] as AvatarPrize;
-      var bundle = Singleton<StoreDB>.Instance.GetBundleFromAvatar(prize.avatarEnum);
       if (prize != null)
       {
+        var bundle = Singleton<StoreDB>.Instance.GetBundleFromAvatar(prize.avatarEnum);
         // Reads the snapshot taken before the prize was applied, so the won avatar still shows
         // locked while spinning.
         var isBought = isBoughtOldDict[prize.avatarEnum];
@@ -249,7 +249,7 @@ public class PrizeMachine : MonoBehaviour
   }
 
   /// <summary>
-  /// Picks the slot whose local x is nearest zero, the one the winner stops in.
+  /// Picks the slot whose local x (y when vertical) is nearest zero, the one the winner stops in.
   /// </summary>
   private RectTransform GetCenterItem()
   {
@@ -259,9 +259,9 @@ public class PrizeMachine : MonoBehaviour
     {
       var mLocalPosition = tmpItem.transform.localPosition;
 
-      if (Mathf.Abs(mLocalPosition.x) < closestUnsigned)
+      if (Mathf.Abs(horizontal ? mLocalPosition.x : mLocalPosition.y) < closestUnsigned)
       {
-        closestUnsigned = Mathf.Abs(tmpItem.transform.localPosition.x);
+        closestUnsigned = Mathf.Abs(horizontal ? mLocalPosition.x : mLocalPosition.y);
         tmpItemToAnimate = tmpItem.GetComponent<RectTransform>();
       }
     }
