@@ -57,6 +57,7 @@ public class SeparatorItemInteraction : MonoBehaviour
 
     public void IsUnActive()
     {
+        locked.SetActive(true);
         unLock.SetActive(false);
         isUnLock = false;
         boundleNumberLock.SetActive(true);

@@ -83,10 +83,7 @@ public class StoreBuilder : MonoBehaviour
             {
                 if (!MultiplayerManager.GUIMultiplayerMode)
                 {
-                    if (onlyRefresh)
-                    {
-                        SetSeparator(unLocked, bundle + 1);
-                    }
+                    SetSeparator(unLocked, bundle + 1);
                 }
                 SetCharacters(unLocked, bundleList, characterRank, bundle + 1);
             }
@@ -109,7 +106,9 @@ public class StoreBuilder : MonoBehaviour
 
     private void SetSeparator(bool isActive, int boundleNumber)
     {
-        RectTransform newSeparator = Instantiate(prefabSeparator) as RectTransform;
+        // A separator this bundle already has is laid out again, as the tiles are, not doubled.
+        SeparatorItemInteraction builtSeparator = storeHolder.GetComponentsInChildren<SeparatorItemInteraction>(true).FirstOrDefault(x => x.separatorName == boundleNumber.ToString());
+        RectTransform newSeparator = builtSeparator != null ? builtSeparator.GetComponent<RectTransform>() : Instantiate(prefabSeparator) as RectTransform;
         SetScrollItemPosition(newSeparator);
         SeparatorItemInteraction separatorItemInteraction = newSeparator.GetComponent<SeparatorItemInteraction>();
         separatorItemInteraction.SetParameters(boundleNumber);

@@ -66,6 +66,7 @@ public class StoreManager : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
+        SaveLoadManager.OnNewSaveLoaded -= OnNewSaveLoaded;
         StoreItemVisual storeItem = shopScroll.GetClosestItem().GetComponent<StoreItemVisual>();
         AvatarDefinitions.AvatarEnum avatarEnum = storeItem.avatarEnum;
 

@@ -186,6 +186,20 @@ public class StoreTests : EngineTest
     }
 
     [Fact]
+    public void ANewSaveWhileTheShopIsOpenLaysItOutOnceAndTheClosedShopNoLongerHearsOfIt()
+    {
+        OpenShop();
+        Assert.True(Headless.Click("Back"));
+        Frames(2);
+        OpenShop();
+        SaveLoadManager.OnNewSaveLoaded();
+        Frames(2);
+        Assert.Single(Headless.ScreenLines(), "Bundle: 02");
+        Assert.True(Headless.Click("Back"));
+        Assert.DoesNotContain(SaveLoadManager.OnNewSaveLoaded.GetInvocationList(), handler => handler.Target == scene.storeManager);
+    }
+
+    [Fact]
     public void ThePrizeMachineTakesItsPriceADuplicateShowsAGiftCodeANewCharacterIsSelected()
     {
         WithGiftService(() =>
