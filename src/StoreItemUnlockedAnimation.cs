@@ -59,7 +59,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
     /// <summary>
     /// The rays and pieces objects are created per run, so they are destroyed here. Calculcate(1)
     /// then poses the remaining elements at their end state, so a half-finished burst is not left
-    /// visible on the next enable.
+    /// visible on the next enable, and StoreItemVisual takes the look back as at the run's end.
     /// </summary>
     void OnDisable()
     {
@@ -70,6 +70,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
         ClearAll();
         isEnabled = false;
         Calculcate(1);
+        visual.enabled = true;
     }
 
     /// <summary>
@@ -101,7 +102,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
 
     /// <summary>
     /// Turns off StoreItemVisual for the whole run so its lists do not fight the burst visuals.
-    /// Update turns it back on when the phase reaches 1.
+    /// Update turns it back on when the phase reaches 1, OnDisable when the run is cut short.
     /// </summary>
     public void RunAnimation()
     {

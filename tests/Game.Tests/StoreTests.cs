@@ -183,6 +183,12 @@ public class StoreTests : EngineTest
         Assert.Equal(AvatarEnum.Clown, Centred);
         Assert.True(Headless.Click("Buy"), Screen);
         Assert.True(Info(AvatarEnum.Clown).isBought);
+
+        // The shop closed during the burst: the tile takes its look back.
+        Assert.True(Headless.Click("Back"));
+        Frames(2);
+        OpenShop();
+        Assert.True(scene.storeManager.storeItemVisualList.First(v => v.avatarEnum == AvatarEnum.Clown).enabled);
     }
 
     [Fact]
