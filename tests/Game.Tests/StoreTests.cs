@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -182,6 +183,26 @@ public class StoreTests : EngineTest
         Assert.Equal(AvatarEnum.Clown, Centred);
         Assert.True(Headless.Click("Buy"), Screen);
         Assert.True(Info(AvatarEnum.Clown).isBought);
+
+        // The shop closed during the burst: the tile takes its look back.
+        Assert.True(Headless.Click("Back"));
+        Frames(2);
+        OpenShop();
+        Assert.True(scene.storeManager.storeItemVisualList.First(v => v.avatarEnum == AvatarEnum.Clown).enabled);
+    }
+
+    [Fact]
+    public void ANewSaveWhileTheShopIsOpenLaysItOutOnceAndTheClosedShopNoLongerHearsOfIt()
+    {
+        OpenShop();
+        Assert.True(Headless.Click("Back"));
+        Frames(2);
+        OpenShop();
+        SaveLoadManager.OnNewSaveLoaded();
+        Frames(2);
+        Assert.Single(Headless.ScreenLines(), "Bundle: 02");
+        Assert.True(Headless.Click("Back"));
+        Assert.DoesNotContain(SaveLoadManager.OnNewSaveLoaded.GetInvocationList(), handler => handler.Target == scene.storeManager);
     }
 
     [Fact]
@@ -458,7 +479,7 @@ public class StoreTests : EngineTest
     }
 
     [Fact]
-    public void TheNextBundleIsDrawnWithTheRemoteConfigsChance()
+    public void TheNextBundleIsDrawnWithTheRemoteConfigsChanceAndOnceAllAreOpenTheDrawsStayInThem()
     {
         Own(GameScene.Bundles[0]);
         PlayerPrefsAdapter.FirstDrawAfterNewVersion = false;
@@ -473,6 +494,14 @@ public class StoreTests : EngineTest
         }
         float chance = GTMParameters.GetBundlePercentValue()[1] / 100f;
         Assert.InRange(next / (float)draws, chance - 0.04f, chance + 0.04f);
+
+        // Every bundle open: there is no next one to draw from.
+        Own(GameScene.Bundles.SelectMany(b => b).ToArray());
+        for (int i = 0; i < 50; i++)
+        {
+            Assert.NotNull(scene.randomPrizeSupplier.GetRandomPrize());
+            Assert.NotNull(scene.randomPrizeSupplier.GetFakeRandomPrize());
+        }
     }
 
     [Fact]
@@ -492,6 +521,21 @@ public class StoreTests : EngineTest
         var second = (AvatarPrize)supplier.GetRandomPrize();
         Assert.False(Info(second.avatarEnum).isBought);
         Assert.Equal(0, PlayerPrefsAdapter.HowManyDraw);
+    }
+
+    [Fact]
+    public void WhenAFirstCharacterCostsTwoDrawsTheDrawBeforeAnyWinGivesANewOne()
+    {
+        // A published remote config; the starter alone is owned, and it is never drawn.
+        Restart();
+        string container = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "RemoteConfig", "DefaultContainer.json"));
+        File.WriteAllText(Path.Combine(DataFolder, "RemoteConfig.json"), container.Replace("\"1;1;2;", "\"2;1;2;"));
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        PlayerPrefsAdapter.FirstDrawAfterNewVersion = false;
+        scene.randomPrizeSupplier.Refresh();
+        var prize = (AvatarPrize)scene.randomPrizeSupplier.GetRandomPrize();
+        Assert.False(Info(prize.avatarEnum).isBought);
     }
 
     [Fact]
