@@ -171,6 +171,12 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			SaveData firstSave = Serializer.DeserializeFromString<SaveData>(snapCloudData.stringData);
 			SaveData localSave = Serializer.DeserializeFromString<SaveData>(snapLocalData.stringData);
 			SaveLoadManager.SavesData data = this.getData(localSave, firstSave);
+			// A cloud save of a newer version than this game reads leaves both null: the cloud copy stays
+			// and the local data is kept.
+			if (data.cloud == null)
+			{
+				return snapCloudData;
+			}
 			Singleton<PrefsDataAdapter>.Instance.TryAddNewAvatars(data.cloud);
 			PrefsData bestSave = this.GetBestSave(data.local, data.cloud);
 			// Bought characters from the local data are merged into the winner, so a purchase is
@@ -200,6 +206,11 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	{
 		SaveData firstSave = Serializer.DeserializeFromString<SaveData>(data);
 		PrefsData bestSave = Singleton<PrefsDataAdapter>.Instance.GetPrefsData(firstSave);
+		// A save of a newer version than this game reads is left alone.
+		if (bestSave == null)
+		{
+			return;
+		}
 		Singleton<PrefsDataAdapter>.Instance.TryAddNewAvatars(bestSave);
 		bestSave = this.GetBestSave(bestSave, this.GetLocalSaveData());
 		bestSave = this.makeAlternativeInCharacters(bestSave, this.GetLocalSaveData());
@@ -210,7 +221,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	{
 		SaveLoadManager.Version version = this.checkVersion(localSave, cloudSave);
 		SaveLoadManager.SavesData result = new SaveLoadManager.SavesData();
-		// A cloud save newer than local leaves both fields null.
+		// A cloud save newer than local leaves both fields null; ConflictResolver keeps the cloud copy then.
 		if (version != SaveLoadManager.Version.newest)
 		{
 			if (version != SaveLoadManager.Version.theSame)

@@ -214,6 +214,33 @@ public class ServicesTests : EngineTest
         Assert.Equal(100, Singleton<PrefsDataAdapter>.Instance.prefsData.TotalCoins);
     }
 
+    [Fact]
+    public void ACloudSaveOfANewerGameVersionStaysInTheCloudAndTheLocalProgressIsKept()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(550);
+        scene.saveLoadManager.Save();
+        Headless.Frames(5);
+        // Meanwhile a newer version of the game saves from another device; this one saves again, then starts again.
+        JsonNode cloud = Cloud;
+        JsonNode slot = cloud["Players"][PlayerPrefsAdapter.PlayerAccount]["Snapshots"]["NEW_PREFS_DATA"];
+        string newer = Serializer.SerializeToString(new SaveData { Version = 2, Data = "<PrefsData />" });
+        slot["Data"] = Convert.ToBase64String(CommonMethods.GetBytes(newer));
+        slot["Version"] = (int)slot["Version"] + 1;
+        File.WriteAllText(CloudPath, cloud.ToJsonString());
+        PlayerPrefsAdapter.TotalCoins = 150;
+        Singleton<PrefsDataAdapter>.Instance.SaveInfo();
+        scene.saveLoadManager.Save();
+        Headless.Frames(5);
+
+        Restart();
+        scene = GameScene.Load();
+        Headless.Frames(200);
+        Assert.Equal(150, PlayerPrefsAdapter.TotalCoins);
+        Assert.Equal(newer, CommonMethods.GetString(Convert.FromBase64String((string)Cloud["Players"][PlayerPrefsAdapter.PlayerAccount]["Snapshots"]["NEW_PREFS_DATA"]["Data"])));
+        Assert.DoesNotContain(Log, line => line.Contains("xception"));
+    }
+
     /// <summary>Builds the scene after the services console published the shipped container with that appVersion.</summary>
     private GameScene LoadWithAppVersion(int appVersion)
     {
