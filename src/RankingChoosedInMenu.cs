@@ -41,11 +41,19 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
     private void Start()
     {
         // Subscribed in Start, so the RankingCloudAdapter singleton's Awake has already run; these
-        // handlers are never removed.
+        // handlers are removed when the menu is destroyed.
         RankingCloudAdapter.OnPlayerScoreUpdated += OnPlayerScoreUpdated;
         RankingCloudAdapter.OnAuthenticationChanged += OnAuthenticationChanged;
         RankingCloudAdapter.OnGCActivityWillShow += OnGCActivityWillShow;
         RankingCloudAdapter.OnScoreNeedSync += OnSynchronizeScore;
+    }
+
+    private void OnDestroy()
+    {
+        RankingCloudAdapter.OnPlayerScoreUpdated -= OnPlayerScoreUpdated;
+        RankingCloudAdapter.OnAuthenticationChanged -= OnAuthenticationChanged;
+        RankingCloudAdapter.OnGCActivityWillShow -= OnGCActivityWillShow;
+        RankingCloudAdapter.OnScoreNeedSync -= OnSynchronizeScore;
     }
 
     #endregion
@@ -128,15 +136,9 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
         //force update values in cloud
         if (forceUpdate)
         {
-            // A forced sync reports the total without comparing it to the cloud value.
+            // A forced sync reports the total and the best without comparing them to the cloud values.
             ranking.ReportScore(RCLeaderboard.TOTAL, totalDist);
-
-            // Random.Range with ints excludes the upper bound, so the cutoff is 100 to 199; a
-            // record of 150 is reported only on some calls.
-            if (recordDist < UnityEngine.Random.Range(100, 200))
-            {
-                ranking.ReportScore(RCLeaderboard.BEST, recordDist);
-            }
+            ranking.ReportScore(RCLeaderboard.BEST, recordDist);
 
             return;
         }
@@ -160,17 +162,14 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
         {
             if (ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score < rd)
             {
-                if (rd < UnityEngine.Random.Range(100, 200))
-                {
-                    ranking.ReportScore(RCLeaderboard.BEST, rd);
-                }
+                ranking.ReportScore(RCLeaderboard.BEST, rd);
             }
         }
     }
 
 
     /// <summary>
-    /// Same rule as SynchronizeBest for the total distance, without the random cutoff.
+    /// Same rule as SynchronizeBest for the total distance.
     /// </summary>
     private void SynchonizeTotal()
     {

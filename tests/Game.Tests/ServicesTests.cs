@@ -128,6 +128,22 @@ public class ServicesTests : EngineTest
     }
 
     [Fact]
+    public void ARecordOf200OrMoreReachesTheBoardAtTheFirstSignInAndAfterARun()
+    {
+        WriteCloud("me", ("leaderboard_best", "me", 80));
+        scene = GameScene.Load();
+        PlayerPrefsAdapter.RecordDistance = 250;
+        Headless.Frames(400);
+        Assert.Equal(250, (long)Cloud["Leaderboards"]["leaderboard_best"]["me"]);
+
+        // A run beats it (its end records it) and is summed up.
+        PlayerPrefsAdapter.RecordDistance = 300;
+        GameManager.OnSessionSummary();
+        Headless.Frames(200);
+        Assert.Equal(300, (long)Cloud["Leaderboards"]["leaderboard_best"]["me"]);
+    }
+
+    [Fact]
     public void ABundleARecordAndAFreeGiftUnlockTheirAchievementsAndTheHiddenOnesShowAtTheNextSignIn()
     {
         Headless.DebugBuild = true;
