@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Formats.Nrbf;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -48,16 +49,23 @@ public class CustomPrefsPlugin
             try
             {
                 MemoryStream stream = new MemoryStream();
-                BinaryFormatter binaryFormatter = new BinaryFormatter();
                 stream.Write(dataArray, 0, dataArray.Length);
                 stream.Position = 0;
 
-                return binaryFormatter.Deserialize(stream) as Dictionary<string, object>;
+                // The data BinaryFormatter wrote is read back as records, so it can make no other object.
+                ClassRecord root = (ClassRecord)NrbfDecoder.Decode(stream);
+                if (!root.TypeNameMatches(typeof(Dictionary<string, object>)))
+                    return null;
+                Dictionary<string, object> dictionary = new Dictionary<string, object>();
+                if (root.HasMember("KeyValuePairs"))
+                    foreach (ClassRecord pair in root.GetArrayRecord("KeyValuePairs").GetArray(typeof(KeyValuePair<string, object>[])))
+                        dictionary.Add(pair.GetString("key"), pair.GetRawValue("value"));
+                return dictionary;
             }
             catch
             {
                 Debug.LogError("CustomPrefsPlugin error while loading data");
-                return new Dictionary<string, object>();
+                return null;
             }
         }
         else
@@ -74,7 +82,11 @@ public class CustomPrefsPlugin
     private void SetDataFromByteArray(byte[] dataArray)
     {
         data = GetDictionaryFromByteArray(dataArray);
-        this.SaveData();
+        // Data that fails to load reads as empty, and the saved data is not overwritten with it.
+        if (data == null)
+            data = new Dictionary<string, object>();
+        else
+            this.SaveData();
     }
 
     public void SetDictionary(Dictionary<string, object> dictionary)

@@ -231,6 +231,24 @@ public class ServicesTests : EngineTest
     }
 
     [Fact]
+    public void ASavedRankCutShortIsNotOverwrittenAtTheStart()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        CustomPrefs.RankLevel = 2;
+        CustomPrefs.SaveData();
+        string saved = PlayerPrefs.GetString("CUSTOM_PREFS_PLAYER_PREFS_SLOT");
+        string cut = saved.Substring(0, saved.Length / 8 * 4);
+
+        Restart();
+        PlayerPrefs.SetString("CUSTOM_PREFS_PLAYER_PREFS_SLOT", cut);
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.Equal(1, CustomPrefs.RankLevel);
+        Assert.Equal(cut, PlayerPrefs.GetString("CUSTOM_PREFS_PLAYER_PREFS_SLOT"));
+    }
+
+    [Fact]
     public void ACloudSaveOfANewerGameVersionStaysInTheCloudAndTheLocalProgressIsKept()
     {
         scene = GameScene.Load();
