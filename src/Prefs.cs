@@ -11,8 +11,8 @@ public class Prefs
 		using (var stream = new MemoryStream ()) {
 			serializer.Serialize (stream, instance);
 			var str = new AntiHackString (name);
-			// The XML is stored as ASCII, so non-ASCII characters in the data do not survive.
-			str.p_value = Encoding.ASCII.GetString (stream.ToArray ());
+			// The XML is stored as the UTF-8 the serializer writes, so any character survives.
+			str.p_value = Encoding.UTF8.GetString (stream.ToArray ());
 			str.SaveToPrefs ();
 		}
 	}
@@ -33,7 +33,7 @@ public class Prefs
 		// Text before the XML declaration is dropped. Without the declaration, IndexOf returns -1
 		// and Substring throws.
 		int pos = str.p_value.IndexOf ("<?xml");
-		using (var stream = new MemoryStream (Encoding.ASCII.GetBytes (str.p_value.Substring (pos)))) {
+		using (var stream = new MemoryStream (Encoding.UTF8.GetBytes (str.p_value.Substring (pos)))) {
 			result = (T)serializer.Deserialize (stream);
 		}
 

@@ -10,8 +10,8 @@ public class Serializer
 		using (MemoryStream stream = new MemoryStream())
 		{
 			serializer.Serialize(stream, instance);
-			// ASCII encoding, matching what DeserializeFromString reads back.
-			return Encoding.ASCII.GetString(stream.ToArray());
+			// UTF-8, as the serializer writes it and DeserializeFromString reads it back.
+			return Encoding.UTF8.GetString(stream.ToArray());
 		}
 	}
 
@@ -20,7 +20,7 @@ public class Serializer
 		T result;
 		// Text before the XML declaration is ignored. A string without one makes Substring throw.
 		int pos = xmlString.IndexOf("<?xml");
-		using (MemoryStream stream = new MemoryStream(Encoding.ASCII.GetBytes(xmlString.Substring(pos))))
+		using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(xmlString.Substring(pos))))
 		{
 			result = (T) serializer.Deserialize(stream);
 		}

@@ -155,6 +155,8 @@ public class SinglePlayerTests : EngineTest
     [Fact]
     public void CoinsRecordCharacterAndExploredSectionsSurviveARestart()
     {
+        Headless.Frames(2);
+        Object.FindObjectsOfType<Tile>().First(tile => tile.name.StartsWith("section_start")).name = "sekcia_štart";
         Climb(20);
         Fall();
         EndRunAndCollect("CollectGift");
@@ -170,6 +172,7 @@ public class SinglePlayerTests : EngineTest
         Assert.True(Screen.Contains("Record: " + record), Screen);
         Assert.Equal(AvatarDefinitions.AvatarEnum.Bacteria, PlayerPrefsAdapter.SelectedAvatar);
         Assert.Equal(explored, PlayerPrefsAdapter.ExploredSections.Count);
+        Assert.Contains(PlayerPrefsAdapter.ExploredSections, section => section.name == "sekcia_štart");
     }
 
     [Fact]
