@@ -349,7 +349,8 @@ public class PlayerPrefsAdapter : MonoBehaviour
     {
         get
         {
-            string time = PlayerPrefs.GetString(INSTALL_TIME, "0");
+            // Before the install time is stored, the game counts as installed now.
+            string time = PlayerPrefs.GetString(INSTALL_TIME, DateTime.Now.ToString());
             return DateTime.Parse(time);
         }
         set
