@@ -43,6 +43,9 @@ public class HttpRequest : MonoBehaviour
         // Each call restarts the countdown. OnRequestFinished fires once per request, from Update,
         // after p_error and p_errorMessage are set.
         m_timeout = timeout;
+        // A request still pending is stopped before it is replaced.
+        if (m_wwwRequest != null)
+            m_wwwRequest.Dispose();
         if (form != null)
         {
             m_wwwRequest = new WWW(url, form);
@@ -74,6 +77,7 @@ public class HttpRequest : MonoBehaviour
                 p_errorMessage = m_wwwRequest.error;
                 p_error = RequestError.OTHER;
                 p_loading = false;
+                m_wwwRequest.Dispose();
                 m_wwwRequest = null;
                 p_decodedData = null;
                 OnRequestFinished();
@@ -82,6 +86,7 @@ public class HttpRequest : MonoBehaviour
             {
                 p_errorMessage = "REQUEST EMPTY RESPONSE";
                 p_loading = false;
+                m_wwwRequest.Dispose();
                 m_wwwRequest = null;
                 p_decodedData = null;
                 p_error = RequestError.EMPTY_RESPONSE;
@@ -108,6 +113,7 @@ public class HttpRequest : MonoBehaviour
                     p_error = RequestError.OTHER;
                 }
 
+                m_wwwRequest.Dispose();
                 m_wwwRequest = null;
                 OnRequestFinished();
             }

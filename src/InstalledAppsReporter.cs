@@ -26,6 +26,11 @@ public class InstalledAppsReporter : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        AndroidNativeUtility.OnPackageCheckResult -= OnPackageCheckResult;
+    }
+
     void OnPackageCheckResult(AN_PackageCheckResult res)
     {
         if (res.IsSucceeded)

@@ -73,12 +73,14 @@ public class UrlCountryChecker : MonoBehaviour
                 Debug.Log(this.www.error);
                 this.p_loading = false;
 
+                this.www.Dispose();
                 this.www = null;
             }
             else if (this.www != null && this.www.isDone && this.www.bytesDownloaded <= 0)
             {
                 this.p_loading = false;
 
+                this.www.Dispose();
                 this.www = null;
             }
             else if (this.www != null && this.www.isDone)
@@ -86,6 +88,7 @@ public class UrlCountryChecker : MonoBehaviour
                 this.OnWWWLoaded(this.www.text);
                 this.p_loading = false;
 
+                this.www.Dispose();
                 this.www = null;
             }
 
@@ -98,7 +101,9 @@ public class UrlCountryChecker : MonoBehaviour
         }
 
         // Listeners are always told, with the stored country, even after an error or a timeout.
-        // Then the checker removes itself.
+        // Then the checker removes itself, and a request still pending is stopped.
+        if (this.www != null)
+            this.www.Dispose();
         this.OnCountryCheckFinishedAction();
         Destroy(this.gameObject);
     }
