@@ -128,6 +128,22 @@ public class ServicesTests : EngineTest
     }
 
     [Fact]
+    public void ARecordOf200OrMoreReachesTheBoardAtTheFirstSignInAndAfterARun()
+    {
+        WriteCloud("me", ("leaderboard_best", "me", 80));
+        scene = GameScene.Load();
+        PlayerPrefsAdapter.RecordDistance = 250;
+        Headless.Frames(400);
+        Assert.Equal(250, (long)Cloud["Leaderboards"]["leaderboard_best"]["me"]);
+
+        // A run beats it (its end records it) and is summed up.
+        PlayerPrefsAdapter.RecordDistance = 300;
+        GameManager.OnSessionSummary();
+        Headless.Frames(200);
+        Assert.Equal(300, (long)Cloud["Leaderboards"]["leaderboard_best"]["me"]);
+    }
+
+    [Fact]
     public void ABundleARecordAndAFreeGiftUnlockTheirAchievementsAndTheHiddenOnesShowAtTheNextSignIn()
     {
         Headless.DebugBuild = true;
@@ -212,6 +228,51 @@ public class ServicesTests : EngineTest
         Assert.True(Info(AvatarDefinitions.AvatarEnum.Skull).isBought);
         Assert.True(Info(AvatarDefinitions.AvatarEnum.Fish).isBought);
         Assert.Equal(100, Singleton<PrefsDataAdapter>.Instance.prefsData.TotalCoins);
+    }
+
+    [Fact]
+    public void ASavedRankCutShortIsNotOverwrittenAtTheStart()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        CustomPrefs.RankLevel = 2;
+        CustomPrefs.SaveData();
+        string saved = PlayerPrefs.GetString("CUSTOM_PREFS_PLAYER_PREFS_SLOT");
+        string cut = saved.Substring(0, saved.Length / 8 * 4);
+
+        Restart();
+        PlayerPrefs.SetString("CUSTOM_PREFS_PLAYER_PREFS_SLOT", cut);
+        scene = GameScene.Load();
+        Headless.Frames(2);
+        Assert.Equal(1, CustomPrefs.RankLevel);
+        Assert.Equal(cut, PlayerPrefs.GetString("CUSTOM_PREFS_PLAYER_PREFS_SLOT"));
+    }
+
+    [Fact]
+    public void ACloudSaveOfANewerGameVersionStaysInTheCloudAndTheLocalProgressIsKept()
+    {
+        scene = GameScene.Load();
+        Headless.Frames(550);
+        scene.saveLoadManager.Save();
+        Headless.Frames(5);
+        // Meanwhile a newer version of the game saves from another device; this one saves again, then starts again.
+        JsonNode cloud = Cloud;
+        JsonNode slot = cloud["Players"][PlayerPrefsAdapter.PlayerAccount]["Snapshots"]["NEW_PREFS_DATA"];
+        string newer = Serializer.SerializeToString(new SaveData { Version = 2, Data = "<PrefsData />" });
+        slot["Data"] = Convert.ToBase64String(CommonMethods.GetBytes(newer));
+        slot["Version"] = (int)slot["Version"] + 1;
+        File.WriteAllText(CloudPath, cloud.ToJsonString());
+        PlayerPrefsAdapter.TotalCoins = 150;
+        Singleton<PrefsDataAdapter>.Instance.SaveInfo();
+        scene.saveLoadManager.Save();
+        Headless.Frames(5);
+
+        Restart();
+        scene = GameScene.Load();
+        Headless.Frames(200);
+        Assert.Equal(150, PlayerPrefsAdapter.TotalCoins);
+        Assert.Equal(newer, CommonMethods.GetString(Convert.FromBase64String((string)Cloud["Players"][PlayerPrefsAdapter.PlayerAccount]["Snapshots"]["NEW_PREFS_DATA"]["Data"])));
+        Assert.DoesNotContain(Log, line => line.Contains("xception"));
     }
 
     /// <summary>Builds the scene after the services console published the shipped container with that appVersion.</summary>
