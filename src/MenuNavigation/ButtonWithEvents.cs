@@ -36,6 +36,7 @@ namespace MenuNavigation {
             PointerEventData eventData = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(button.gameObject, eventData, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(button.gameObject, eventData, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(button.gameObject, eventData, ExecuteEvents.pointerClickHandler);
             EndTutorialIfAvailable();
         }
     }

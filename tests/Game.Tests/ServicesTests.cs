@@ -415,7 +415,11 @@ public class ServicesTests : EngineTest
         Pad("joystick 1 button 0");
         Pad("1_6th axis", -1f);
         Assert.Equal("Handle", Focused);
+        // The handle takes the pointer's press and release; its confirm clicks its button too, as a tap does.
+        bool clicked = false;
+        scene.navigationController.CurrentElement.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => clicked = true);
         Pad("joystick 1 button 0");
+        Assert.True(clicked);
         Headless.Frames(400);
         Assert.Equal("CloseGiftError", Focused);
         Pad("joystick 1 button 0");
