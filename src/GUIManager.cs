@@ -41,6 +41,11 @@ public class GUIManager : MonoBehaviour, RefreshAble
         }
     }
 
+    private void OnDestroy()
+    {
+        SaveLoadManager.OnNewSaveLoaded -= OnNewSaveLoaded;
+    }
+
     private void Start()
     {
         CoinsCounting();
