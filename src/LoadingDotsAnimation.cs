@@ -64,9 +64,10 @@ public class LoadingDotsAnimation : MonoBehaviour
 
     private void Restart()
     {
-        // The current label, minus any dots, becomes the base; run this while no dots are
-        // appended, or they join the base text.
-        text = textField.text;
+        // The current label becomes the base when the dots are not running; while they run, the
+        // base stays, so the dots shown don't join it.
+        if (!enable)
+            text = textField.text;
         NumberOfDotsInText = 0;
         timer = 0f;
     }
