@@ -11,10 +11,10 @@ public class PlatformSetActive : MonoBehaviour
     [SerializeField] private Platform platform;
 
     /// <summary>
-    /// Only the Android setting stays active; any other choice hides the object when enabled.
+    /// Only the setting of the platform the game runs on stays active; the other hides the object when enabled.
     /// </summary>
     private void OnEnable()
     {
-        gameObject.SetActive(platform == Platform.Android);
+        gameObject.SetActive(platform == (Application.platform == RuntimePlatform.IPhonePlayer ? Platform.IOS : Platform.Android));
     }
 }

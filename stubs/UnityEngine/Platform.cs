@@ -65,9 +65,12 @@ namespace UnityEngine
         public static int height { get { return Headless.ScreenHeight; } }
     }
 
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+
     public static class Application
     {
         public static string persistentDataPath { get { return Headless.DataPath ?? ""; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage { get { return Headless.Language; } }
 
         public static void OpenURL(string url)
