@@ -41,10 +41,12 @@ public class CommonMethodsTextures : MonoBehaviour
             for (int y = 0; y < toAdd.height; y++)
             {
                 Color pixelToAdd = toAdd.GetPixel(x, y);
-                pixelToAdd *= pixelToAdd.a;
+                float alpha = pixelToAdd.a;
+                pixelToAdd *= alpha;
+                pixelToAdd.a = alpha;
 
                 Color pixelSource = source.GetPixel(x + (int)offset.x, y + (int)offset.y);
-                pixelSource *= FULL_ALPHA - pixelToAdd.a;
+                pixelSource *= FULL_ALPHA - alpha;
 
                 source.SetPixel(x + (int)offset.x, y + (int)offset.y, pixelToAdd + pixelSource);
             }
