@@ -32,6 +32,7 @@ public abstract class BaseAnimation : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
+        animating = false;
         // Resets to phase 0 so the next enable starts from the start state.
         Restart();
     }
