@@ -79,6 +79,7 @@ public class CanvasAnimationRadial : FinishableAnimation
     {
         angle = startAngle;
         delayTimer = 0;
+        speed = startSpeed;
         Calculate(0);
     }
 
@@ -126,7 +127,7 @@ public class CanvasAnimationRadial : FinishableAnimation
         {
             // Near the end the speed is raised from its start value toward double to cut the slow
             // tail of the easing.
-            speed = Mathf.Lerp(startSpeed, 2 * startSpeed, GetPhase() * 1.0f / (1.0f - phaseToLerpStart));
+            speed = Mathf.Lerp(startSpeed, 2 * startSpeed, (GetPhase() - phaseToLerpStart) / (1.0f - phaseToLerpStart));
         }
     }
 
