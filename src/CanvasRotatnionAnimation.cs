@@ -24,8 +24,7 @@ public class CanvasRotatnionAnimation : CanvasAnimationBase
 
     protected override void Anim(float phase)
     {
-        // Multiplying the whole vector also scales X and Y by that angle, so this only behaves as
-        // a plain Z turn when the start X and Y are 0.
-        transform.localRotation = Quaternion.Euler(new Vector3(startRotation.x, startRotation.y, 1) * (RotationOffsetCurve.Evaluate(phase) * ratio + startRotation.z));
+        // The start X and Y angles stay; only Z turns.
+        transform.localRotation = Quaternion.Euler(new Vector3(startRotation.x, startRotation.y, RotationOffsetCurve.Evaluate(phase) * ratio + startRotation.z));
     }
 }

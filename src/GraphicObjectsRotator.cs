@@ -57,9 +57,8 @@ public class GraphicObjectsRotator : MonoBehaviour
     {
         for (int i = 0; i < objectsToRotate.Length; ++i)
         {
-            // Restores the world rotation, while Rotate sets the local one; the two match only
-            // when the parent has no rotation.
-            objectsToRotate[i].transform.rotation = Quaternion.Euler(originalRotation[i]);
+            // Restores the local rotation, which Rotate sets and Awake captured.
+            objectsToRotate[i].transform.localRotation = Quaternion.Euler(originalRotation[i]);
         }
     }
 
