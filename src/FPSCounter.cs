@@ -32,7 +32,7 @@ public class FPSCounter : MonoBehaviour
     {
         timeleft -= Time.deltaTime;
         // Scaled by timeScale, so paused or slowed time lowers the reading.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         // Interval ended - update GUI text and start new interval
