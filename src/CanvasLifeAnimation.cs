@@ -38,6 +38,7 @@ public class CanvasLifeAnimation : MonoBehaviour
             Calculate(0, 0, 0);
         }
         wasEnabledThisRun = false;
+        prevIsEnabled = false;
     }
 
     private void BecameEnabled()

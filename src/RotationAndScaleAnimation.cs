@@ -22,6 +22,11 @@ public class RotationAndScaleAnimation : MonoBehaviour
         startScale = transform.localScale;
     }
 
+    private void OnDisable()
+    {
+        transform.localScale = startScale;
+    }
+
     void Update()
     {
         phase += Time.deltaTime * animSpeed;

@@ -67,6 +67,7 @@ public class WavingAvatarWalking : MonoBehaviour
 
     void OnDisable()
     {
+        StopAllCoroutines();
         firstRun = false;
         Restart();
     }
