@@ -29,8 +29,7 @@ public class ButtonAds : MonoBehaviour
 	{
 		if (this.adType == ButtonAds.AdType.GR)
 		{
-			// Both branches log the same label, so analytics cannot tell which game was clicked.
-			GoogleAnalyticsV4.instance.LogEvent("CrossPlatformAds", "ButtonAdsClicked", "FTL2", 1L);
+			GoogleAnalyticsV4.instance.LogEvent("CrossPlatformAds", "ButtonAdsClicked", "GR", 1L);
 			Application.OpenURL("market://details?id=com.telrenex.geometryrace");
 		}
 		else if (this.adType == ButtonAds.AdType.FTL)
