@@ -190,21 +190,32 @@ public class TileSelectorSingle : TileSelector
         var index = 0;
 
         var list = PlayerPrefsAdapter.ExploredSections;
-        if (list.Count < sectionPrefabs.Count)
+        // Only a section that can be drawn below counts as unexplored (not the starting range, nor an
+        // explored name that is no longer a prefab).
+        if (sectionPrefabs.Skip(sectionsInMainSubset).Any(x => list.Find(y => y.name == x.name) == null))
         {
             do
             {
                 int start = sectionsInMainSubset; //sekcje ze zbioru glownego
                 // Draws only from indices at or past sectionsInMainSubset, skipping the starting
-                // range; loops forever if all of those are already explored.
+                // range.
                 index = random.Next(start, sectionPrefabs.Count); //ale nie te startowe, jezeli potem bedziemy chcieli odslonic startowe, to zmienimy start i wyslemy je na koniec zbioru glownego tak zeby wszystkie sie odkryly
                 newSectionName = sectionPrefabs[index].name;
             }
             while (list.Find(x => x.name == newSectionName) != null);
             //w exploredSections nie mozemy znalezc nowo wylosowanej sekcji, bo chcemy zeby to byla sekcja ktora jeszcze nie byla znaleziona
         }
+        else
+        {
+            // Nothing left to explore there: any section but the first one that is not in the main set.
+            do
+            {
+                index = random.Next(1, sectionPrefabs.Count);
+                newSectionName = sectionPrefabs[index].name;
+            }
+            while (mainTilesSubset.Find(x => x.name == newSectionName) != null);
+        }
 
-        // Returns 0 when every section is explored.
         return index;
     }
     #endregion
@@ -324,8 +335,8 @@ public class TileSelectorSingle : TileSelector
         }
         else
         {
-            // Caps the draw at explored minus used so the rejection loop below can finish.
-            int amount = Mathf.Clamp(sectionsInAdditionalSubset, 0, list.Count - used.Count);
+            // Caps the draw at the explored sections the loop below accepts, so it can finish.
+            int amount = Mathf.Clamp(sectionsInAdditionalSubset, 0, list.Count(x => sectionPrefabs.Find(y => y.name == x.name) != null && !used.Contains(x.name) && !x.name.Contains("start")));
             for (int i = 0; i < amount; i++)
 
             {

@@ -29,6 +29,8 @@ public class SinglePlayerTests : EngineTest
         Headless.Frames(60);
     }
 
+    private TileSelectorSingle Single { get { return scene.tileManager.GetComponent<TileSelectorSingle>(); } }
+
     private bool Immortal { get { return (bool)typeof(PlayerLife).GetField("isImmortal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene.playerLife); } }
 
     /// <summary>Declines the continue offer (when the run was long enough to get one) and takes an offer.</summary>
@@ -185,6 +187,32 @@ public class SinglePlayerTests : EngineTest
         Assert.Equal(before.Count, after.Count);
         Assert.Equal(before.Skip(1), after.Take(before.Count - 1));
         Assert.Equal(10, PlayerPrefsAdapter.DistanceToNextSwitch);
+    }
+
+    /// <summary>
+    /// On a new day the main set rotates as the game starts: with every section from the sixth on explored (one
+    /// of the first left), all explored, or names no longer in the game among them, it ends (the frames run on
+    /// a worker, so a hang fails) and the saved names are the sections in play.
+    /// </summary>
+    [Theory]
+    [InlineData(6, 23, 0)]
+    [InlineData(1, 23, 0)]
+    [InlineData(1, 12, 3)]
+    public void OnANewDayTheMainSetRotatesAndMatchesTheSavedNamesWhateverIsExplored(int from, int to, int gone)
+    {
+        List<string> names = Single.sectionPrefabs.Select(p => p.name).ToList();
+        var explored = names.Take(1).Concat(names.GetRange(from, to - from + 1)).Concat(Enumerable.Range(0, gone).Select(i => "section_gone" + i));
+        PlayerPrefsAdapter.ExploredSections = explored.Select(name => new SectionPrefsInfo { name = name }).ToList();
+        PlayerPrefs.SetString("GA_HELPER_LAST_TIME_ONCE_DAY_REPORTED", System.DateTime.Now.AddDays(-2).ToString());
+        Restart();
+        scene = GameScene.Load();
+        Assert.True(System.Threading.Tasks.Task.Run(() => Headless.Frames(2)).Wait(30000), "choosing the sections never ends");
+        var used = PlayerPrefsAdapter.UsedSections;
+        var inPlay = (List<GameObject>)typeof(TileSelector).GetField("mainTilesSubset", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Single);
+        Assert.Equal(used, inPlay.Select(section => section.name));
+        Assert.NotEqual(names.GetRange(7, 6), used);
+        Assert.Equal(6, used.Distinct().Count());
+        Assert.DoesNotContain(names[0], used);
     }
 
     [Fact]
