@@ -34,6 +34,11 @@ public class TileManager : MonoBehaviour
         // Switching avatar rebuilds the level from scratch through Restart.
         GameManager.OnAvatarChanged += Restart;
     }
+
+    void OnDestroy()
+    {
+        GameManager.OnAvatarChanged -= Restart;
+    }
 	
 	void Start()
 	{

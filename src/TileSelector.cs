@@ -33,6 +33,12 @@ public class TileSelector : MonoBehaviour
 	{
 	}
 
+	void OnDestroy()
+	{
+		// A selector still on would stay on the static events after its scene is gone.
+		TurnOff();
+	}
+
 	void OnNewSaveLoaded()
 	{
 		RefreshWorldExploredInfo();

@@ -26,6 +26,11 @@ public class TileSelectorManager : MonoBehaviour
         tileManager = GetComponent<TileManager>();
     }
 
+    private void OnDestroy()
+    {
+        MultiplayerManager.OnPlayerJoinedRoom -= RefreshSpawningMode;
+    }
+
     private void Start()
     {
         // Single player must run first so its first section exists before it is shared with the

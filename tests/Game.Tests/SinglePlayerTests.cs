@@ -189,6 +189,17 @@ public class SinglePlayerTests : EngineTest
         Assert.Equal(10, PlayerPrefsAdapter.DistanceToNextSwitch);
     }
 
+    /// <summary>A scene loaded again (the avatar set, the offline room joined): the old level is off those events.</summary>
+    [Fact]
+    public void AfterTheSceneIsLoadedAgainTheOldLevelIsNoLongerCalled()
+    {
+        Headless.Frames(2);
+        Headless.SceneBuilder = name => scene = GameScene.Load();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GameScene.SceneName);
+        Headless.Frames(2);
+        Assert.DoesNotContain(Log, line => line.Contains("xception") && line.Contains("Tile"));
+    }
+
     /// <summary>
     /// On a new day the main set rotates as the game starts: with every section from the sixth on explored (one
     /// of the first left), all explored, or names no longer in the game among them, it ends (the frames run on
