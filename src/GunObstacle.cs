@@ -23,15 +23,16 @@ public class GunObstacle : MonoBehaviour
         // infinite period.
         float period = 1.0f / frequency; 
         //waiting for synchonization from beggining
-        if (ObstaclesTime.time < period) {
-            // Waits until the next multiple of the period on the shared clock. With period 0.5 and
-            // time 0.2 it waits 0.3, so every gun with the same frequency fires on the same beat.
-            float timeToWait = period - (ObstaclesTime.time % period);
-            yield return new WaitForSeconds(timeToWait);
-        }
+        // Waits until the next multiple of the period on the shared clock, however late the gun is
+        // enabled. With period 0.5 and time 2.2 it waits 0.3, so every gun with the same frequency
+        // fires on the same beat.
+        float timeToWait = period - (ObstaclesTime.time % period);
+        yield return new WaitForSeconds(timeToWait);
 
         while (true) 
         {
+            // Bullets that ended are dropped, so the list holds only live ones.
+            bullets.RemoveAll(b => b == null);
             bullets.Add(Instantiate(bulletPrefab, transform.position, transform.rotation));
             Bullet bullet = bullets[bullets.Count - 1].GetComponent<Bullet>();
             bullet.Lifetime = bulletLifeTime;

@@ -189,6 +189,22 @@ public class SinglePlayerTests : EngineTest
         Assert.Equal(10, PlayerPrefsAdapter.DistanceToNextSwitch);
     }
 
+    /// <summary>A gun whose section is laid three seconds into the run waits for the shared beat (every two seconds).</summary>
+    [Fact]
+    public void AGunLaidLateInTheRunFiresOnTheSharedBeat()
+    {
+        Climb(4);
+        while (ObstaclesTime.time < 3f) Headless.Frame();
+        GunObstacle gun = scene.tileManager.GetComponentsInChildren<GunObstacle>(true).First();
+        var earlier = gun.GetComponentsInChildren<Bullet>(true).ToList();
+        GameObject section = gun.transform.parent.parent.gameObject;
+        section.SetActive(false);
+        section.SetActive(true);
+        for (int i = 0; i < 150 && !gun.GetComponentsInChildren<Bullet>().Except(earlier).Any(); i++) Headless.Frame();
+        float beat = ObstaclesTime.time % 2f;
+        Assert.True(beat < 0.1f || beat > 1.9f, "the first shot at " + ObstaclesTime.time);
+    }
+
     /// <summary>A scene loaded again (the avatar set, the offline room joined): the old level is off those events.</summary>
     [Fact]
     public void AfterTheSceneIsLoadedAgainTheOldLevelIsNoLongerCalled()
