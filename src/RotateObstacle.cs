@@ -52,8 +52,8 @@ public class RotateObstacle : MonoBehaviour
         }
         if (fakePivot != null)
         {
-            // The pivot path passes the absolute offset angle, not a per-step delta.
-            RotateRigidBodyAroundPointBy(rigidBody, fakePivot.position, Vector3.forward, RotateOffset(phase).z);
+            // The pivot path turns by the step from the current angle to the same absolute angle.
+            RotateRigidBodyAroundPointBy(rigidBody, fakePivot.position, Vector3.forward, startLocalRotation.z + RotateOffset(phase).z - rigidBody.rotation);
         }
         else 
         {

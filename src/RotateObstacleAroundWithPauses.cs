@@ -45,7 +45,7 @@ public class RotateObstacleAroundWithPauses : MonoBehaviour
 
         if (fakePivot != null)
         {
-            RotateRigidBodyAroundPointBy(rigidBody, fakePivot.position, Vector3.forward, RotateOffset(phase).z);
+            RotateRigidBodyAroundPointBy(rigidBody, fakePivot.position, Vector3.forward, startLocalRotation.z + RotateOffset(phase).z - rigidBody.rotation);
         }
         else
         {

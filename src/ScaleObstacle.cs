@@ -27,9 +27,9 @@ public class ScaleObstacle : MonoBehaviour
 
     void Update()
     {     
-        // Unlike the movers, startPhase is not added here. Time 3 at speed 0.5 gives 1.5, which
-        // folds to 0.5.
-        phase = (ObstaclesTime.time * speed) % 2;
+        // As in the movers, startPhase is added. Time 3 at speed 0.5 gives 1.5, which folds to
+        // 0.5.
+        phase = (startPhase + ObstaclesTime.time * speed) % 2;
         if (phase > 1.0f)
         {
             phase = 2 - phase;

@@ -205,6 +205,33 @@ public class SinglePlayerTests : EngineTest
         Assert.True(beat < 0.1f || beat > 1.9f, "the first shot at " + ObstaclesTime.time);
     }
 
+    /// <summary>
+    /// Swings and turnstiles set to turn round their mesh's centre, and pistons given a start phase, follow the
+    /// shared clock: the swing within its 35 degrees, the turnstile resting on quarter turns, the piston on its phase.
+    /// </summary>
+    [Fact]
+    public void ObstaclesTurningRoundTheirCentreOrWithAPhaseKeepToTheSharedClock()
+    {
+        foreach (GameObject prefab in Single.sectionPrefabs)
+        {
+            foreach (var obstacle in prefab.GetComponentsInChildren<RotateObstacle>(true)) obstacle.rotateAroundPivot = false;
+            foreach (var obstacle in prefab.GetComponentsInChildren<RotateObstacleAroundWithPauses>(true)) obstacle.rotateAroundPivot = false;
+            foreach (var obstacle in prefab.GetComponentsInChildren<ScaleObstacle>(true)) obstacle.startPhase = 0.5f;
+        }
+        Headless.Frame();
+        Transform swing = scene.tileManager.GetComponentsInChildren<RotateObstacle>(true).First().transform;
+        Transform turnstile = scene.tileManager.GetComponentsInChildren<RotateObstacleAroundWithPauses>(true).First().transform;
+        Transform piston = scene.tileManager.GetComponentsInChildren<ScaleObstacle>(true).First().transform;
+        foreach (Transform obstacle in new[] { swing, turnstile, piston }) obstacle.parent.parent.gameObject.SetActive(true);
+        for (int i = 0; i < 150; i++)
+        {
+            Headless.Frame();
+            Assert.InRange(Mathf.Abs(Mathf.Repeat(swing.eulerAngles.z + 180f, 360f) - 180f), 0f, 35.5f);
+            if (ObstaclesTime.time * 0.5f % 1f < 0.4f) Assert.InRange(Mathf.Abs(Mathf.Repeat(turnstile.eulerAngles.z + 45f, 90f) - 45f), 0f, 0.5f);
+            Assert.Equal(0.5f + Mathf.PingPong(0.5f + 0.3f * ObstaclesTime.time, 1f), piston.localScale.x, 2);
+        }
+    }
+
     /// <summary>A scene loaded again (the avatar set, the offline room joined): the old level is off those events.</summary>
     [Fact]
     public void AfterTheSceneIsLoadedAgainTheOldLevelIsNoLongerCalled()
