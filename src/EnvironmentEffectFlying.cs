@@ -54,7 +54,8 @@ public class EnvironmentEffectFlying : MonoBehaviour
             {
                 objectToAnimate.SetActive(true);
             }
-            // Every qualifying trigger starts another coroutine, and the speeds add up.
+            // A later trigger restarts the one movement, so the speed stays as set.
+            StopAllCoroutines();
             StartCoroutine(Anim());
         }
     }

@@ -49,7 +49,8 @@ public class WaypointsMovement : MonoBehaviour
             PositionCorrection();
         }
         Vector3 distanceToMove = CalculateMovement();
-        transform.Translate(distanceToMove);
+        // The move is in world space, as the waypoints are, whatever the object's rotation.
+        transform.position += distanceToMove;
     }
 
     private void CalculateFromWaypointIndex(float elapsedTime)
