@@ -119,7 +119,7 @@ public class PatternManager : MonoBehaviour {
 
     public void AdjustPatterns(MaterialProperties patternProperties) {
         if (patterns == null) {
-            reset();
+            ResetPatternsPosition();
         }
 
         // Changes the shared material, so every tile updates without touching each object.

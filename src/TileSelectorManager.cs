@@ -72,12 +72,12 @@ public class TileSelectorManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps the seed already set; unlike the seeded overload it leaves the normal-random
-    /// selector's state untouched.
+    /// Keeps the seed already set.
     /// </summary>
     public void TurnOnMultiPlayer()
     {
         singleSelector.TurnOff();
+        normalRandomSelector.TurnOff();
         multiSelector.TurnOn();
         tileManager.ChangeTileSelector(multiSelector);
     }
