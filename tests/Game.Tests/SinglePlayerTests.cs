@@ -269,6 +269,21 @@ public class SinglePlayerTests : EngineTest
         Assert.DoesNotContain(names[0], used);
     }
 
+    /// <summary>With the plain random track set, the solo selector is off: the end of a run rotates none of its sections.</summary>
+    [Fact]
+    public void WithThePlainRandomTrackTheEndOfARunRotatesNoSection()
+    {
+        Headless.SetField(scene.tileManager.GetComponent<TileSelectorManager>(), "normalRandom", true);
+        Headless.Frames(2);
+        var before = PlayerPrefsAdapter.UsedSections.ToList();
+        PlayerPrefsAdapter.DistanceToNextSwitch = 0;
+        Climb(20);
+        Fall();
+        EndRunAndCollect("CollectGift");
+        Assert.Equal(before, PlayerPrefsAdapter.UsedSections);
+        Assert.Equal(0, PlayerPrefsAdapter.DistanceToNextSwitch);
+    }
+
     [Fact]
     public void TheSectionYouDiedInComesBackRightAfterTheStartOfTheNextRun()
     {
