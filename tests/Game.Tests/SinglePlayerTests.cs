@@ -174,19 +174,22 @@ public class SinglePlayerTests : EngineTest
         Assert.Equal(explored, PlayerPrefsAdapter.ExploredSections.Count);
     }
 
-    [Fact]
-    public void WhenTheDistanceToTheNextSwitchRunsOutOneSectionOfTheMainSetIsSwapped()
+    /// <summary>With the plain random track set, the solo selector is off and the end of a run rotates none of its sections.</summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void WhenTheDistanceToTheNextSwitchRunsOutOneSectionOfTheMainSetIsSwapped(bool plainRandomTrack)
     {
+        Headless.SetField(scene.tileManager.GetComponent<TileSelectorManager>(), "normalRandom", plainRandomTrack);
         Headless.Frames(2);
         var before = PlayerPrefsAdapter.UsedSections.ToList();
-        PlayerPrefsAdapter.DistanceToNextSwitch = 1;
+        PlayerPrefsAdapter.DistanceToNextSwitch = 0;
         Climb(20);
         Fall();
         EndRunAndCollect("CollectGift");
         var after = PlayerPrefsAdapter.UsedSections;
-        Assert.Equal(before.Count, after.Count);
-        Assert.Equal(before.Skip(1), after.Take(before.Count - 1));
-        Assert.Equal(10, PlayerPrefsAdapter.DistanceToNextSwitch);
+        Assert.Equal(plainRandomTrack ? before : before.Skip(1).Append(after.Last()), after);
+        Assert.Equal(plainRandomTrack ? 0 : 10, PlayerPrefsAdapter.DistanceToNextSwitch);
     }
 
     /// <summary>A gun whose section is laid three seconds into the run waits for the shared beat (every two seconds).</summary>
@@ -267,21 +270,6 @@ public class SinglePlayerTests : EngineTest
         Assert.NotEqual(names.GetRange(7, 6), used);
         Assert.Equal(6, used.Distinct().Count());
         Assert.DoesNotContain(names[0], used);
-    }
-
-    /// <summary>With the plain random track set, the solo selector is off: the end of a run rotates none of its sections.</summary>
-    [Fact]
-    public void WithThePlainRandomTrackTheEndOfARunRotatesNoSection()
-    {
-        Headless.SetField(scene.tileManager.GetComponent<TileSelectorManager>(), "normalRandom", true);
-        Headless.Frames(2);
-        var before = PlayerPrefsAdapter.UsedSections.ToList();
-        PlayerPrefsAdapter.DistanceToNextSwitch = 0;
-        Climb(20);
-        Fall();
-        EndRunAndCollect("CollectGift");
-        Assert.Equal(before, PlayerPrefsAdapter.UsedSections);
-        Assert.Equal(0, PlayerPrefsAdapter.DistanceToNextSwitch);
     }
 
     [Fact]
