@@ -26,6 +26,11 @@ public class TileSelectorManager : MonoBehaviour
         tileManager = GetComponent<TileManager>();
     }
 
+    private void OnDestroy()
+    {
+        MultiplayerManager.OnPlayerJoinedRoom -= RefreshSpawningMode;
+    }
+
     private void Start()
     {
         // Single player must run first so its first section exists before it is shared with the
@@ -67,12 +72,12 @@ public class TileSelectorManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps the seed already set; unlike the seeded overload it leaves the normal-random
-    /// selector's state untouched.
+    /// Keeps the seed already set.
     /// </summary>
     public void TurnOnMultiPlayer()
     {
         singleSelector.TurnOff();
+        normalRandomSelector.TurnOff();
         multiSelector.TurnOn();
         tileManager.ChangeTileSelector(multiSelector);
     }

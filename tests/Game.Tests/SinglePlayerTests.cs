@@ -29,6 +29,8 @@ public class SinglePlayerTests : EngineTest
         Headless.Frames(60);
     }
 
+    private TileSelectorSingle Single { get { return scene.tileManager.GetComponent<TileSelectorSingle>(); } }
+
     private bool Immortal { get { return (bool)typeof(PlayerLife).GetField("isImmortal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene.playerLife); } }
 
     /// <summary>Declines the continue offer (when the run was long enough to get one) and takes an offer.</summary>
@@ -175,19 +177,102 @@ public class SinglePlayerTests : EngineTest
         Assert.Contains(PlayerPrefsAdapter.ExploredSections, section => section.name == "sekcia_štart");
     }
 
-    [Fact]
-    public void WhenTheDistanceToTheNextSwitchRunsOutOneSectionOfTheMainSetIsSwapped()
+    /// <summary>With the plain random track set, the solo selector is off and the end of a run rotates none of its sections.</summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void WhenTheDistanceToTheNextSwitchRunsOutOneSectionOfTheMainSetIsSwapped(bool plainRandomTrack)
     {
+        Headless.SetField(scene.tileManager.GetComponent<TileSelectorManager>(), "normalRandom", plainRandomTrack);
         Headless.Frames(2);
         var before = PlayerPrefsAdapter.UsedSections.ToList();
-        PlayerPrefsAdapter.DistanceToNextSwitch = 1;
+        PlayerPrefsAdapter.DistanceToNextSwitch = 0;
         Climb(20);
         Fall();
         EndRunAndCollect("CollectGift");
         var after = PlayerPrefsAdapter.UsedSections;
-        Assert.Equal(before.Count, after.Count);
-        Assert.Equal(before.Skip(1), after.Take(before.Count - 1));
-        Assert.Equal(10, PlayerPrefsAdapter.DistanceToNextSwitch);
+        Assert.Equal(plainRandomTrack ? before : before.Skip(1).Append(after.Last()), after);
+        Assert.Equal(plainRandomTrack ? 0 : 10, PlayerPrefsAdapter.DistanceToNextSwitch);
+    }
+
+    /// <summary>A gun whose section is laid three seconds into the run waits for the shared beat (every two seconds).</summary>
+    [Fact]
+    public void AGunLaidLateInTheRunFiresOnTheSharedBeat()
+    {
+        Climb(4);
+        while (ObstaclesTime.time < 3f) Headless.Frame();
+        GunObstacle gun = scene.tileManager.GetComponentsInChildren<GunObstacle>(true).First();
+        var earlier = gun.GetComponentsInChildren<Bullet>(true).ToList();
+        GameObject section = gun.transform.parent.parent.gameObject;
+        section.SetActive(false);
+        section.SetActive(true);
+        for (int i = 0; i < 150 && !gun.GetComponentsInChildren<Bullet>().Except(earlier).Any(); i++) Headless.Frame();
+        float beat = ObstaclesTime.time % 2f;
+        Assert.True(beat < 0.1f || beat > 1.9f, "the first shot at " + ObstaclesTime.time);
+    }
+
+    /// <summary>
+    /// Swings and turnstiles set to turn round their mesh's centre, and pistons given a start phase, follow the
+    /// shared clock: the swing within its 35 degrees, the turnstile resting on quarter turns, the piston on its phase.
+    /// </summary>
+    [Fact]
+    public void ObstaclesTurningRoundTheirCentreOrWithAPhaseKeepToTheSharedClock()
+    {
+        foreach (GameObject prefab in Single.sectionPrefabs)
+        {
+            foreach (var obstacle in prefab.GetComponentsInChildren<RotateObstacle>(true)) obstacle.rotateAroundPivot = false;
+            foreach (var obstacle in prefab.GetComponentsInChildren<RotateObstacleAroundWithPauses>(true)) obstacle.rotateAroundPivot = false;
+            foreach (var obstacle in prefab.GetComponentsInChildren<ScaleObstacle>(true)) obstacle.startPhase = 0.5f;
+        }
+        Headless.Frame();
+        Transform swing = scene.tileManager.GetComponentsInChildren<RotateObstacle>(true).First().transform;
+        Transform turnstile = scene.tileManager.GetComponentsInChildren<RotateObstacleAroundWithPauses>(true).First().transform;
+        Transform piston = scene.tileManager.GetComponentsInChildren<ScaleObstacle>(true).First().transform;
+        foreach (Transform obstacle in new[] { swing, turnstile, piston }) obstacle.parent.parent.gameObject.SetActive(true);
+        for (int i = 0; i < 150; i++)
+        {
+            Headless.Frame();
+            Assert.InRange(Mathf.Abs(Mathf.Repeat(swing.eulerAngles.z + 180f, 360f) - 180f), 0f, 35.5f);
+            if (ObstaclesTime.time * 0.5f % 1f < 0.4f) Assert.InRange(Mathf.Abs(Mathf.Repeat(turnstile.eulerAngles.z + 45f, 90f) - 45f), 0f, 0.5f);
+            Assert.Equal(0.5f + Mathf.PingPong(0.5f + 0.3f * ObstaclesTime.time, 1f), piston.localScale.x, 2);
+        }
+    }
+
+    /// <summary>A scene loaded again (the avatar set, the offline room joined): the old level is off those events.</summary>
+    [Fact]
+    public void AfterTheSceneIsLoadedAgainTheOldLevelIsNoLongerCalled()
+    {
+        Headless.Frames(2);
+        Headless.SceneBuilder = name => scene = GameScene.Load();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GameScene.SceneName);
+        Headless.Frames(2);
+        Assert.DoesNotContain(Log, line => line.Contains("xception") && line.Contains("Tile"));
+    }
+
+    /// <summary>
+    /// On a new day the main set rotates as the game starts: with every section from the sixth on explored (one
+    /// of the first left), all explored, or names no longer in the game among them, it ends (the frames run on
+    /// a worker, so a hang fails) and the saved names are the sections in play.
+    /// </summary>
+    [Theory]
+    [InlineData(6, 23, 0)]
+    [InlineData(1, 23, 0)]
+    [InlineData(1, 12, 3)]
+    public void OnANewDayTheMainSetRotatesAndMatchesTheSavedNamesWhateverIsExplored(int from, int to, int gone)
+    {
+        List<string> names = Single.sectionPrefabs.Select(p => p.name).ToList();
+        var explored = names.Take(1).Concat(names.GetRange(from, to - from + 1)).Concat(Enumerable.Range(0, gone).Select(i => "section_gone" + i));
+        PlayerPrefsAdapter.ExploredSections = explored.Select(name => new SectionPrefsInfo { name = name }).ToList();
+        PlayerPrefs.SetString("GA_HELPER_LAST_TIME_ONCE_DAY_REPORTED", System.DateTime.Now.AddDays(-2).ToString());
+        Restart();
+        scene = GameScene.Load();
+        Assert.True(System.Threading.Tasks.Task.Run(() => Headless.Frames(2)).Wait(30000), "choosing the sections never ends");
+        var used = PlayerPrefsAdapter.UsedSections;
+        var inPlay = (List<GameObject>)typeof(TileSelector).GetField("mainTilesSubset", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Single);
+        Assert.Equal(used, inPlay.Select(section => section.name));
+        Assert.NotEqual(names.GetRange(7, 6), used);
+        Assert.Equal(6, used.Distinct().Count());
+        Assert.DoesNotContain(names[0], used);
     }
 
     [Fact]
