@@ -14,9 +14,9 @@ public class GDPRGoodBye : MonoBehaviour
     {
         GoogleAnalyticsV4.instance.SetAppLevelOptOut(true);
 
-        SeltaTec.AdFacade adAdFacade = FindObjectOfType<SeltaTec.AdFacade>();
-        if (adAdFacade)
-            adAdFacade.SetConsent(false);
+        SeltaTec.AdFacade adFacade = FindObjectOfType<SeltaTec.AdFacade>();
+        if (adFacade)
+            adFacade.SetConsent(false);
 
         gameObjectsToActivate.ForEach(v => { v.SetActive(true); });
         gameObjectsToDeactivate.ForEach(v => { v.SetActive(false); });
@@ -27,12 +27,12 @@ public class GDPRGoodBye : MonoBehaviour
 
     public void OnPPLinkClicked()
     {
-        Application.OpenURL("http://www.studio.example/privacy-policy");
+        Application.OpenURL(GDPRManager.PrivacyUrl);
     }
 
     public void OnTosLinkClicked()
     {
-        Application.OpenURL("http://www.studio.example/terms-of-service");
+        Application.OpenURL(GDPRManager.TosUrl);
     }
 
 	public void OnQuitClicked()
