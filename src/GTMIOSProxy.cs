@@ -43,8 +43,8 @@ public class GTMIOSProxy
 	
 
 	
-	public void Initialize (string contrainerId, double timeout, bool isDebug){
-		_Initialize(contrainerId, timeout, isDebug);
+	public void Initialize (string containerId, double timeout, bool isDebug){
+		_Initialize(containerId, timeout, isDebug);
 	}
 	
 	public string StringForKey(string key){

@@ -31,8 +31,8 @@ public class GTMParameters : MonoBehaviour
 
     public static int AdTimeAfterGameInstalled  { get { return Singleton<GoogleTagManagerPlugin>.Instance.GetInt("AdTimeAfterGameInstalled", false); } }
     public static int AdTimeBetweenAds  { get { return Singleton<GoogleTagManagerPlugin>.Instance.GetInt("AdTimeBetweenAds", false); } }
-    public static float AdHeyZapPropability { get { return Singleton<GoogleTagManagerPlugin>.Instance.GetFloat("AdHeyZapPropability", false); } }
-    public static float AdAmazonPropability { get { return Singleton<GoogleTagManagerPlugin>.Instance.GetFloat("AdAmazonPropability", false); } }
+    public static float AdHeyZapProbability { get { return Singleton<GoogleTagManagerPlugin>.Instance.GetFloat("AdHeyZapPropability", false); } }
+    public static float AdAmazonProbability { get { return Singleton<GoogleTagManagerPlugin>.Instance.GetFloat("AdAmazonPropability", false); } }
 
     public static string GetRawVideoZonesForNetwork(string networkName)
     {
@@ -100,7 +100,7 @@ public class GTMParameters : MonoBehaviour
         return values.Select<string, float>(float.Parse).ToArray();
     }
 
-    public static float CorssplatformAdsButtomImageValue()
+    public static float CrossPlatformAdsButtonImageValue()
     {
         float value;
         // Any exception from the lookup falls back to 0.5.

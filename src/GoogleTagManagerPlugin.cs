@@ -80,12 +80,12 @@ public class GoogleTagManagerPlugin : Singleton<GoogleTagManagerPlugin>
                 // none does, an empty ID is stored. The container is reloaded for each try.
                 while (gtmExpKey.Length == 0 && expList.Count > 0)
                 {
-                    var popedExperiment = expList[0];
+                    var poppedExperiment = expList[0];
                     expList.RemoveAt(0);
 
                     // Switch out the experiment
 
-                    this.PushValueToDataLayer("expID", popedExperiment);
+                    this.PushValueToDataLayer("expID", poppedExperiment);
                     this.LoadContainer();
 
                     gtmExpKey = this.GetString("expKey", true);

@@ -7,13 +7,13 @@ public class InstalledAppsReporter : MonoBehaviour
     bool anyAppInstalled = false;
     string prefsKey = "INSTALLED_APPS_REPORTER_WAS_RUNNED";
 
-    int ammountToCheck = 999999;
+    int amountToCheck = 999999;
 
     private void Awake()
     {
         if (!PlayerPrefs.HasKey(prefsKey))
         {
-            ammountToCheck = appPackages.Length;
+            amountToCheck = appPackages.Length;
 
             AndroidNativeUtility.OnPackageCheckResult += OnPackageCheckResult;
             foreach (var package in appPackages)
@@ -38,7 +38,7 @@ public class InstalledAppsReporter : MonoBehaviour
             Report(res.packageName);
         }
 
-        ammountToCheck--;
+        amountToCheck--;
 
         anyAppInstalled |= res.IsSucceeded;
     }

@@ -404,7 +404,7 @@ public class PlayerPrefsAdapter : MonoBehaviour
         }
     }
 
-    public static string PlayFabJosnString
+    public static string PlayFabJsonString
     {
         get
         {

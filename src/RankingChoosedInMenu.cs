@@ -144,7 +144,7 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
         }
 
 
-        SynchonizeTotal();
+        SynchronizeTotal();
         SynchronizeBest();
     } 
 
@@ -171,7 +171,7 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
     /// <summary>
     /// Same rule as SynchronizeBest for the total distance.
     /// </summary>
-    private void SynchonizeTotal()
+    private void SynchronizeTotal()
     {
         IRanking ranking = Singleton<RankingCloudAdapter>.Instance.p_rankingInstance;
         int td = PlayerPrefsAdapter.TotalDistance;

@@ -20,7 +20,7 @@ public class RankingCloudAdapter : Singleton<RankingCloudAdapter>
     public static Action<bool> OnAuthenticationChanged;
     public static Action<bool> OnScoreNeedSync;
     public static Action<bool> OnAchievementNeedSync;
-    public static Action<bool> OnSaveGameInitized;
+    public static Action<bool> OnSaveGameInitialized;
     public static Action<string> OnSaveSuccessfullyLoaded;
     public static Action OnSaveLoadFailed;
     #endregion
@@ -77,7 +77,7 @@ public class RankingCloudAdapter : Singleton<RankingCloudAdapter>
 	private volatile bool m_workerRunning = false; 
 	#endregion
 
-    private int m_adActionCunter;
+    private int m_adActionCounter;
 
     #endregion
 
@@ -192,9 +192,9 @@ public class RankingCloudAdapter : Singleton<RankingCloudAdapter>
 
     private void SaveGameInitized(bool success)
     {
-        if(OnSaveGameInitized != null)
+        if(OnSaveGameInitialized != null)
         {
-            OnSaveGameInitized(success);
+            OnSaveGameInitialized(success);
         }
     }
 

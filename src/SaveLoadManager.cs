@@ -46,7 +46,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 				}
 			}
 		};
-		RankingCloudAdapter.OnSaveSuccessfullyLoaded += new Action<string>(this.OnSaveSuccesfullyLoaded);
+		RankingCloudAdapter.OnSaveSuccessfullyLoaded += new Action<string>(this.OnSaveSuccessfullyLoaded);
 	}
 
 	private void Update()
@@ -125,7 +125,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		return num;
 	}
 
-	public void OnSaveSuccesfullyLoaded(string saveName)
+	public void OnSaveSuccessfullyLoaded(string saveName)
 	{
 		// Each loaded slot extends the no-save window to 5 seconds.
 		this.CantSaveForSeconds(5f);
