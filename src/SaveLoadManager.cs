@@ -20,12 +20,12 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 					this.isLoadingBlocked = true;
 				}
 				string playerAccount = PlayerPrefsAdapter.PlayerAccount;
-				string p_playerId = Singleton<RankingCloudAdapter>.Instance.p_rankingInstance.p_playerId;
+				string playerId = Singleton<RankingCloudAdapter>.Instance.p_rankingInstance.p_playerId;
 				// A different account than the stored one wipes local progress and distances, then
 				// loads that account's cloud save.
-				if (!playerAccount.Equals(string.Empty) && p_playerId != playerAccount)
+				if (!playerAccount.Equals(string.Empty) && playerId != playerAccount)
 				{
-					PlayerPrefsAdapter.PlayerAccount = p_playerId;
+					PlayerPrefsAdapter.PlayerAccount = playerId;
 					this.OnDifferentPlayerLoggingIn();
 					Debug.Log("playerConflict");
 					PlayerPrefsAdapter.TotalDistance = 0;
@@ -42,7 +42,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 				// The first login only records the account id without a reset.
 				if (playerAccount.Equals(string.Empty))
 				{
-					PlayerPrefsAdapter.PlayerAccount = p_playerId;
+					PlayerPrefsAdapter.PlayerAccount = playerId;
 				}
 			}
 		};
@@ -61,13 +61,13 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public void StartLoadingGameSave()
 	{
-		ISavedGames p_saveGameInstance = Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance;
-		if (p_saveGameInstance.p_IsAuthenticated)
+		ISavedGames saveGameInstance = Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance;
+		if (saveGameInstance.p_IsAuthenticated)
 		{
 			// Loading blocks saving for 8 seconds so a save does not overwrite cloud data before
 			// it arrives.
 			this.CantSaveForSeconds(8f);
-			p_saveGameInstance.StartLoadingSavedGames(new ConflictResolver(this.ConflictResolver));
+			saveGameInstance.StartLoadingSavedGames(new ConflictResolver(this.ConflictResolver));
 		}
 	}
 
@@ -104,8 +104,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 				// old-format backup.
 				Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance.SaveGame(SaveLoadManager.customPrefsSlotName, CustomPrefs.GetCustomPrefsPlugin().GetDataForCloud());
 				PrefsData localSaveData = this.GetLocalSaveData();
-				string newData = string.Empty;
-				newData = Serializer.SerializeToString<PrefsData>(localSaveData);
+				string newData = Serializer.SerializeToString<PrefsData>(localSaveData);
 				SaveData saveData = new SaveData();
 				saveData.Data = newData;
 				string newData2 = Serializer.SerializeToString<SaveData>(saveData);
@@ -120,7 +119,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		int num = 0;
 		foreach (byte b in array)
 		{
-			num += (int)b;
+			num += b;
 		}
 		return num;
 	}
@@ -129,9 +128,8 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	{
 		// Each loaded slot extends the no-save window to 5 seconds.
 		this.CantSaveForSeconds(5f);
-		ISavedGames p_saveGameInstance = Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance;
-		string text = null;
-		text = p_saveGameInstance.p_loadedGamestates[saveName];
+		ISavedGames saveGameInstance = Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance;
+		string text = saveGameInstance.p_loadedGamestates[saveName];
 		if (text == null)
 		{
 			return;
@@ -156,7 +154,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		}
 		this.NewDataLoaded();
 		// The loaded state is removed so the same slot is not processed twice.
-		p_saveGameInstance.p_loadedGamestates.Remove(saveName);
+		saveGameInstance.p_loadedGamestates.Remove(saveName);
 	}
 
 	public GP_Snapshot ConflictResolver(GP_Snapshot snapCloudData, GP_Snapshot snapLocalData)
@@ -181,11 +179,11 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			PrefsData bestSave = this.GetBestSave(data.local, data.cloud);
 			// Bought characters from the local data are merged into the winner, so a purchase is
 			// never lost whichever save wins.
-			bestSave = this.makeAlternativeInCharacters(bestSave, this.GetLocalSaveData());
+			bestSave = this.mergeBoughtCharacters(bestSave, this.GetLocalSaveData());
 			Singleton<PrefsDataAdapter>.Instance.prefsData = bestSave;
 			this.NewDataLoaded();
 			// Returns the cloud snapshot only when the cloud data won by reference.
-			return ((object)bestSave != (object)data.cloud) ? snapLocalData : snapCloudData;
+			return (bestSave != data.cloud) ? snapLocalData : snapCloudData;
 		}
 		if (snapCloudData.meta.Title == SaveLoadManager.customPrefsSlotName)
 		{
@@ -213,7 +211,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		}
 		Singleton<PrefsDataAdapter>.Instance.TryAddNewAvatars(bestSave);
 		bestSave = this.GetBestSave(bestSave, this.GetLocalSaveData());
-		bestSave = this.makeAlternativeInCharacters(bestSave, this.GetLocalSaveData());
+		bestSave = this.mergeBoughtCharacters(bestSave, this.GetLocalSaveData());
 		Singleton<PrefsDataAdapter>.Instance.prefsData = bestSave;
 	}
 
@@ -273,38 +271,37 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		// into the live plugin.
 		Dictionary<string, object> dictionary = customPrefsPlugin.GetDictionary();
 		customPrefsPlugin.SetDataFromCloud(firstSaveString);
-		int rankLevel = CustomPrefs.RankLevel;
-		int rank = CustomPrefs.Rank;
-		int rankPoints = CustomPrefs.RankPoints;
+		int firstRankLevel = CustomPrefs.RankLevel;
+		int firstRank = CustomPrefs.Rank;
+		int firstRankPoints = CustomPrefs.RankPoints;
 		customPrefsPlugin.SetDataFromCloud(secondSaveString);
-		int rankLevel2 = CustomPrefs.RankLevel;
-		int rank2 = CustomPrefs.Rank;
-		int rankPoints2 = CustomPrefs.RankPoints;
+		int secondRankLevel = CustomPrefs.RankLevel;
+		int secondRank = CustomPrefs.Rank;
+		int secondRankPoints = CustomPrefs.RankPoints;
 		customPrefsPlugin.SetDictionary(dictionary);
-		if (rankLevel > rankLevel2)
+		if (firstRankLevel > secondRankLevel)
 		{
 			return true;
 		}
-		if (rankLevel < rankLevel2)
+		if (firstRankLevel < secondRankLevel)
 		{
 			return false;
 		}
-		if (rank > rank2)
+		if (firstRank > secondRank)
 		{
 			return true;
 		}
-		if (rank < rank2)
+		if (firstRank < secondRank)
 		{
 			return false;
 		}
-		return rankPoints >= rankPoints2;
+		return firstRankPoints >= secondRankPoints;
 	}
 
 	private PrefsData GetBestSave(PrefsData firstSave, PrefsData secondSave)
 	{
-		bool flag = this.IsBetterSave(firstSave, secondSave);
 		PrefsData result;
-		if (flag)
+		if (this.IsBetterSave(firstSave, secondSave))
 		{
 			result = firstSave;
 		}
@@ -321,37 +318,37 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	/// </summary>
 	private bool IsBetterSave(PrefsData analyzed, PrefsData reference)
 	{
-		List<AvatarStoreInfo> avatarStoreInfoList = analyzed.storeInfo.GetAvatarStoreInfoList();
-		List<AvatarStoreInfo> avatarStoreInfoList2 = reference.storeInfo.GetAvatarStoreInfoList();
-		int num = 0;
-		int num2 = 0;
-		for (int i = 0; i < avatarStoreInfoList.Count; i++)
+		List<AvatarStoreInfo> analyzedAvatars = analyzed.storeInfo.GetAvatarStoreInfoList();
+		List<AvatarStoreInfo> referenceAvatars = reference.storeInfo.GetAvatarStoreInfoList();
+		int analyzedBought = 0;
+		int referenceBought = 0;
+		for (int i = 0; i < analyzedAvatars.Count; i++)
 		{
-			if (avatarStoreInfoList[i].isBought)
+			if (analyzedAvatars[i].isBought)
 			{
-				num++;
+				analyzedBought++;
 			}
 		}
-		for (int j = 0; j < avatarStoreInfoList2.Count; j++)
+		for (int j = 0; j < referenceAvatars.Count; j++)
 		{
-			if (avatarStoreInfoList2[j].isBought)
+			if (referenceAvatars[j].isBought)
 			{
-				num2++;
+				referenceBought++;
 			}
 		}
-		if (num != num2)
+		if (analyzedBought != referenceBought)
 		{
-			return num > num2;
+			return analyzedBought > referenceBought;
 		}
-		int totalCoins = analyzed.TotalCoins;
-		int totalCoins2 = reference.TotalCoins;
-		if (totalCoins != totalCoins2)
+		int analyzedCoins = analyzed.TotalCoins;
+		int referenceCoins = reference.TotalCoins;
+		if (analyzedCoins != referenceCoins)
 		{
-			return totalCoins > totalCoins2;
+			return analyzedCoins > referenceCoins;
 		}
-		int count = analyzed.exploredSections.Count;
-		int count2 = reference.exploredSections.Count;
-		return count == count2 || count > count2;
+		int analyzedExplored = analyzed.exploredSections.Count;
+		int referenceExplored = reference.exploredSections.Count;
+		return analyzedExplored == referenceExplored || analyzedExplored > referenceExplored;
 	}
 
 	public PrefsData GetLocalSaveData()
@@ -359,16 +356,16 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		return Singleton<PrefsDataAdapter>.Instance.prefsData;
 	}
 
-	private PrefsData makeAlternativeInCharacters(PrefsData baseData, PrefsData toAdd)
+	private PrefsData mergeBoughtCharacters(PrefsData baseData, PrefsData toAdd)
 	{
 		foreach (AvatarStoreInfo avatarStoreInfo in toAdd.storeInfo.GetAvatarStoreInfoList())
 		{
-			AvatarStoreInfo avatarStoreInfo2 = baseData.storeInfo.GetAvatarStoreInfo(avatarStoreInfo.avatarEnum);
-			if (avatarStoreInfo2 != null)
+			AvatarStoreInfo baseAvatarStoreInfo = baseData.storeInfo.GetAvatarStoreInfo(avatarStoreInfo.avatarEnum);
+			if (baseAvatarStoreInfo != null)
 			{
 				// OR keeps a character bought if either save owns it; characters missing from
 				// baseData are skipped.
-				avatarStoreInfo2.isBought |= toAdd.storeInfo.GetAvatarStoreInfo(avatarStoreInfo.avatarEnum).isBought;
+				baseAvatarStoreInfo.isBought |= toAdd.storeInfo.GetAvatarStoreInfo(avatarStoreInfo.avatarEnum).isBought;
 			}
 		}
 		return baseData;
