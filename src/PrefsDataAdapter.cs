@@ -16,8 +16,7 @@ public class PrefsDataAdapter : Singleton<PrefsDataAdapter>
 
 	public void SaveInfo()
 	{
-		string data = string.Empty;
-        data = Serializer.SerializeToString(prefsData);
+		string data = Serializer.SerializeToString(prefsData);
 
         SaveData save = new SaveData();
 		save.Data = data;
@@ -52,8 +51,7 @@ public class PrefsDataAdapter : Singleton<PrefsDataAdapter>
 		var previousAddedEnumCount = 1;
 		var delta = previousLastAvatarEnumIndexValue - previousAddedEnumCount;
 
-		List<AvatarStoreInfo> avatarStoreInfoList = null;
-		avatarStoreInfoList = prefsData.storeInfo.GetAvatarStoreInfoList();
+		List<AvatarStoreInfo> avatarStoreInfoList = prefsData.storeInfo.GetAvatarStoreInfoList();
 		for (int i = 0; i < avatarStoreInfoList.Count; ++i)
 		{
 			if ((int)avatarStoreInfoList[i].avatarEnum >= previousLastAvatarEnumIndexValue)
@@ -77,8 +75,7 @@ public class PrefsDataAdapter : Singleton<PrefsDataAdapter>
         SaveData saveData = new SaveData();
         if (saveData.Version > save.Version)
         {
-            var version = save.Version;
-            switch (version)
+            switch (save.Version)
             {
                 case 0:
                     {
@@ -137,10 +134,9 @@ public class PrefsDataAdapter : Singleton<PrefsDataAdapter>
 		{
 			foreach (AvatarDefinitions.AvatarEnum avatarEnum in bundles.Bundle)
 			{
-				AvatarDefinitions.AvatarEnum avatarEnum2 = avatarEnum;
-				if (prefsDataToCheck.storeInfo.GetAvatarStoreInfo(avatarEnum2) == null)
+				if (prefsDataToCheck.storeInfo.GetAvatarStoreInfo(avatarEnum) == null)
 				{
-					AvatarStoreInfo item = CreateDefaultAvatar(avatarEnum2);
+					AvatarStoreInfo item = CreateDefaultAvatar(avatarEnum);
 					prefsDataToCheck.storeInfo.GetAvatarStoreInfoList().Add(item);
 				}
 			}
