@@ -13,7 +13,7 @@ public class GoogleAnalytics : Singleton<GoogleAnalytics>
     protected override void Awakened()
     {
         base.Awakened();
-        var googleAnalytics = Instantiate(m_analyticsPrefab) as GameObject;
+        var googleAnalytics = Instantiate(m_analyticsPrefab);
         googleAnalytics.transform.SetParent(transform);
         p_googleAnalytics = googleAnalytics.GetComponent<GoogleAnalyticsV4>();
 

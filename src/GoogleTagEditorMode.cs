@@ -17,17 +17,13 @@ public class GoogleTagEditorMode : MonoBehaviour
 
     public int GetAchievementFrequency()
     {
-		string title = "AchievementFrequency";
-
 		// The cast truncates the long to int. Values outside int range wrap.
-		return (int)GoogleTagManagerPlugin.Instance.GetLong (title);
+		return (int)GoogleTagManagerPlugin.Instance.GetLong ("AchievementFrequency");
 	}
 
     public string GetVariation()
     {
-		string title = "siema";
-
 		// Reads through the plugin cache, so the value can be up to 1.5 hours old.
-		return GoogleTagManagerPlugin.Instance.GetString (title);
+		return GoogleTagManagerPlugin.Instance.GetString ("siema");
     }
 }
