@@ -202,12 +202,12 @@ public class DummyRanking : PlayQueueCommand, IRanking {
 
     private void UpdateRank() {
         foreach (var cfg in m_leaderboardMapping) {
-            var leadId = cfg.leaderboardId;
+            var leaderboardId = cfg.leaderboardId;
             // Only leaderboards with a saved rank are refreshed; the others keep their in-memory
             // value.
-            if (PlayerPrefs.HasKey("rank" + leadId)) {
-                var leadEnm = cfg.leaderboardEnum;
-                m_leaderboards[leadEnm] = new RankingData(PlayerPrefs.GetInt("score" + leadId, 0), PlayerPrefs.GetInt("rank" + leadId, 0));
+            if (PlayerPrefs.HasKey("rank" + leaderboardId)) {
+                var leaderboardEnum = cfg.leaderboardEnum;
+                m_leaderboards[leaderboardEnum] = new RankingData(PlayerPrefs.GetInt("score" + leaderboardId, 0), PlayerPrefs.GetInt("rank" + leaderboardId, 0));
             }
         }
         base.SendMessage("PlayerScoreUpdated", SendMessageOptions.RequireReceiver);
@@ -225,15 +225,15 @@ public class DummyRanking : PlayQueueCommand, IRanking {
         }
     }
 
-    protected override void QAchievementIncrement(string achivementId, int numSteps) {
+    protected override void QAchievementIncrement(string achievementId, int numSteps) {
         //nothing
     }
 
-    protected override void QAchievementUnlock(string achivementId) {
+    protected override void QAchievementUnlock(string achievementId) {
         //nothing
     }
 
-    protected override void QAchievementReveal(string achivementId) {
+    protected override void QAchievementReveal(string achievementId) {
         //nothing
     }
 

@@ -156,13 +156,13 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
     private void SynchronizeBest()
     {
         IRanking ranking = Singleton<RankingCloudAdapter>.Instance.p_rankingInstance;
-        int rd = PlayerPrefsAdapter.RecordDistance;
+        int recordDistance = PlayerPrefsAdapter.RecordDistance;
 
         if (ranking.GetRankingData(RCLeaderboard.BEST) != null)
         {
-            if (ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score < rd)
+            if (ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score < recordDistance)
             {
-                ranking.ReportScore(RCLeaderboard.BEST, rd);
+                ranking.ReportScore(RCLeaderboard.BEST, recordDistance);
             }
         }
     }
@@ -174,13 +174,13 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
     private void SynchronizeTotal()
     {
         IRanking ranking = Singleton<RankingCloudAdapter>.Instance.p_rankingInstance;
-        int td = PlayerPrefsAdapter.TotalDistance;
+        int totalDistance = PlayerPrefsAdapter.TotalDistance;
 
         if (ranking.GetRankingData(RCLeaderboard.TOTAL) != null)
         {
-            if (ranking.GetRankingData(RCLeaderboard.TOTAL).Value.m_score < td)
+            if (ranking.GetRankingData(RCLeaderboard.TOTAL).Value.m_score < totalDistance)
             {
-                ranking.ReportScore(RCLeaderboard.TOTAL, td);
+                ranking.ReportScore(RCLeaderboard.TOTAL, totalDistance);
             }
         }
     }
@@ -190,17 +190,17 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
     /// </summary>
     private void UpdateRanking()
     {
-        long rd = PlayerPrefsAdapter.RecordDistance;
-        long td = PlayerPrefsAdapter.TotalDistance;
+        long recordDistance = PlayerPrefsAdapter.RecordDistance;
+        long totalDistance = PlayerPrefsAdapter.TotalDistance;
         IRanking ranking = Singleton<RankingCloudAdapter>.Instance.p_rankingInstance;
 
         if (ranking.GetRankingData(RCLeaderboard.TOTAL) != null)
         {
-            if (ranking.GetRankingData(RCLeaderboard.TOTAL).Value.m_score > td)
+            if (ranking.GetRankingData(RCLeaderboard.TOTAL).Value.m_score > totalDistance)
             {
-                td = ranking.GetRankingData(RCLeaderboard.TOTAL).Value.m_score;
+                totalDistance = ranking.GetRankingData(RCLeaderboard.TOTAL).Value.m_score;
                 // Convert.ToInt32 throws OverflowException if the cloud score exceeds int range.
-                PlayerPrefsAdapter.TotalDistance = System.Convert.ToInt32(td);
+                PlayerPrefsAdapter.TotalDistance = System.Convert.ToInt32(totalDistance);
             }
 
             // A rank of -1 means no rank is known, so the stored rank is kept.
@@ -212,10 +212,10 @@ public class RankingChoosedInMenu : MonoBehaviour, RefreshAble
 
         if (ranking.GetRankingData(RCLeaderboard.BEST) != null)
         {
-            if (ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score > rd)
+            if (ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score > recordDistance)
             {
-                rd = ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score;
-                PlayerPrefsAdapter.RecordDistance = System.Convert.ToInt32(rd);
+                recordDistance = ranking.GetRankingData(RCLeaderboard.BEST).Value.m_score;
+                PlayerPrefsAdapter.RecordDistance = System.Convert.ToInt32(recordDistance);
             }
 
             if (ranking.GetRankingData(RCLeaderboard.BEST).Value.m_rank != -1)
