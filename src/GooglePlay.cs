@@ -64,9 +64,9 @@ public class GooglePlay : PlayQueueCommand, IRanking
         m_achievementMapping = achievementsCfg.ToList();
         m_hiddenAchievements = hiddenAchievements.ToList();
         m_leaderboards = new Dictionary<RCLeaderboard, RankingData?>();
-        foreach (var leader in leaderboardsCfg)
+        foreach (var cfg in leaderboardsCfg)
         {
-            m_leaderboards.Add(leader.leaderboardEnum, null);
+            m_leaderboards.Add(cfg.leaderboardEnum, null);
         }
     }
 

@@ -282,9 +282,9 @@ public class GoogleTagManagerPlugin : Singleton<GoogleTagManagerPlugin>
 
         // Without the trim, a trailing ';' would leave an empty entry that has no exp[1].
         weightsText = weightsText.TrimEnd(';');
-        var text = weightsText.Split(';');
+        var entries = weightsText.Split(';');
 
-        foreach(var entry in text)
+        foreach(var entry in entries)
         {
             var exp = entry.Split('-');
 

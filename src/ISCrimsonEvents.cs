@@ -13,9 +13,9 @@ public class ISCrimsonEvents : MonoBehaviour
     {
         // The split keeps empty fields, so positions stay fixed: "a||||c" gives three items with
         // an empty middle.
-        var parames = _params.Split(new string[] { UNITY_SPLITTER }, System.StringSplitOptions.None);
+        var parameters = _params.Split(new string[] { UNITY_SPLITTER }, System.StringSplitOptions.None);
         // check if every param has value.
-        foreach (var param in parames)
+        foreach (var param in parameters)
         {
             // Empty fields only raise a warning; they are still returned.
             if (string.IsNullOrEmpty(param) && !allowEmpty)
@@ -23,7 +23,7 @@ public class ISCrimsonEvents : MonoBehaviour
                 Debug.LogWarning("ISCUSTOM  empty param in function ");
             }
         }
-        return parames;
+        return parameters;
     }
 
     public void OnInitialized(string receivedParams)
