@@ -107,8 +107,8 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 				string newData = Serializer.SerializeToString<PrefsData>(localSaveData);
 				SaveData saveData = new SaveData();
 				saveData.Data = newData;
-				string newData2 = Serializer.SerializeToString<SaveData>(saveData);
-				Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance.SaveGame(SaveLoadManager.newPrefsDataSlotName, newData2);
+				string saveDataXml = Serializer.SerializeToString<SaveData>(saveData);
+				Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance.SaveGame(SaveLoadManager.newPrefsDataSlotName, saveDataXml);
 				Singleton<RankingCloudAdapter>.Instance.p_saveGameInstance.SaveGame(SaveLoadManager.oldPrefsDataSlotName, PlayerPrefsAdapter.OldPrefsBackup);
 			}
 		}
@@ -116,12 +116,12 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	private int GetByteSum(byte[] array)
 	{
-		int num = 0;
+		int sum = 0;
 		foreach (byte b in array)
 		{
-			num += b;
+			sum += b;
 		}
-		return num;
+		return sum;
 	}
 
 	public void OnSaveSuccessfullyLoaded(string saveName)
