@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Shows one of several error panels; Restart hides them all, so only one is visible per showing.
 /// </summary>
-public class CharacterGIftErrors : MonoBehaviour
+public class CharacterGiftErrors : MonoBehaviour
 {
     [SerializeField] private GameObject connectionError;
     [SerializeField] private GameObject alreadyUsed;

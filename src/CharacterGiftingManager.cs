@@ -9,7 +9,7 @@ public class CharacterGiftingManager : MonoBehaviour
 {
     [SerializeField] private GiftProtocol giftProtocol;
     [SerializeField] private CharacterGiftCodeOffer characterGiftCodeOffer;
-    [SerializeField] private CharacterGIftErrors characterGiftErrors;
+    [SerializeField] private CharacterGiftErrors characterGiftErrors;
     [SerializeField] private InputField codeInputField;
     [SerializeField] private StoreManager storeManager;
 

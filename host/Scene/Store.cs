@@ -290,7 +290,7 @@ public partial class GameScene
         Image ownedImage = Add<Image>(UiChild(owned, "OwnedCharacter"));
         GameObject closeErrors = ButtonObject(giftErrors, "CloseGiftError");
         foreach (GameObject panel in new[] { connection, used, invalid, owned }) panel.SetActive(false);
-        var errors = Add<CharacterGIftErrors>(giftErrors, ("connectionError", connection), ("alreadyUsed", used), ("invalidCode", invalid),
+        var errors = Add<CharacterGiftErrors>(giftErrors, ("connectionError", connection), ("alreadyUsed", used), ("invalidCode", invalid),
             ("alreadyHaveThisCharacter", owned), ("characterImage", ownedImage));
         OnClick(closeErrors, errors.OnCloseClick);
 
