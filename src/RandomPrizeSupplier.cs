@@ -19,25 +19,25 @@ public class RandomPrizeSupplier : MonoBehaviour
     public void Refresh()
     {
         this.prizeList = new List<List<Prize>>();
-        var list = 0;
+        var bundle = 0;
         foreach (Transform item in transform)
         {
             this.prizeList.Add(new List<Prize>());
-            var component = item.GetComponentsInChildren<AvatarPrize>();
-            foreach (var component2 in component)
+            var avatarPrizes = item.GetComponentsInChildren<AvatarPrize>();
+            foreach (var avatarPrize in avatarPrizes)
             {
                 // A skipped null keeps later prizes shifted, so indices match only when none are
                 // null.
-                if (component2 == null)
+                if (avatarPrize == null)
                 {
                     continue;
                 }
 
-                component2.Refresh();
-                this.prizeList[list].Add(component2);
+                avatarPrize.Refresh();
+                this.prizeList[bundle].Add(avatarPrize);
             }
 
-            list++;
+            bundle++;
         }
     }
 
@@ -53,23 +53,23 @@ public class RandomPrizeSupplier : MonoBehaviour
 
     private int GetBundleToDraw(bool allowVIP)
     {
-        var num = this.LastUnLockBundleNumber();
+        var lastUnlockedBundle = this.LastUnLockBundleNumber();
         var value = Random.value;
         // VIP accounts always draw from the next locked bundle when allowVIP is true. Otherwise
         // the chance is the tuned percent, for example 25 gives value < 0.25. With every bundle
         // unlocked there is no next bundle.
-        if (num + 1 < Singleton<StoreDB>.Instance.GetBoundles().Length &&
-            (value < this.GatBundleChanceProbabilities(num + 1) / 100f || allowVIP && VIP.IsVIPAccount))
+        if (lastUnlockedBundle + 1 < Singleton<StoreDB>.Instance.GetBoundles().Length &&
+            (value < this.GetBundleChanceProbabilities(lastUnlockedBundle + 1) / 100f || allowVIP && VIP.IsVIPAccount))
         {
-            return num + 1;
+            return lastUnlockedBundle + 1;
         }
 
-        // With nothing unlocked (num = -1), bundle 0 is returned. Otherwise the pick is uniform
-        // over the unlocked bundles 0..num.
-        return num != -1 ? Random.Range(0, num + 1) : 0;
+        // With nothing unlocked (lastUnlockedBundle = -1), bundle 0 is returned. Otherwise the pick
+        // is uniform over the unlocked bundles 0..lastUnlockedBundle.
+        return lastUnlockedBundle != -1 ? Random.Range(0, lastUnlockedBundle + 1) : 0;
     }
 
-    private int GatBundleChanceProbabilities(int bundle)
+    private int GetBundleChanceProbabilities(int bundle)
     {
         var bundlePercentValue = GTMParameters.GetBundlePercentValue();
         // Per-bundle percents are used only when the table covers every bundle. Otherwise the last
@@ -86,17 +86,17 @@ public class RandomPrizeSupplier : MonoBehaviour
     {
         // Counts the unlocked bundles minus one, so the result is an index only if bundles unlock
         // in order.
-        var num = -1;
+        var lastUnlockedBundle = -1;
         var boundles = Singleton<StoreDB>.Instance.GetBoundles();
         foreach (var boundInfo in boundles)
         {
             if (boundInfo.IsUnLocked)
             {
-                num++;
+                lastUnlockedBundle++;
             }
         }
 
-        return num;
+        return lastUnlockedBundle;
     }
 
     private AvatarDefinitions.AvatarEnum GetAvatar(Prize prize)
@@ -107,8 +107,8 @@ public class RandomPrizeSupplier : MonoBehaviour
 
     private int GetCharacter(int bundle)
     {
-        var num = this.ItemsCountInBoundle(bundle);
-        return Random.Range(0, num);
+        var itemsCount = this.ItemsCountInBoundle(bundle);
+        return Random.Range(0, itemsCount);
     }
 
     private int IncrementDrawingNumber()
@@ -134,19 +134,19 @@ public class RandomPrizeSupplier : MonoBehaviour
     private Prize GetPrizeForUnlock(int bundle)
     {
         List<Prize> lockPrizeList = this.GetLockPrizeList(bundle);
-        int num2;
-        var num3 = 0;
+        int index;
+        var tries = 0;
         var boughtCharacterCount = Singleton<PrefsDataAdapter>.Instance.prefsData.storeInfo.GetBoughtCharacterCount();
         while (true)
         {
-            num2 = Random.Range(0, lockPrizeList.Count);
-            var avatarPrize = (AvatarPrize)lockPrizeList[num2];
-            num3++;
+            index = Random.Range(0, lockPrizeList.Count);
+            var avatarPrize = (AvatarPrize)lockPrizeList[index];
+            tries++;
             // A repeat of the last fake prize is rejected only for the first 9 tries, so the tenth
             // try accepts it.
-            if (this.lastFakePrize == lockPrizeList[num2])
+            if (this.lastFakePrize == lockPrizeList[index])
             {
-                if (num3 < 10)
+                if (tries < 10)
                 {
                     continue;
                 }
@@ -162,8 +162,8 @@ public class RandomPrizeSupplier : MonoBehaviour
             break;
         }
 
-        this.lastPrize = lockPrizeList[num2];
-        return lockPrizeList[num2];
+        this.lastPrize = lockPrizeList[index];
+        return lockPrizeList[index];
     }
 
     private int ItemsCountInBoundle(int bundle)
@@ -173,9 +173,9 @@ public class RandomPrizeSupplier : MonoBehaviour
 
     private List<Prize> GetLockPrizeList(int bundle)
     {
-        var num = this.ItemsCountInBoundle(bundle);
+        var itemsCount = this.ItemsCountInBoundle(bundle);
         var list = new List<Prize>();
-        for (var i = 0; i < num; i++)
+        for (var i = 0; i < itemsCount; i++)
         {
             if (!Singleton<StoreDB>.Instance.GetBoundle(bundle).isCharacterBought(this.GetAvatar(this.prizeList[bundle][i])))
             {
@@ -198,8 +198,8 @@ public class RandomPrizeSupplier : MonoBehaviour
         var list = new List<Prize>();
         for (var i = 0; i <= bundle; i++)
         {
-            var num = this.ItemsCountInBoundle(i);
-            for (var j = 0; j < num; j++)
+            var itemsCount = this.ItemsCountInBoundle(i);
+            for (var j = 0; j < itemsCount; j++)
             {
                 // Ownership is checked against each item's own bundle.
                 if (!Singleton<StoreDB>.Instance.GetBoundle(i).isCharacterBought(this.GetAvatar(this.prizeList[i][j])))
@@ -238,64 +238,64 @@ public class RandomPrizeSupplier : MonoBehaviour
     }
 
     /// <summary>
-    /// The flag is inverted by the callers: GetRandomPrize passes true and gets the real draw,
-    /// while GetFakeRandomPrize passes false and gets a fake one.
+    /// GetRandomPrize passes true and gets the real draw, while GetFakeRandomPrize passes false
+    /// and gets a fake one.
     /// </summary>
-    private Prize GetPrize(bool isFakePrize)
+    private Prize GetPrize(bool isRealPrize)
     {
-        if (!isFakePrize)
+        if (!isRealPrize)
         {
             return this.GetFakePrize();
         }
 
-        var num = this.GetBundleToDraw(true);
-        var num2 = this.IncrementDrawingNumber();
+        var bundle = this.GetBundleToDraw(true);
+        var drawNumber = this.IncrementDrawingNumber();
         // Subtracts one when bundle 0 was drawn. For example, if 3 characters are unlocked in the
-        // drawn bundle and num is 0, num3 is 2.
-        var num3 = Singleton<StoreDB>.Instance.GetBoundle(num).HowManyUnlocked() -
-                   (num == 0 ? 1 : 0);
+        // drawn bundle and bundle is 0, unlockedCount is 2.
+        var unlockedCount = Singleton<StoreDB>.Instance.GetBoundle(bundle).HowManyUnlocked() -
+                            (bundle == 0 ? 1 : 0);
         // The first draw after the flag is set resets the draw counter and always gives a locked
         // prize, skipping the odds below.
         if (PlayerPrefsAdapter.FirstDrawAfterNewVersion)
         {
             PlayerPrefsAdapter.HowManyDraw = 0;
             PlayerPrefsAdapter.FirstDrawAfterNewVersion = false;
-            return this.GetPrizeForUnlock(num);
+            return this.GetPrizeForUnlock(bundle);
         }
 
-        if (num < this.LastUnLockBundleNumber() + 1)
+        if (bundle < this.LastUnLockBundleNumber() + 1)
         {
-            return this.GetPrizeForUnlock(num);
+            return this.GetPrizeForUnlock(bundle);
         }
 
         // When every item in the bundle counts as unlocked, the pick is uniform and no repeat
         // check is made.
-        if (this.ItemsCountInBoundle(num) == num3)
+        if (this.ItemsCountInBoundle(bundle) == unlockedCount)
         {
-            return this.prizeList[num][Random.Range(0, num3)];
+            return this.prizeList[bundle][Random.Range(0, unlockedCount)];
         }
 
-        if (num2 == this.GetBundleCharactersProbabilitiesNEW(num, num3) || VIP.IsVIPAccount)
+        if (drawNumber == this.GetBundleCharactersDrawCost(bundle, unlockedCount) || VIP.IsVIPAccount)
         {
             PlayerPrefsAdapter.HowManyDraw = 0;
-            return this.GetPrizeForUnlock(num);
+            return this.GetPrizeForUnlock(bundle);
         }
 
         // The tuned draw cost, less the draws so far, acts as a threshold on Random.value. For
         // example, a cost of 3 after 2 draws gives 1, so the branch below is taken only when the
         // value is 1.
-        var num4 = this.GetBundleCharactersProbabilitiesNEW(num, num3) - num2;
+        var threshold = this.GetBundleCharactersDrawCost(bundle, unlockedCount) - drawNumber;
         var value = Random.value;
-        if (num4 <= value)
+        if (threshold <= value)
         {
             PlayerPrefsAdapter.HowManyDraw = 0;
-            return this.GetPrizeForUnlock(num);
+            return this.GetPrizeForUnlock(bundle);
         }
 
-        return this.GetUnlockPrize(num);
+        return this.GetUnlockPrize(bundle);
     }
 
-    private float GetBundleCharactersProbabilitiesNEW(int bundle, int characters)
+    private float GetBundleCharactersDrawCost(int bundle, int characters)
     {
         var bundleCharactersDrawCost = GTMParameters.GetBundleCharactersDrawCost(bundle);
         // Falls back to the last cost when the table is shorter than the bundle or the character
