@@ -58,7 +58,7 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
         // Suppresses the scroll click caused by the initial snap.
         ignoreNextClickSound = true;
 
-        int coundIndex = 0;
+        int itemIndex = 0;
         foreach (RectTransform item in holder.GetComponentsInChildren<RectTransform>())
         {
             // Only children tagged "ScrollItem" count, in hierarchy order; the index of the saved
@@ -71,11 +71,11 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
 
                 if (item.GetComponent<StoreItemVisual>().avatarEnum == PlayerPrefsAdapter.SelectedAvatar)
                 {
-                    currentSelectedIndex = coundIndex;
-                    scrollToIndex = coundIndex;
+                    currentSelectedIndex = itemIndex;
+                    scrollToIndex = itemIndex;
                 }
 
-                coundIndex++;
+                itemIndex++;
             }
         }
 
@@ -87,12 +87,11 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
         // compared in world space.
         zoomDistanceForDevice = zoomDistance * canvas.scaleFactor;
 
-        var selectedAvatar = PlayerPrefsAdapter.SelectedAvatar;
         isBuilded = true;
         isScrollMovingByPad = false;
-        SnapTo(selectedAvatar);
+        SnapTo(PlayerPrefsAdapter.SelectedAvatar);
 
-        AssignCharactes();
+        AssignCharacters();
     }
 
     private void Update()
@@ -122,7 +121,7 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
         lastClosestItem = GetClosestItem();
     }
 
-    private void AssignCharactes()
+    private void AssignCharacters()
     {
         for (int i = 0; i < itemList.Count; i++)
         {
@@ -162,10 +161,10 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
             var distanceFromCenter = Mathf.Abs(itemTransform.position.y - snapPoint.position.y);
             // Fades the buy icon from 1 at the snap point to 0 at zoomDistanceForDevice; Lerp
             // clamps beyond that.
-            var scaleFactor = Mathf.Lerp(0, 0 + 1, 1 - distanceFromCenter / zoomDistanceForDevice * 1);
+            var buyIconAlpha = Mathf.Lerp(0, 1, 1 - distanceFromCenter / zoomDistanceForDevice);
 
             item.priceImage.GetComponent<CanvasGroup>().alpha = 0;
-            item.buyIconImage.GetComponent<CanvasGroup>().alpha = scaleFactor;
+            item.buyIconImage.GetComponent<CanvasGroup>().alpha = buyIconAlpha;
         }
     }
 
@@ -190,23 +189,23 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
     /// </summary>
     public void SnapTo(AvatarDefinitions.AvatarEnum avatarEnum)
     {
-        int coundIndex = 0;
+        int itemIndex = 0;
         foreach (RectTransform item in itemList)
         {
             if (item.GetComponent<StoreItemVisual>().avatarEnum == avatarEnum)
             {
                 snapOverrideTarget = item;
-                currentSelectedIndex = coundIndex;
+                currentSelectedIndex = itemIndex;
                 // While moving by pad, scrollToIndex is kept so the pad's step is not overwritten.
                 if (!isScrollMovingByPad)
                 {
-                    scrollToIndex = coundIndex;
+                    scrollToIndex = itemIndex;
                 }
 
                 break;
             }
 
-            coundIndex++;
+            itemIndex++;
         }
 
         snap = true;
