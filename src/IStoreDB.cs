@@ -30,5 +30,5 @@ public interface IStoreDB
 
     List<StoreDB.BundleList> GetBundlesList();
 
-    bool HaveStoreItemInstantiate(AvatarDefinitions.AvatarEnum avatgarEnum);
+    bool HaveStoreItemInstantiate(AvatarDefinitions.AvatarEnum avatarEnum);
 }

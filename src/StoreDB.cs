@@ -36,13 +36,13 @@ public class StoreDB : Singleton<StoreDB>, IStoreDB
 
     public bool IsAllItem()
     {
-        List<StoreItem> theList = GetComponentsInChildren<StoreItem>().ToList();
+        List<StoreItem> storeItems = GetComponentsInChildren<StoreItem>().ToList();
 
         foreach (var item in Bundles)
         {
             foreach (AvatarDefinitions.AvatarEnum avatarEnum in item.Bundle)
             {
-                if (theList.Find(x => x.avatarEnum == avatarEnum) == false)
+                if (storeItems.Find(x => x.avatarEnum == avatarEnum) == false)
                 {
                     return false;
                 }
@@ -82,13 +82,13 @@ public class StoreDB : Singleton<StoreDB>, IStoreDB
         }
     }
 
-    public bool HaveStoreItemInstantiate(AvatarDefinitions.AvatarEnum avatgarEnum)
+    public bool HaveStoreItemInstantiate(AvatarDefinitions.AvatarEnum avatarEnum)
     {
         foreach (var item in GetComponentsInChildren<BoundleInfo>())
         {
             foreach (StoreItem storeItem in item.GetComponentsInChildren<StoreItem>())
             {
-                if (avatgarEnum == storeItem.avatarEnum)
+                if (avatarEnum == storeItem.avatarEnum)
                 {
                     return true;
                 }

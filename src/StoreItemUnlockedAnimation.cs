@@ -57,7 +57,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
     public GameObject RaysHolder;
 
     /// <summary>
-    /// The rays and pieces objects are created per run, so they are destroyed here. Calculcate(1)
+    /// The rays and pieces objects are created per run, so they are destroyed here. Calculate(1)
     /// then poses the remaining elements at their end state, so a half-finished burst is not left
     /// visible on the next enable, and StoreItemVisual takes the look back as at the run's end.
     /// </summary>
@@ -69,7 +69,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
 
         ClearAll();
         isEnabled = false;
-        Calculcate(1);
+        Calculate(1);
         visual.enabled = true;
     }
 
@@ -141,7 +141,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
     {
         if (!isEnabled) return;
 
-        Calculcate(timerExplosion);
+        Calculate(timerExplosion);
 
         timerExplosion += Time.deltaTime / explosionAnimationTime;
         if (timerExplosion >= 1)
@@ -185,7 +185,7 @@ public class StoreItemUnlockedAnimation : MonoBehaviour
     /// factor of 1.2, a curve value of 0.5 and particleMaxOffset 200, a particle sits 120 units
     /// out.
     /// </summary>
-    void Calculcate(float phaseExplosion)
+    void Calculate(float phaseExplosion)
     {
         AnimateRays(phaseExplosion);
 

@@ -52,10 +52,10 @@ public class StoreManager : MonoBehaviour
         // hack 
         if (transform.Find("TEXT_Characters") )
         {
-            var lableTrans = transform.Find("TEXT_Characters");
-            Debug.Log("====>trans.localPosition.x:" + lableTrans.localPosition.x);
-            Debug.Log("====>trans.localPosition.y:" + lableTrans.localPosition.y);
-            lableTrans.localPosition = new Vector2(30.0f, lableTrans.localPosition.y);
+            var labelTransform = transform.Find("TEXT_Characters");
+            Debug.Log("====>trans.localPosition.x:" + labelTransform.localPosition.x);
+            Debug.Log("====>trans.localPosition.y:" + labelTransform.localPosition.y);
+            labelTransform.localPosition = new Vector2(30.0f, labelTransform.localPosition.y);
         }
     }
 
@@ -304,11 +304,11 @@ public class StoreManager : MonoBehaviour
         foreach (RectTransform element in shopScroll.GetItemList())
         {
             AvatarDefinitions.AvatarEnum avatarEnum = element.GetComponent<StoreItemVisual>().avatarEnum;
-            StoreItemUnlockedAnimation streItemUnlockedAnimation = element.GetComponent<StoreItemUnlockedAnimation>();
+            StoreItemUnlockedAnimation storeItemUnlockedAnimation = element.GetComponent<StoreItemUnlockedAnimation>();
 
             if (avatarEnum == avatarEnumArg)
             {
-                streItemUnlockedAnimation.RunAnimationWithDelay();
+                storeItemUnlockedAnimation.RunAnimationWithDelay();
             }
         }
     }
