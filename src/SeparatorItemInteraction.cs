@@ -18,8 +18,7 @@ public class SeparatorItemInteraction : MonoBehaviour
     /// </summary>
     public void SetParameters(int boundleNumber)
     {
-        var _boundleNumber = (boundleNumber >= 10) ? (boundleNumber.ToString()) : ("0" + boundleNumber);
-        this.boundleNumber.text = _boundleNumber;
+        this.boundleNumber.text = (boundleNumber >= 10) ? (boundleNumber.ToString()) : ("0" + boundleNumber);
         separatorName = boundleNumber.ToString();
     }
 

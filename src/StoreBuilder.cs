@@ -67,17 +67,17 @@ public class StoreBuilder : MonoBehaviour
         int bundle = 0;
         bool unLocked = true;
         int rankLevel = CustomPrefs.RankLevel;
-        bool characterRank = false;
+        bool isRankBundle = false;
         int bundleCount = 0;
         foreach (StoreDB.BundleList bundleList in store.GetBundlesList())
         {
             if (MultiplayerManager.GUIMultiplayerMode)
             {
-                characterRank = CustomPrefs.RankLevel == ((bundle) + 1);
+                isRankBundle = CustomPrefs.RankLevel == bundle + 1;
             }
             if (bundle == 0)
             {
-                SetCharacters(true, bundleList, characterRank, bundle + 1);
+                SetCharacters(true, bundleList, isRankBundle, bundle + 1);
             }
             else
             {
@@ -85,7 +85,7 @@ public class StoreBuilder : MonoBehaviour
                 {
                     SetSeparator(unLocked, bundle + 1);
                 }
-                SetCharacters(unLocked, bundleList, characterRank, bundle + 1);
+                SetCharacters(unLocked, bundleList, isRankBundle, bundle + 1);
             }
             bundle++;
             unLocked = Singleton<StoreDB>.Instance.GetBoundle(bundleCount).IsUnLocked;
@@ -121,12 +121,12 @@ public class StoreBuilder : MonoBehaviour
 
     private void SetCharacters(bool isActive, StoreDB.BundleList bundleList, bool spawnRankSeparator, int bundleNumber)
     {
-        int rankLevel = CustomPrefs.Rank;
+        int rank = CustomPrefs.Rank;
         int characterLevel = 1;
         BoundleInfo boundleInfo = Singleton<StoreDB>.Instance.GetBundleFromAvatar(bundleList.Bundle.First());
         foreach (AvatarDefinitions.AvatarEnum item in bundleList.Bundle)
         {
-            if ((characterLevel - 1) == rankLevel)
+            if ((characterLevel - 1) == rank)
             {
                 if (spawnRankSeparator)
                 {
