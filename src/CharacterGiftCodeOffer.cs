@@ -81,9 +81,7 @@ public class CharacterGiftCodeOffer : MonoBehaviour
         // Cleared after the wait, so Update keeps starting coroutines every frame until one of
         // them gets this far.
         setCharacterWhenActive = false;
-        Sprite characterSprite = characterIconCreator.PrepareSprite();
-
-        characterImage.sprite = characterSprite;
+        characterImage.sprite = characterIconCreator.PrepareSprite();
     }
 
     public void OnShareClick()

@@ -39,8 +39,7 @@ public class CharacterIconCreator : MonoBehaviour
         // Colours come from the avatar's bundle. Sprites come from its store item.
         IBoundleInfo boundle = Singleton<StoreDB>.Instance.GetBundleFromAvatar(avatarEnum);
         backgroundImage.color = background;
-        Color circleColor = boundle.BgLock;
-        circle.color = circleColor;
+        circle.color = boundle.BgLock;
         characterShadow.color = boundle.ShadowLock;
         StoreItem storeItem = Singleton<StoreDB>.Instance.GetStoreItem(avatarEnum);
         characterIcon.sprite = storeItem.icon;

@@ -133,7 +133,7 @@ public class ExploredMarker : MonoBehaviour
 
         for (int i = 0; i < limit; i++)
         {
-            bonusCoins[i] = Instantiate(PrefabReferences.Instance.CoinPrefab) as GameObject;
+            bonusCoins[i] = Instantiate(PrefabReferences.Instance.CoinPrefab);
             var rigidbody = bonusCoins[i].AddComponent<Rigidbody2D>();
             // Kinematic so physics does not pull the coins while they glide to their holders.
             rigidbody.isKinematic = true;
@@ -175,7 +175,7 @@ public class ExploredMarker : MonoBehaviour
         // The new-area marker is shown only for sections not yet explored.
         if(sectionPrefsInfo == null && newSectionExploredMarkerPrefab != null)
         {
-            newSectionExploredMarker = Instantiate(newSectionExploredMarkerPrefab, spawnPlace.transform.position, transform.rotation) as GameObject;
+            newSectionExploredMarker = Instantiate(newSectionExploredMarkerPrefab, spawnPlace.transform.position, transform.rotation);
             newSectionExploredMarker.transform.SetZToTransformPosition(GlobalSettings.ZPositions.ExploredMarker);
             newSectionExploredMarker.transform.parent = transform;
         }
