@@ -253,20 +253,20 @@ public class PrizeMachine : MonoBehaviour
   /// </summary>
   private RectTransform GetCenterItem()
   {
-    float closestUnsigned = float.PositiveInfinity;
-    RectTransform tmpItemToAnimate = null;
-    foreach (var tmpItem in prizeItemInteractionList)
+    float closestDistance = float.PositiveInfinity;
+    RectTransform centerItem = null;
+    foreach (var item in prizeItemInteractionList)
     {
-      var mLocalPosition = tmpItem.transform.localPosition;
+      var localPosition = item.transform.localPosition;
 
-      if (Mathf.Abs(horizontal ? mLocalPosition.x : mLocalPosition.y) < closestUnsigned)
+      if (Mathf.Abs(horizontal ? localPosition.x : localPosition.y) < closestDistance)
       {
-        closestUnsigned = Mathf.Abs(horizontal ? mLocalPosition.x : mLocalPosition.y);
-        tmpItemToAnimate = tmpItem.GetComponent<RectTransform>();
+        closestDistance = Mathf.Abs(horizontal ? localPosition.x : localPosition.y);
+        centerItem = item.GetComponent<RectTransform>();
       }
     }
 
-    return tmpItemToAnimate;
+    return centerItem;
   }
 
   /// <summary>

@@ -338,9 +338,9 @@ public class ShopScroll : MonoBehaviour, ScrollAdapter
     {
         foreach (Image image in parent.GetComponentsInChildren<Image>())
         {
-            Color tmpColor = image.color;
-            tmpColor.a = newAlpha;
-            image.color = tmpColor;
+            Color color = image.color;
+            color.a = newAlpha;
+            image.color = color;
         }
     }
 
