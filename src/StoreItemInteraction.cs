@@ -105,7 +105,7 @@ public class StoreItemInteraction : MonoBehaviour
     public void Video7Reward(string par)
     {
         Debug.Log ("====>Video7Reward.par:"+par);
-        AvatarDefinitions.AvatarEnum aa= (AvatarDefinitions.AvatarEnum)System.Enum.Parse (typeof(AvatarDefinitions.AvatarEnum),par);
-        storeManager.OnBoughtAvatar(aa);
+        AvatarDefinitions.AvatarEnum avatar= (AvatarDefinitions.AvatarEnum)System.Enum.Parse (typeof(AvatarDefinitions.AvatarEnum),par);
+        storeManager.OnBoughtAvatar(avatar);
     }
 }

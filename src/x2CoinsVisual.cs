@@ -46,9 +46,9 @@ public class x2CoinsVisual : MonoBehaviour
 
     private void ChangeState(bool state)
     {
-        foreach (GameObject avatar in holders)
+        foreach (GameObject holder in holders)
         {
-            avatar.gameObject.SetActive(state);
+            holder.SetActive(state);
         }
     }
 }
