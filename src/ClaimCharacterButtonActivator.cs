@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ClaimCharacterButtonActivator : MonoBehaviour
 {
-    private const int CODE_LENGHT = 8;
+    private const int CODE_LENGTH = 8;
     
     [SerializeField] private Button button;
     
@@ -29,7 +29,7 @@ public class ClaimCharacterButtonActivator : MonoBehaviour
 
     private void Update()
     {
-        if (inputField.text.Length == CODE_LENGHT)
+        if (inputField.text.Length == CODE_LENGTH)
         {
             button.gameObject.SetActive(true);
         }

@@ -272,7 +272,7 @@ public partial class GameScene
         GameObject creator = UiChild(giftCodeOffer, "CharacterIconCreator", false);
         var renderCamera = Add<Camera>(Child(creator, "IconCamera"));
         renderCamera.enabled = false;
-        var letters = new Text[8];
+        var letters = new Text[GiftDataParse.CODE_LENGTH];
         for (int i = 0; i < letters.Length; i++) letters[i] = UiLabel(creator, "Letter" + (i + 1));
         var iconCreator = Add<CharacterIconCreator>(creator, ("renderCamera", renderCamera), ("backgroundImage", Add<Image>(UiChild(creator, "IconBackground"))),
             ("circle", Add<Image>(UiChild(creator, "IconCircle"))), ("characterShadow", Add<Image>(UiChild(creator, "IconShadow"))),
