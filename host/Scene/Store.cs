@@ -272,7 +272,7 @@ public partial class GameScene
         GameObject creator = UiChild(giftCodeOffer, "CharacterIconCreator", false);
         var renderCamera = Add<Camera>(Child(creator, "IconCamera"));
         renderCamera.enabled = false;
-        var letters = new Text[8];
+        var letters = new Text[GiftDataParse.CODE_LENGTH];
         for (int i = 0; i < letters.Length; i++) letters[i] = UiLabel(creator, "Letter" + (i + 1));
         var iconCreator = Add<CharacterIconCreator>(creator, ("renderCamera", renderCamera), ("backgroundImage", Add<Image>(UiChild(creator, "IconBackground"))),
             ("circle", Add<Image>(UiChild(creator, "IconCircle"))), ("characterShadow", Add<Image>(UiChild(creator, "IconShadow"))),
@@ -290,7 +290,7 @@ public partial class GameScene
         Image ownedImage = Add<Image>(UiChild(owned, "OwnedCharacter"));
         GameObject closeErrors = ButtonObject(giftErrors, "CloseGiftError");
         foreach (GameObject panel in new[] { connection, used, invalid, owned }) panel.SetActive(false);
-        var errors = Add<CharacterGIftErrors>(giftErrors, ("connectionError", connection), ("alreadyUsed", used), ("invalidCode", invalid),
+        var errors = Add<CharacterGiftErrors>(giftErrors, ("connectionError", connection), ("alreadyUsed", used), ("invalidCode", invalid),
             ("alreadyHaveThisCharacter", owned), ("characterImage", ownedImage));
         OnClick(closeErrors, errors.OnCloseClick);
 
