@@ -1,4 +1,4 @@
-/// <summary>Internally used to define the different types of Matchmaking in RCClient.OpJoinRandom</summary>
+/// <summary>Internally used to define the different types of Matchmaking in PhotonNetwork.JoinRandomRoom</summary>
 public enum MatchmakingMode : byte {
 	/// <summary>
 	/// Explicit byte values stay fixed when members are added or reordered.

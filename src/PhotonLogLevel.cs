@@ -1,5 +1,5 @@
 /// <summary>
-/// The RCClient's LogLevel tells it how much logging output you want to make visible.
+/// The Photon client's LogLevel tells it how much logging output you want to make visible.
 /// </summary>
 public enum PhotonLogLevel {
 	/// <summary>No logs at all. Only runtime errors. </summary>

@@ -5,7 +5,7 @@
 public enum ViewSynchronization {
 		/// <summary>Turns off networking for this PhotonView. </summary>
 		Off,
-		/// <summary>Broadcasts state changes at a fixed rate, defined in SerializationRate. State is delta-encoded and then reliably sent to other clients using the RCServer.</summary>
+		/// <summary>Broadcasts state changes at a fixed rate, defined in SerializationRate. State is delta-encoded and then reliably sent to other clients using the Photon Server.</summary>
 		ReliableDeltaCompressed,
 		/// <summary>Broadcasts state changes at a fixed rate, defined in SerializationRate. State data is sent unreliably. Fast! Not guaranteed to arrive (but descrialization won't change to an older state).</summary>
 		Unreliable,
