@@ -29,7 +29,7 @@ public class PlayerWonMultiplayerMarker : MonoBehaviour
 
         if (newSectionExploredMarkerPrefab != null)
         {
-            newSectionExploredMarker = Instantiate(newSectionExploredMarkerPrefab, spawnPlace.transform.position, transform.rotation) as GameObject;
+            newSectionExploredMarker = Instantiate(newSectionExploredMarkerPrefab, spawnPlace.transform.position, transform.rotation);
             newSectionExploredMarker.transform.SetZToTransformPosition(GlobalSettings.ZPositions.ExploredMarker);
             newSectionExploredMarker.transform.parent = transform;
         }
@@ -69,7 +69,7 @@ public class PlayerWonMultiplayerMarker : MonoBehaviour
 
         for (int i = 0; i < limit; i++)
         {
-            bonusCoins[i] = Instantiate(PrefabReferences.Instance.CoinPrefab) as GameObject;
+            bonusCoins[i] = Instantiate(PrefabReferences.Instance.CoinPrefab);
            
 
             bonusCoins[i].transform.position = spawnPlace.transform.position;

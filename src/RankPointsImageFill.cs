@@ -60,6 +60,6 @@ public class RankPointsImageFill : MonoBehaviour
         if( isActiveAndEnabled )
             StartCoroutine( fillImage.StartAnim( shopButtonFill, shopButtonFill.fillAmount * requiredPoints, CustomPrefs.RankPoints, requiredPoints, fillingCurve, fillingDuration ) );
         else
-            shopButtonFill.fillAmount = (float)CustomPrefs.RankPoints / (float)requiredPoints;
+            shopButtonFill.fillAmount = (float)CustomPrefs.RankPoints / requiredPoints;
     }
 }

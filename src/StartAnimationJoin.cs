@@ -97,7 +97,7 @@ public class StartAnimationJoin : MonoBehaviour
         {
             foreach (var particle in particles)
             {
-                Vector2 vector = (Vector2)(particle.startLocalPosition - particle.transform.localPosition);
+                Vector2 vector = particle.startLocalPosition - particle.transform.localPosition;
                 // Each frame the velocity gains the offset to the rest position. When it exceeds
                 // that offset, it is divided by 1.15 on about half the frames to limit overshoot.
                 particle.transform.GetComponent<Rigidbody2D>().velocity += vector;
@@ -160,10 +160,10 @@ public class StartAnimationJoin : MonoBehaviour
             {
                 Vector2 plav = new Vector2(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle)) * radius * rXRotationAngles;
                 plav += new Vector2(0, 1) * 20f;
-                particle.transform.localPosition = (Vector3)plav;
+                particle.transform.localPosition = plav;
                 particle.transform.localRotation = Quaternion.Euler(particle.startLocalRotation.eulerAngles + new Vector3(0, 0, 1) * Random.Range(0f, 360f));
                 particle.circleLocalRotation = particle.transform.localRotation;
-                particle.circleLocalPosition = (Vector3)plav;
+                particle.circleLocalPosition = plav;
                 particle.transform.gameObject.SetActive(true);
                 // Collider off and kinematic, so the ring pieces move only by interpolation.
                 particle.transform.GetComponent<PolygonCollider2D>().enabled = false;

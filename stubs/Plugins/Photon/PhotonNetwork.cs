@@ -279,7 +279,7 @@ public static class PhotonNetwork
         // Cloned inactive, so the views have their IDs and owner when Awake runs on activation.
         bool prefabActive = prefab.activeSelf;
         if (prefabActive) prefab.SetActive(false);
-        var instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+        var instance = UnityEngine.Object.Instantiate(prefab, position, rotation);
         if (prefabActive) prefab.SetActive(true);
         PhotonView[] instanceViews = instance.GetComponentsInChildren<PhotonView>(true);
         for (int i = 0; i < instanceViews.Length && i < ids.Length; i++) instanceViews[i].SetInstantiated(ids[i], owner);
