@@ -48,12 +48,12 @@ public class SessionInfo : Singleton<SessionInfo> {
     /// A death right after a resurrection is not counted, so one section is not charged twice.
     /// </summary>
     private void updateExploredSectionInfo() {
-        var Sections = PlayerPrefsAdapter.ExploredSections;
-        var Section = Sections.Find(x => x.name == lastSectionName);
-        if (!isRessurect && Section != null) {
-            Section.deaths++;
+        var sections = PlayerPrefsAdapter.ExploredSections;
+        var section = sections.Find(x => x.name == lastSectionName);
+        if (!isRessurect && section != null) {
+            section.deaths++;
             // Written back because changes to the list only persist once they are assigned back.
-            PlayerPrefsAdapter.ExploredSections = Sections;
+            PlayerPrefsAdapter.ExploredSections = sections;
         }
     }
 

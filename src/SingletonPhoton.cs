@@ -22,7 +22,7 @@ public abstract class SingletonPhoton<T> : Photon.MonoBehaviour where T : Photon
 
     #endregion
 
-    #region Methodsx
+    #region Methods
 
     /// <summary>
     /// Same first-wins rule as Singleton, for Photon behaviours; there is no OnDestroy, so a

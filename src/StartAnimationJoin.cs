@@ -120,9 +120,9 @@ public class StartAnimationJoin : MonoBehaviour
             }
         }
 
-        float pahse = scaleCurve.Evaluate(timer);
-        smallGlow.transform.localScale = pahse * smallGlowScale;
-        bigGlow.transform.localScale = pahse * bigGlowScale;
+        float scalePhase = scaleCurve.Evaluate(timer);
+        smallGlow.transform.localScale = scalePhase * smallGlowScale;
+        bigGlow.transform.localScale = scalePhase * bigGlowScale;
 
         float alphaPhase = alphaCurve.Evaluate(timer);
         CommonMethods.SetAlphaToMeshRenderer(smallGlow, alphaPhase * smallGlowMaxAlpha, "_TintColor");
@@ -154,16 +154,16 @@ public class StartAnimationJoin : MonoBehaviour
         float angle = 0f;
         foreach (var particle in particles)
         {
-            float rXRotationAngles = Random.Range(0.5f, 1.5f);
-            float rMagnitude = Random.Range(0.5f, 1.5f);
+            float radiusScale = Random.Range(0.5f, 1.5f);
+            float stepScale = Random.Range(0.5f, 1.5f);
             if (particle != null && particle.transform != null)
             {
-                Vector2 plav = new Vector2(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle)) * radius * rXRotationAngles;
-                plav += new Vector2(0, 1) * 20f;
-                particle.transform.localPosition = plav;
+                Vector2 circlePosition = new Vector2(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle)) * radius * radiusScale;
+                circlePosition += new Vector2(0, 1) * 20f;
+                particle.transform.localPosition = circlePosition;
                 particle.transform.localRotation = Quaternion.Euler(particle.startLocalRotation.eulerAngles + new Vector3(0, 0, 1) * Random.Range(0f, 360f));
                 particle.circleLocalRotation = particle.transform.localRotation;
-                particle.circleLocalPosition = plav;
+                particle.circleLocalPosition = circlePosition;
                 particle.transform.gameObject.SetActive(true);
                 // Collider off and kinematic, so the ring pieces move only by interpolation.
                 particle.transform.GetComponent<PolygonCollider2D>().enabled = false;
@@ -171,7 +171,7 @@ public class StartAnimationJoin : MonoBehaviour
             }
             // Angle steps vary from 0.5 to 1.5 times 360/count, so the ring need not close. With 4
             // pieces each step is 45..135 degrees.
-            angle = angle + step * rMagnitude;
+            angle = angle + step * stepScale;
         }
     }
 
