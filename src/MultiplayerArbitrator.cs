@@ -14,14 +14,14 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 	[HideInInspector] public Transform opponent;
 	private int myScore = 0;
 	private int opponentScore = 0;
-	private bool isWinner;
+	private bool hasWinner;
 	private bool meWon;
 	private bool settledByDistance;
 	private float winningByDistanceFactor;
 	public int MyScore { get { return myScore; } }
 	public int OpponentScore { get { return opponentScore; } }
 	public float WinningByDistanceFactor { get { return winningByDistanceFactor; } }
-	public bool IsWinner { get { return isWinner; } }
+	public bool HasWinner { get { return hasWinner; } }
 	public bool MeWon { get { return meWon; } }
 
 	void Update () {
@@ -37,7 +37,7 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 		GameManager.OnPlayerCrash.Invoke ();
 		GameManager.OnPlayerDied.Invoke ();
 		if (PhotonNetwork.isMasterClient) {
-			if (!isWinner) {
+			if (!hasWinner) {
 				OnMeDiedByCrashConfirmed ();
 				photonView.RPC ("OnOpponentDiedByCrashConfirmed", PhotonTargets.Others, false); // This <false> is for disconnection
 			}
@@ -52,7 +52,7 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 	}
 
 	[PunRPC] private void OnOpponentDiedByCrash(){
-		if (PhotonNetwork.isMasterClient && !isWinner) {
+		if (PhotonNetwork.isMasterClient && !hasWinner) {
 			OnOpponentDiedByCrashConfirmed (false); // This <false> is for disconnection
 			photonView.RPC ("OnMeDiedByCrashConfirmed", PhotonTargets.Others);
 		}
@@ -65,7 +65,7 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 
 	private void OnMeWonByDistance (){
 		if (PhotonNetwork.isMasterClient) {
-			if (!isWinner) {
+			if (!hasWinner) {
 				OnMeWonByDistanceConfirmed ();
 				photonView.RPC ("OnOpponentWonByDistanceConfirmed", PhotonTargets.Others);
 			}
@@ -80,7 +80,7 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 	}
 
 	[PunRPC] private void OnOpponentWonByDistance(){
-		if (PhotonNetwork.isMasterClient && !isWinner) {
+		if (PhotonNetwork.isMasterClient && !hasWinner) {
 			OnOpponentWonByDistanceConfirmed ();
 			photonView.RPC ("OnMeWonByDistanceConfirmed", PhotonTargets.Others);
 		}
@@ -105,7 +105,7 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 	}
 
 	private void OnDeterminingWinner(bool byDisconnect = false){ // This one closes the game and withdraws functions
-		isWinner = true;
+		hasWinner = true;
 		popupManager.ShowPopup (MultiplayerPopup.Result, byDisconnect ? 0 : 3);
 		MultiplayerManager.Instance.arePlaying = false;
 		if (settledByDistance)
@@ -118,12 +118,12 @@ public class MultiplayerArbitrator : SingletonPhoton<MultiplayerArbitrator> {
 	}
 
 	public void Reset(){
-		ResetIsWinner ();
+		ResetHasWinner ();
 		ResetScore ();
 	}
 
-	public void ResetIsWinner(){
-		isWinner = false;
+	public void ResetHasWinner(){
+		hasWinner = false;
 	}
 
 	public void ResetScore(){

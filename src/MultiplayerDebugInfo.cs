@@ -17,7 +17,7 @@ public class MultiplayerDebugInfo : MonoBehaviour {
 		textField.text += "\n obstaclesStartTime: " + ObstaclesTime.time;
 		textField.text += "\n meReady: " + SingletonPhoton<MultiplayerManager>.Instance.meReady;
 		textField.text += "\n opponentReady: " + SingletonPhoton<MultiplayerManager>.Instance.opponentReady;
-		textField.text += "\n isWinner: " + SingletonPhoton<MultiplayerArbitrator>.Instance.IsWinner;
+		textField.text += "\n isWinner: " + SingletonPhoton<MultiplayerArbitrator>.Instance.HasWinner;
 		textField.text += "\n meWon: " + SingletonPhoton<MultiplayerArbitrator>.Instance.MeWon;
 	}
 }

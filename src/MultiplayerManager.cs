@@ -127,7 +127,7 @@ public class MultiplayerManager : SingletonPhoton<MultiplayerManager> {
 		//Silent countdown without UI (only for synchronization)
 		arePlaying = true;
 		Singleton<GameManager>.Instance.SetPause (true);
-		SingletonPhoton<MultiplayerArbitrator>.Instance.ResetIsWinner ();
+		SingletonPhoton<MultiplayerArbitrator>.Instance.ResetHasWinner ();
 		Singleton<GameManager>.Instance.StartGame (false);
 		photonView.RPC ("SetOpponentAvatar", PhotonTargets.Others, (int) PlayerPrefsAdapter.SelectedAvatar);
 		if (PhotonNetwork.isMasterClient) {

@@ -303,7 +303,7 @@ public class MultiplayerLog : MonoBehaviour
         if (racing && !manager.arePlaying)
         {
             racing = false;
-            if (arbitrator.IsWinner)
+            if (arbitrator.HasWinner)
                 Debug.Log("Race: " + (arbitrator.MeWon ? "won" : "lost") + ", me " + Place(arbitrator.me) + ", opponent " + Place(arbitrator.opponent)
                           + ", score " + arbitrator.MyScore + ":" + arbitrator.OpponentScore
                           + (FindObjectOfType<PlayerWonMultiplayerMarker>() != null ? ", winner marker" : ""));

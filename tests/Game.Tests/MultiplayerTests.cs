@@ -457,7 +457,7 @@ public class MultiplayerRuleTests : EngineTest
         MultiplayerManager.Instance.arePlaying = true;
         CustomPrefs.RankPoints = 1;
         Arbitrator.OnMeDiedByCrash();
-        Assert.True(Arbitrator.IsWinner);
+        Assert.True(Arbitrator.HasWinner);
         Assert.False(Arbitrator.MeWon);
         Assert.False(MultiplayerManager.Instance.arePlaying);
         Assert.Equal(0, CustomPrefs.RankPoints);
@@ -480,11 +480,11 @@ public class MultiplayerRuleTests : EngineTest
         Arbitrator.opponent = At(0f);
         Headless.Frames(2);
         Assert.Equal(0.75f, Arbitrator.WinningByDistanceFactor, 3);
-        Assert.False(Arbitrator.IsWinner);
+        Assert.False(Arbitrator.HasWinner);
 
         Arbitrator.me.position = new Vector3(0f, 100f, 0f);
         Headless.Frames(2);
-        Assert.True(Arbitrator.IsWinner && Arbitrator.MeWon);
+        Assert.True(Arbitrator.HasWinner && Arbitrator.MeWon);
         Assert.Equal(2, CustomPrefs.Rank);
         PlayerWonMultiplayerMarker marker = UnityEngine.Object.FindObjectOfType<PlayerWonMultiplayerMarker>();
         Assert.NotNull(marker);
