@@ -84,7 +84,7 @@ public class Bullet : MonoBehaviour
     {
         if( particlesAfterCrash != null )
         {
-            var particles = Instantiate( particlesAfterCrash, transform.position, transform.rotation ) as GameObject;
+            var particles = Instantiate( particlesAfterCrash, transform.position, transform.rotation );
             // The particles share the bullet's parent.
             particles.transform.parent = transform.parent;
         }

@@ -11,7 +11,7 @@ public class CoinSpawner : MonoBehaviour {
         foreach (var holder in coinHolders)
         {
             // One coin per holder, parented to it so it moves and is disabled with the holder.
-            GameObject coin = Instantiate(PrefabReferences.Instance.CoinPrefab, holder.transform.position, holder.transform.rotation) as GameObject;
+            GameObject coin = Instantiate(PrefabReferences.Instance.CoinPrefab, holder.transform.position, holder.transform.rotation);
             coin.transform.SetZToTransformPosition(GlobalSettings.ZPositions.Coin);
             coin.transform.parent = holder.transform;
         }

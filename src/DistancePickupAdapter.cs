@@ -50,8 +50,7 @@ public class DistancePickupAdapter : MonoBehaviour
     public void AddMarker(int number)
     {
         GameObject newMark =
-            Instantiate(Singleton<PrefabReferences>.Instance.DistanceMarkerNormal, transform.position, transform.rotation)
-            as GameObject;
+            Instantiate(Singleton<PrefabReferences>.Instance.DistanceMarkerNormal, transform.position, transform.rotation);
 
         newMark.transform.parent = transform;
 
@@ -72,8 +71,7 @@ public class DistancePickupAdapter : MonoBehaviour
     public void AddMarkerCopy(int number)
     {
         GameObject newMark =
-            Instantiate(Singleton<PrefabReferences>.Instance.DistanceMarkerNormal, transform.position, transform.rotation)
-            as GameObject;
+            Instantiate(Singleton<PrefabReferences>.Instance.DistanceMarkerNormal, transform.position, transform.rotation);
 
         newMark.transform.parent = transform;
 

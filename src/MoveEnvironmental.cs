@@ -95,7 +95,7 @@ public class MoveEnvironmental : MonoBehaviour
     {
         for (int i = 0; i < transform.childCount; i++)
         {
-            var child = transform.GetChild(i) as Transform;
+            var child = transform.GetChild(i);
             child.localScale = child.transform.localScale.Vector3Multiply(new Vector3(-1, 1, 1));
         }
     }

@@ -16,7 +16,7 @@ public class PieceExplosion : MonoBehaviour
 
 	bool vibration { 
 		// Vibration is on when the preference was never saved.
-		get { return (PlayerPrefs.GetInt("Vibrations Button", 1) == 1) ? true : false; }
+		get { return PlayerPrefs.GetInt("Vibrations Button", 1) == 1; }
 	}
 
 	public Transform Parent{ get { return parent; } }
@@ -44,7 +44,7 @@ public class PieceExplosion : MonoBehaviour
 		{
 			Child child = new Child();
 			child.transform = transform.GetChild(i);
-			child.localPosition = (Vector2)child.transform.localPosition;
+			child.localPosition = child.transform.localPosition;
 			child.localRotation = child.transform.localRotation;
 			childList.Add(child);
 		}
@@ -67,7 +67,7 @@ public class PieceExplosion : MonoBehaviour
 		transform.localRotation = Quaternion.identity;
 		foreach (Child child in childList)
 		{
-			child.transform.localPosition = (Vector3)child.localPosition;
+			child.transform.localPosition = child.localPosition;
 			child.transform.localRotation = child.localRotation;
 			child.transform.gameObject.SetActive(false);
 		}

@@ -26,8 +26,8 @@ public class TablaSenoCoseno
         CosArray = new float[360];
         for (int index = 0; index < 360; ++index)
         {
-            SenArray[index] = Mathf.Sin((float)index * ((float)Mathf.PI / 180f));
-            CosArray[index] = Mathf.Cos((float)index * ((float)Mathf.PI / 180f));
+            SenArray[index] = Mathf.Sin(index * (Mathf.PI / 180f));
+            CosArray[index] = Mathf.Cos(index * (Mathf.PI / 180f));
         }
         hasInstanced = true;
     }

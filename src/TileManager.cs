@@ -94,7 +94,7 @@ public class TileManager : MonoBehaviour
 			testSections= new GameObject[testSectionsPrefabs.Length];
 			for(int i=0; i<testSectionsPrefabs.Length; i++)
 			{
-				testSections[i] = Instantiate(testSectionsPrefabs[i]) as GameObject;
+				testSections[i] = Instantiate(testSectionsPrefabs[i]);
 			}
 		}
 		

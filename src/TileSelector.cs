@@ -25,7 +25,7 @@ public class TileSelector : MonoBehaviour
 	protected virtual void Awake()
 	{
 		// The explored share is stored as a whole percentage: 12 of 40 sections gives 30.
-		float exploredPercent = ((float)PlayerPrefsAdapter.ExploredSections.Count / (float)sectionPrefabs.Count);
+		float exploredPercent = (float)PlayerPrefsAdapter.ExploredSections.Count / sectionPrefabs.Count;
 		GlobalSettings.WorldExpolored = (int)(exploredPercent * 100);	
 	}
 
@@ -70,7 +70,7 @@ public class TileSelector : MonoBehaviour
 
     public void RefreshWorldExploredInfo()
     {
-        float exploredPercent = ((float)PlayerPrefsAdapter.ExploredSections.Count / (float)sectionPrefabs.Count);
+        float exploredPercent = (float)PlayerPrefsAdapter.ExploredSections.Count / sectionPrefabs.Count;
 		GlobalSettings.WorldExpolored = (int)(exploredPercent * 100);	
     }
 	

@@ -395,7 +395,7 @@ public class TileSelectorSingle : TileSelector
             // Start sections are never replayed.
             if (!lastKillingSectionName.Contains("start"))
             {
-                lastKillingSectionNameCopy = lastKillingSectionName.ToString();
+                lastKillingSectionNameCopy = lastKillingSectionName;
 
             }
             else
