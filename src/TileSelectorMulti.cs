@@ -45,7 +45,7 @@ public class TileSelectorMulti : TileSelector
 
             // Index 0 is never drawn, so the first prefab stays out of the subset; needs more than
             // sectionsInMainSubset distinct names past index 0 or the loop never ends.
-            index = random.Next(1, sectionPrefabs.Count);
+            index = random.Next(FIRST_SECTION_OFFSET, sectionPrefabs.Count);
             if (mainTilesSubset.Find(x => x.name == sectionPrefabs[index].name) == null)
             {
                 mainTilesSubset.Add(InstantiateSection(sectionPrefabs[index]));

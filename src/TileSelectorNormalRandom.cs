@@ -34,7 +34,7 @@ public class TileSelectorNormalRandom : TileSelector
         do
         {
             // Loops forever if every prefab past index 0 is already in the queue.
-            index = random.Next(1, sectionPrefabs.Count);
+            index = random.Next(FIRST_SECTION_OFFSET, sectionPrefabs.Count);
             sectionName = sectionPrefabs[index].name;
         }
         while (queue.Find(x => x.tile.name == sectionName) != null);

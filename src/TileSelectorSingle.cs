@@ -146,7 +146,7 @@ public class TileSelectorSingle : TileSelector
                 do
                 {
                     // Index 0 is skipped so the first section does not appear twice.
-                    index = random.Next(1, sectionPrefabs.Count); //nie bierzemy tutaj pierwszej sekcji, żeby nie powtarzała się 2 razy
+                    index = random.Next(FIRST_SECTION_OFFSET, sectionPrefabs.Count); //nie bierzemy tutaj pierwszej sekcji, żeby nie powtarzała się 2 razy
                     newSectionName = sectionPrefabs[index].name;
                 }
                 while (mainTilesSubset.Find(x => x.name == newSectionName) != null);
@@ -210,7 +210,7 @@ public class TileSelectorSingle : TileSelector
             // Nothing left to explore there: any section but the first one that is not in the main set.
             do
             {
-                index = random.Next(1, sectionPrefabs.Count);
+                index = random.Next(FIRST_SECTION_OFFSET, sectionPrefabs.Count);
                 newSectionName = sectionPrefabs[index].name;
             }
             while (mainTilesSubset.Find(x => x.name == newSectionName) != null);
@@ -255,7 +255,7 @@ public class TileSelectorSingle : TileSelector
         { //jeżeli nie ma w playerPrefsach sekcji, ustaw na początkowe
             used = new List<string>();
 
-            for (int i = 1 + startSectionRangeToSelect - sectionsInMainSubset; i < 1 + startSectionRangeToSelect; i++)
+            for (int i = FIRST_SECTION_OFFSET + startSectionRangeToSelect - sectionsInMainSubset; i < FIRST_SECTION_OFFSET + startSectionRangeToSelect; i++)
             {
                 mainTilesSubset.Add(InstantiateSection(sectionPrefabs[i]));
                 used.Add(sectionPrefabs[i].name);
@@ -280,7 +280,7 @@ public class TileSelectorSingle : TileSelector
 
             //wyrównujemy jeżeli playerPrefsy miały połowę, albo więcej sekcji pustej listy 
             //dodajemy pasujące sekcje z nowej listy, na podstawie unikalnej nazwy
-            int index = 1;
+            int index = FIRST_SECTION_OFFSET;
             // Tops up from prefab order after index 0 when saved names were dropped or too few.
             while (mainTilesSubset.Count < sectionsInMainSubset && index < sectionPrefabs.Count)
             {
@@ -321,8 +321,8 @@ public class TileSelectorSingle : TileSelector
         // minus anything already in the main set.
         if (list.Count <= sectionsInAdditionalSubset + sectionsInMainSubset)
         { //jeżeli sekcji jest mniej niż podzielenie eksplorowanych sekcji na 2 zakresy czyli startowe i te wylosowane na początku
-            int index = 1;
-            for (int i = index; i < 1 + startSectionRangeToSelect; i++)
+            int index = FIRST_SECTION_OFFSET;
+            for (int i = index; i < FIRST_SECTION_OFFSET + startSectionRangeToSelect; i++)
             {
                 if (additionalTilesSubset.Count < sectionsInAdditionalSubset)
                 {
