@@ -133,7 +133,7 @@ public class CoinAnimation : MonoBehaviour
         }
     }
 
-    IEnumerator ExpandAfterSeconds(float value)
+    IEnumerator RunAfterSeconds(float value)
     {
         yield return new WaitForSeconds(value);
         state = State.run;
@@ -143,6 +143,6 @@ public class CoinAnimation : MonoBehaviour
     {
         state = State.expand;
         // Spreading lasts one second before the run toward runPoint starts.
-        StartCoroutine(ExpandAfterSeconds(1));
+        StartCoroutine(RunAfterSeconds(1));
     }
 }
