@@ -13,7 +13,7 @@ public class WaypointsMovement : MonoBehaviour
     private float distanceSum;
     public AnimationCurve movementCurve;
     private int fromWaypointIndex;
-    private float timeSpan;
+    private float fromWaypointLeaveTime;
     private float percentBetweenWaypoints;
     private float nextMoveTime;
 
@@ -38,7 +38,7 @@ public class WaypointsMovement : MonoBehaviour
 
         if (hasParent)
         {
-            prevParentPosition = new Vector3(parentTransform.position.x, parentTransform.position.y, parentTransform.position.z);
+            prevParentPosition = parentTransform.position;
         }
     }
 
@@ -55,16 +55,16 @@ public class WaypointsMovement : MonoBehaviour
 
     private void CalculateFromWaypointIndex(float elapsedTime)
     {
-        float fromWaypointStartTime = 0;
-        float waypointPauseStartTime = 0;
+        float nextLeaveTime = 0;
+        float leaveTime = 0;
 
         for (int i = 0; i < globalWaypoints.Length; i++)
         {
-            waypointPauseStartTime = fromWaypointStartTime;
-            fromWaypointStartTime += 1.0f / speed * waypointsDistance[i] + pause;
-            if (elapsedTime < fromWaypointStartTime)
+            leaveTime = nextLeaveTime;
+            nextLeaveTime += 1.0f / speed * waypointsDistance[i] + pause;
+            if (elapsedTime < nextLeaveTime)
             {
-                timeSpan = waypointPauseStartTime;
+                fromWaypointLeaveTime = leaveTime;
                 fromWaypointIndex = i;
                 return;
             }
@@ -75,8 +75,7 @@ public class WaypointsMovement : MonoBehaviour
     {
         float elapsedTime = ObstaclesTime.time % (globalWaypoints.Length * (1.0f / speed * (distanceSum / globalWaypoints.Length) + pause));
         CalculateFromWaypointIndex(elapsedTime);
-        int toWaypointIndex = (fromWaypointIndex + 1) % globalWaypoints.Length;
-        percentBetweenWaypoints = (elapsedTime - timeSpan) / (1.0f / speed * waypointsDistance[fromWaypointIndex]);
+        percentBetweenWaypoints = (elapsedTime - fromWaypointLeaveTime) / (1.0f / speed * waypointsDistance[fromWaypointIndex]);
         percentBetweenWaypoints = Mathf.Clamp01(percentBetweenWaypoints);
     }
 
