@@ -6,14 +6,6 @@ public class TablaSenoCoseno
     public static float[] SenArray;
     public static float[] CosArray;
 
-    static TablaSenoCoseno()
-    {
-    }
-
-    public TablaSenoCoseno()
-    {
-    }
-
     /// <summary>
     /// Builds the 360 one-degree entries only once. The index is in whole degrees, so SenArray[90]
     /// is 1 and CosArray[180] is -1.

@@ -5,10 +5,6 @@ public class restoreStone : MonoBehaviour
     private Vector3 pos;
     private Vector3 instancePos;
 
-    public restoreStone()
-    {
-    }
-
     private void Start()
     {
         this.pos = this.gameObject.transform.position;
