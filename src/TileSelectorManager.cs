@@ -87,8 +87,8 @@ public class TileSelectorManager : MonoBehaviour
         multiSelector.SetSeed(seed);
         if (refresh)
         {
-            // The level is laid again from the seed (restarting the selector alone left the
-            // sections laid from the old seed in place, so the players' tracks differed).
+            // The whole level is laid again from the seed: restarting the selector alone would
+            // leave the sections laid from the old seed in place.
             tileManager.Restart();
         }
     }
