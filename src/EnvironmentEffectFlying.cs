@@ -31,7 +31,7 @@ public class EnvironmentEffectFlying : MonoBehaviour
         }
         // The angle is in degrees, measured from +Y toward +X. For example, 90 gives (1, 0, 0),
         // which moves right.
-        direction = new Vector3(Mathf.Sin((Mathf.PI / 180) * angle), Mathf.Cos((Mathf.PI / 180) * angle), 0);
+        direction = new Vector3(Mathf.Sin(Mathf.Deg2Rad * angle), Mathf.Cos(Mathf.Deg2Rad * angle), 0);
         if (startFromMarker)
         {
             objectToAnimate.transform.position = transform.position;

@@ -18,8 +18,8 @@ public class TablaSenoCoseno
         CosArray = new float[360];
         for (int index = 0; index < 360; ++index)
         {
-            SenArray[index] = Mathf.Sin(index * (Mathf.PI / 180f));
-            CosArray[index] = Mathf.Cos(index * (Mathf.PI / 180f));
+            SenArray[index] = Mathf.Sin(index * Mathf.Deg2Rad);
+            CosArray[index] = Mathf.Cos(index * Mathf.Deg2Rad);
         }
         hasInstanced = true;
     }
