@@ -6,14 +6,6 @@ public class TablaSenoCoseno
     public static float[] SenArray;
     public static float[] CosArray;
 
-    static TablaSenoCoseno()
-    {
-    }
-
-    public TablaSenoCoseno()
-    {
-    }
-
     /// <summary>
     /// Builds the 360 one-degree entries only once. The index is in whole degrees, so SenArray[90]
     /// is 1 and CosArray[180] is -1.
@@ -26,8 +18,8 @@ public class TablaSenoCoseno
         CosArray = new float[360];
         for (int index = 0; index < 360; ++index)
         {
-            SenArray[index] = Mathf.Sin((float)index * ((float)Mathf.PI / 180f));
-            CosArray[index] = Mathf.Cos((float)index * ((float)Mathf.PI / 180f));
+            SenArray[index] = Mathf.Sin(index * Mathf.Deg2Rad);
+            CosArray[index] = Mathf.Cos(index * Mathf.Deg2Rad);
         }
         hasInstanced = true;
     }
