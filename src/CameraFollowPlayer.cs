@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class CameraFollowPlayer : MonoBehaviour
@@ -8,17 +7,17 @@ public class CameraFollowPlayer : MonoBehaviour
 		// The rotation is captured once so shake angles are always added to this base rather than
 		// accumulating.
 		this.startRotation = base.transform.rotation;
-		GameManager.OnPlayerCrash += new Action(this.StopWorking);
-		GameManager.OnSessionEnded += new Action(this.StartWorking);
-		GameManager.OnContinueAfterAd += new Action<bool>(this.SetWorking);
+		GameManager.OnPlayerCrash += this.StopWorking;
+		GameManager.OnSessionEnded += this.StartWorking;
+		GameManager.OnContinueAfterAd += this.SetWorking;
 		this.startYPos = base.transform.position.y;
 	}
 
 	private void OnDestroy()
 	{
-		GameManager.OnPlayerCrash -= new Action(this.StopWorking);
-		GameManager.OnSessionEnded -= new Action(this.StartWorking);
-		GameManager.OnContinueAfterAd -= new Action<bool>(this.SetWorking);
+		GameManager.OnPlayerCrash -= this.StopWorking;
+		GameManager.OnSessionEnded -= this.StartWorking;
+		GameManager.OnContinueAfterAd -= this.SetWorking;
 	}
 
 	private void FixedUpdate()

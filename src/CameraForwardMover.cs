@@ -1,13 +1,12 @@
-using System;
 using UnityEngine;
 
 public class CameraForwardMover : MonoBehaviour
 {
 	private void Awake()
 	{
-		GameManager.OnSessionEnded += new Action(this.restart);
-		GameManager.OnSessionStarted += new Action(this.start);
-		GameManager.OnPlayerCrash += new Action(this.stop);
+		GameManager.OnSessionEnded += this.restart;
+		GameManager.OnSessionStarted += this.start;
+		GameManager.OnPlayerCrash += this.stop;
 		// A continue after an ad resumes forward movement only when the flag is true.
 		GameManager.OnContinueAfterAd += delegate(bool state)
 		{

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -6,8 +5,8 @@ public class CameraShake : Singleton<CameraShake>
 {
 	private void Start()
 	{
-		GameManager.OnPlayerDied += new Action(this.OnPlayerDiedAction);
-		GameManager.OnSessionEnded += new Action(this.ResetShake);
+		GameManager.OnPlayerDied += this.OnPlayerDiedAction;
+		GameManager.OnSessionEnded += this.ResetShake;
 		GameManager.OnContinueAfterAd += delegate(bool state)
 		{
 			this.ResetShake();
@@ -58,8 +57,7 @@ public class CameraShake : Singleton<CameraShake>
 		// rotation jitter, in degrees.
 		Vector3 offset = UnityEngine.Random.insideUnitSphere;
 		offset *= radius;
-		Vector3 positionOffset = offset;
-		this.cameraFollow.cameraShakePositionOffset = positionOffset;
+		this.cameraFollow.cameraShakePositionOffset = offset;
 		Vector3 rotationOffset = offset;
 		// Roll is zeroed so the shake only pitches and yaws the camera.
 		rotationOffset.z = 0f;

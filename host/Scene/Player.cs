@@ -27,8 +27,7 @@ public partial class GameScene
 
         foreach (AvatarDefinitions.AvatarEnum avatar in Enum.GetValues(typeof(AvatarDefinitions.AvatarEnum)))
         {
-            AvatarDefinitions.AvatarEnum each = avatar;
-            Headless.RegisterResource("Avatar/" + each, () => CreateAvatarPrefab(each));
+            Headless.RegisterResource("Avatar/" + avatar, () => CreateAvatarPrefab(avatar));
         }
         Headless.RegisterResource("animation_rays", () => CreateRaysPrefab());
         Headless.RegisterResource("animation_avatarPieces", () => CreateAvatarPiecesPrefab());
