@@ -38,7 +38,7 @@ public class EyeNavigator : CollisionAdapter {
         {
             // Positions and rotations are captured once, in Awake; every later reset returns to
             // these values.
-            eyesStartLocalPosition.Add(new Vector3(eye.transform.localPosition.x, eye.transform.localPosition.y, eye.transform.localPosition.z));
+            eyesStartLocalPosition.Add(eye.transform.localPosition);
             eyesStartLocalRotation.Add(Quaternion.Euler(eye.transform.localRotation.eulerAngles));
             eyesStartGlobalRotation.Add(eye.transform.rotation);
         }
@@ -90,15 +90,15 @@ public class EyeNavigator : CollisionAdapter {
     {
         // Direction from the eye's rest point to the object, limited to Radius. With Radius 2 and
         // an object 5 units right, the target is 2 units right of rest.
-        Vector3 tmp = enviroObject.position - eyesParent.TransformPoint(startLocalPosition);
-        tmp = tmp.normalized;
-        tmp = tmp * Radius;
-        Vector3 pos = eyesParent.TransformPoint(startLocalPosition) + tmp;
+        Vector3 offset = enviroObject.position - eyesParent.TransformPoint(startLocalPosition);
+        offset = offset.normalized;
+        offset = offset * Radius;
+        Vector3 pos = eyesParent.TransformPoint(startLocalPosition) + offset;
         // Eases a fraction deltaTime*movingSpeed of the way each call instead of jumping.
-        pos = Vector3.Lerp(eye.transform.position, pos, Time.deltaTime * movingSpeed);
+        pos = Vector3.Lerp(eye.position, pos, Time.deltaTime * movingSpeed);
         // Keeps the rest depth, so eyes don't move in z.
         pos.z = eyesParent.TransformPoint(startLocalPosition).z;
-        eye.transform.position = pos;
+        eye.position = pos;
     }
 
     private void setNewEyeRotation(Transform enviroObject)
@@ -109,33 +109,30 @@ public class EyeNavigator : CollisionAdapter {
         }    
     }
 
-    private void setOneEyeRotation(Vector3 enviroObject, Transform eye, Quaternion startGlobalRotation, Quaternion startLocalRotation)
+    private void setOneEyeRotation(Vector3 enviroPosition, Transform eye, Quaternion startGlobalRotation, Quaternion startLocalRotation)
     {
         if (eye == null)
         {
             return;
         }
-        Vector3 pos = eye.transform.position;
         // Flattens the target onto the eye's plane, so the angle is measured in 2D.
-        enviroObject.z = pos.z;
-        Vector3 difference = enviroObject - eye.transform.position;
+        enviroPosition.z = eye.position.z;
+        Vector3 difference = enviroPosition - eye.position;
         difference.Normalize();
         // Vector3.Angle is unsigned (0 to 180); the sign comes from the x test below.
         float rot_z = Vector3.Angle(Vector3.up, difference);
-        Vector3 direction = eye.transform.position;
-        if(direction.x < enviroObject.x)
+        if(eye.position.x < enviroPosition.x)
         {
             // A target to the right needs a clockwise, negative z turn.
             rot_z = -rot_z;
         }
         Quaternion rotationToWorld = Quaternion.Euler(startLocalRotation.eulerAngles + new Vector3(0, 0, rot_z));
-        rotationToWorld = Quaternion.Lerp(eye.transform.rotation, rotationToWorld, Time.deltaTime * rotationSpeed);
-        Vector3 stiledAngle = rotationToWorld.eulerAngles;
-        Vector3 curAngle = startGlobalRotation.eulerAngles;
+        rotationToWorld = Quaternion.Lerp(eye.rotation, rotationToWorld, Time.deltaTime * rotationSpeed);
+        Vector3 newAngles = rotationToWorld.eulerAngles;
         // Only z follows the target; x and y stay at the start world rotation.
-        stiledAngle.x = curAngle.x;
-        stiledAngle.y = startGlobalRotation.eulerAngles.y;
-        eye.transform.rotation = Quaternion.Euler(stiledAngle);
+        newAngles.x = startGlobalRotation.eulerAngles.x;
+        newAngles.y = startGlobalRotation.eulerAngles.y;
+        eye.rotation = Quaternion.Euler(newAngles);
     }
 
     private void setStartPosition()
@@ -211,7 +208,7 @@ public class EyeNavigator : CollisionAdapter {
 
     public override void OnTriggerStay2DCopy(Collider2D col)
     {
-        if (col.GetComponent<Collider2D>().tag == "Environment" && enable)
+        if (col.tag == "Environment" && enable)
         {
             // Stops any ease-back in progress, so it doesn't fight the tracking.
             if (resetPosition != null)
@@ -231,7 +228,7 @@ public class EyeNavigator : CollisionAdapter {
 
     public override void OnTriggerExit2DCopy(Collider2D col)
     {
-        if (col.GetComponent<Collider2D>().tag == "Environment")
+        if (col.tag == "Environment")
         {
             // The ease-back starts even while tracking is disabled; an earlier run is stopped
             // before its handle is overwritten.
