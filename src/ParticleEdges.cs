@@ -61,11 +61,11 @@ public class ParticleEdges : CollisionAdapter
 	#region Class methods
 	void emit(Collision2D col)
 	{
-		int sizer = col.contacts.Length;
-		if (sizer > 0) 
+		int contactCount = col.contacts.Length;
+		if (contactCount > 0) 
 		{
 			// Moves the emitter to a contact point. With no contacts it stays where it was.
-			particles.transform.position = col.contacts[Random.Range (0, sizer)].point;
+			particles.transform.position = col.contacts[Random.Range (0, contactCount)].point;
 		}
 
 		animator.RunAnimation (AvatarAnimator.PlayerAnim.Scared);
