@@ -10,7 +10,7 @@ public class InputManager : MonoBehaviour {
     /// Stick and trigger threshold; a jump fires only when a value crosses 0.5 upward between
     /// frames, so holding the stick does not repeat jumps.
     /// </summary>
-    private const float DEATH_AREA = .5f;
+    private const float DEAD_ZONE = .5f;
 
     [SerializeField]
     private PadController padController;
@@ -75,7 +75,7 @@ public class InputManager : MonoBehaviour {
                 OnInputJump(Side.right);
             }
             // Saved after the jump checks so the next frame can detect the upward crossing of
-            // DEATH_AREA.
+            // DEAD_ZONE.
             lastLeftAnalogValue = padController.getAnalog(ControllerAnalogs.LEFTX);
             lastRightAnalogValue = padController.getAnalog(ControllerAnalogs.RIGHTX);
             lastLeftTriggerValue = padController.getAnalog(ControllerAnalogs.LEFTTRIGGER);
@@ -115,7 +115,7 @@ public class InputManager : MonoBehaviour {
 
         // Buttons and bumpers count while held, unlike the sticks, which count only on the
         // crossing frame.
-        if ((sign * leftAnalogX > DEATH_AREA && sign * lastLeftAnalogValue < DEATH_AREA) || (sign * rightAnalogX > DEATH_AREA && sign * lastRightAnalogValue < DEATH_AREA) || padController.isPressed(button) || padController.isPressed(bumper)) {
+        if ((sign * leftAnalogX > DEAD_ZONE && sign * lastLeftAnalogValue < DEAD_ZONE) || (sign * rightAnalogX > DEAD_ZONE && sign * lastRightAnalogValue < DEAD_ZONE) || padController.isPressed(button) || padController.isPressed(bumper)) {
             return true;
         }
 
@@ -131,14 +131,14 @@ public class InputManager : MonoBehaviour {
 
         switch (trigger) {
             case ControllerAnalogs.LEFTTRIGGER: {
-                if (leftAnalogTrigger > DEATH_AREA && lastLeftTriggerValue < DEATH_AREA) {
+                if (leftAnalogTrigger > DEAD_ZONE && lastLeftTriggerValue < DEAD_ZONE) {
                     return true;
                 }
 
                 break;
             }
             case ControllerAnalogs.RIGHTTRIGGER: {
-                if (rightAnalogTrigger > DEATH_AREA && lastRightTriggerValue < DEATH_AREA) {
+                if (rightAnalogTrigger > DEAD_ZONE && lastRightTriggerValue < DEAD_ZONE) {
                     return true;
                 }
 
