@@ -318,13 +318,13 @@ public class PlayerController : MonoBehaviour
 	{
 		// With two players in the room, each is offset 5 units on x to opposite sides. Alone, the
 		// player starts at startPos.
-		bool playerIsOne = !SingletonPhoton<MultiplayerManager>.Instance.IsFirstPlayer();
+		bool isSecondPlayer = !SingletonPhoton<MultiplayerManager>.Instance.IsFirstPlayer();
 
 		Vector2 offset;
 
 		if( PhotonNetwork.playerList.Length > 1 )
 		{
-			offset = ( playerIsOne ? 1 : -1 ) * ( new Vector2( 5, 0 ) );
+			offset = ( isSecondPlayer ? 1 : -1 ) * ( new Vector2( 5, 0 ) );
 		}
 		else
 		{

@@ -148,14 +148,14 @@ public class PlayerVisual : MonoBehaviour
 	{
 		Material material = actualBody.light2D.lightMaterial;
 
-		float startOffset = material.GetFloat(offsetName);
+		float offset = material.GetFloat(offsetName);
 		float speed = 5f;
 		float timeCount = 0;
 
 		while (timeCount <= 1f)
 		{
-			startOffset = lightFlashCurve.Evaluate(timeCount);
-			material.SetFloat(offsetName, startOffset);
+			offset = lightFlashCurve.Evaluate(timeCount);
+			material.SetFloat(offsetName, offset);
 
 			timeCount += Time.deltaTime * speed;
 			yield return new WaitForEndOfFrame();
@@ -168,9 +168,9 @@ public class PlayerVisual : MonoBehaviour
 
 		while (timeCount <= 1f)
 		{
-			startOffset = Light2DAnimationAfterDie.Evaluate(timeCount);
+			offset = Light2DAnimationAfterDie.Evaluate(timeCount);
 
-			material.SetFloat(offsetName, startOffset);
+			material.SetFloat(offsetName, offset);
 			timeCount += Time.deltaTime * speed;
 			yield return new WaitForEndOfFrame();
 		}
