@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ContinueManager : MonoBehaviour
 {
-    private const string AdZone = "Continue";
+    public const string AdZone = "Continue";
 
     [SerializeField] private ContinueScreen continueScreen;
     [SerializeField] private SeltaTec.AdFacade adFacade;

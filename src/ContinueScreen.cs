@@ -46,7 +46,7 @@ public class ContinueScreen : MonoBehaviour
         bool isEnoughCoins = PlayerPrefsAdapter.TotalCoins >= continueManager.ContinueCostInCoins;
         buyForCoinsButton.SetActive(isEnoughCoins);
 
-        bool isAdReady = adFacade.IsRewardAdReady("Continue");
+        bool isAdReady = adFacade.IsRewardAdReady(ContinueManager.AdZone);
         buyForVideoButton.SetActive(isAdReady);
     }
 
