@@ -89,8 +89,8 @@ public class GameManager : Singleton<GameManager>
 
         PlayerPrefsAdapter.TotalDistance += Singleton<SessionInfo>.Instance.SessionDistance;
 
-        RankingCloudAdapter services = Singleton<RankingCloudAdapter>.Instance;
-        if (services != null && services.p_rankingInstance.p_IsAuthenticated && RankingCloudAdapter.OnScoreNeedSync != null)
+        RankingCloudAdapter rankingCloud = Singleton<RankingCloudAdapter>.Instance;
+        if (rankingCloud != null && rankingCloud.p_rankingInstance.p_IsAuthenticated && RankingCloudAdapter.OnScoreNeedSync != null)
         {
             RankingCloudAdapter.OnScoreNeedSync(false);
         }
