@@ -65,8 +65,8 @@ public class CanvasAnimation : FinishableAnimation
             transform.position = Vector3.zero;
             // Curve values are fractions of the screen, so 0.5 on X puts the object at half the
             // screen width.
-            transform.position += new Vector3(1, 0) * positionXCurve.Evaluate(timer) * (float)Screen.width;
-            transform.position += new Vector3(0, 1) * positionYCurve.Evaluate(timer) * (float)Screen.height;
+            transform.position += new Vector3(1, 0) * positionXCurve.Evaluate(timer) * Screen.width;
+            transform.position += new Vector3(0, 1) * positionYCurve.Evaluate(timer) * Screen.height;
         }
         transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 1) * (rotationCurve.Evaluate(timer) + startRotation));
         Vector3 scale = new Vector2(1, 0) * scaleXCurve.Evaluate(timer) + new Vector2(0, 1) * scaleYCurve.Evaluate(timer);

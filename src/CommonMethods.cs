@@ -283,7 +283,7 @@ public class CommonMethods : MonoBehaviour
 
         }
         #endregion
-        var ratio = (float)Screen.height / (float)Screen.width;
+        var ratio = (float)Screen.height / Screen.width;
 
         var baseDelta = landscapeRatio - portraitRatio;
         var currentDelta = landscapeRatio - ratio;

@@ -12,7 +12,7 @@ public class SingletonInstanced<T> : MonoBehaviour where T : MonoBehaviour
 			{
 				GameObject gameObject = new GameObject();
 
-				SingletonInstanced<T>._instance = gameObject.AddComponent<T>() as T;
+				SingletonInstanced<T>._instance = gameObject.AddComponent<T>();
 
 				gameObject.name = "SingletonInstance_ " + typeof(T).ToString();
 			}

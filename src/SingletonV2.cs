@@ -25,7 +25,7 @@ public abstract class SingletonV2<T> : MonoBehaviour where T : MonoBehaviour
 
                 // Extra instances are destroyed immediately and the first found is kept; which one
                 // is first is not fixed.
-                T[] instances = FindObjectsOfType<T>() as T[];
+                T[] instances = FindObjectsOfType<T>();
                 if (instances.Length > 0)
                 {
                     _instance = instances[0];
