@@ -265,8 +265,6 @@ public class CommonMethods : MonoBehaviour
 
     public static float GetRatioFactor()
     { 
-        var factor = 0.0f;
-
         #region base_scale
         var landscapeRatio = 1.0f;
         var portraitRatio = 1.0f;
@@ -288,9 +286,7 @@ public class CommonMethods : MonoBehaviour
         var baseDelta = landscapeRatio - portraitRatio;
         var currentDelta = landscapeRatio - ratio;
 
-        factor = currentDelta/ baseDelta;
-
-        return factor;
+        return currentDelta / baseDelta;
     }
     #endregion
 }

@@ -40,8 +40,7 @@ public class FPSCounter : MonoBehaviour
         {
             // display two fractional digits (f2 format)
             float fps = accum / frames;
-            string format = System.String.Format("{0:F2} FPS", fps);
-            text.text = format;
+            text.text = System.String.Format("{0:F2} FPS", fps);
 
             // Below 10 red, below 30 yellow, otherwise green.
             if (fps < 10)

@@ -37,7 +37,6 @@ public partial class GameScene
             ("animationTime", 1f));
         Set(specialOffersManager, ("fader", fader));
 
-        GameObject mainMenu = menus[0].gameObject;
         GameObject ranking = mainMenu.transform.Find("Ranking").gameObject;
         guiManager = Add<GUIManager>(canvas, ("textCountingCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("coinsText", coins),
             ("distanceText", hud.transform.Find("Distance").GetComponent<Text>()),

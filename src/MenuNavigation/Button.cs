@@ -46,21 +46,19 @@ namespace MenuNavigation {
         }
 
         public override bool IsElementAvailable() {
-            bool buttonObject = true;
-
-            bool additionalObject = isAvailableWhenNotEnable;
+            bool isAvailable = isAvailableWhenNotEnable;
 
             if (button != null) {
                 // With isAvailableWhenNotEnable true, the result is always available; otherwise
                 // the button or its graphic must be active.
-                additionalObject |= button.isActiveAndEnabled == buttonObject;
+                isAvailable |= button.isActiveAndEnabled;
 
                 if (button.targetGraphic != null) {
-                    additionalObject |= button.targetGraphic.isActiveAndEnabled == buttonObject;
+                    isAvailable |= button.targetGraphic.isActiveAndEnabled;
                 }
             }
 
-            return base.IsElementAvailable() && (additionalObject == buttonObject);
+            return base.IsElementAvailable() && isAvailable;
         }
 
         public override void PerformActionClick() {
