@@ -116,11 +116,11 @@ public class AppleRemoteController : SingletonV2<AppleRemoteController>
 
         if (Input.touchCount > 0)
         {
-            Touch Update = Input.GetTouch(0);
+            Touch firstTouch = Input.GetTouch(0);
 
-            if (Update.phase != TouchPhase.Ended)
+            if (firstTouch.phase != TouchPhase.Ended)
             {
-                Touch CurrT = Input.GetTouch(Input.touchCount - 1); //Current Touch Status
+                Touch currentTouch = Input.GetTouch(Input.touchCount - 1); //Current Touch Status
                 float Horiz = Input.GetAxis("Horizontal");
                 float Vert = Input.GetAxis("Vertical");
 
@@ -136,7 +136,7 @@ public class AppleRemoteController : SingletonV2<AppleRemoteController>
                     Touch.TouchStartPosition = startTouchPosition;
 
                     startTouchTime = Time.time;
-                    Touch.TouchID = CurrT.fingerId;
+                    Touch.TouchID = currentTouch.fingerId;
                 }
 
                 for (int i = 1; i < Input.touchCount; i++)
@@ -144,7 +144,7 @@ public class AppleRemoteController : SingletonV2<AppleRemoteController>
                     Debug.Log("Touch" + i + " : " + Input.GetTouch(i).position + "  : " + Input.GetTouch(i).phase + " : " + Horiz + " : " + Vert);
                 }
 
-                Touch.TouchPosition = new Vector2(Horiz, Vert); ;
+                Touch.TouchPosition = new Vector2(Horiz, Vert);
                 Touch.TouchPositionDelta = Touch.TouchPosition - prevTouchPosition;
                 prevTouchPosition = Touch.TouchPosition;
 

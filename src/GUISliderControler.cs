@@ -63,21 +63,21 @@ public class GUISliderControler : MonoBehaviour, IDragHandler, IPointerUpHandler
     private void BelowValue_ChangeColorAlphaSlider(bool isBelow)
     {
         // Looks up the child Image named "Fill"; without it, no alpha change happens.
-        var handlerImage = slider.GetComponentsInChildren<Image>().FirstOrDefault(t => t.name == "Fill");
+        var fillImage = slider.GetComponentsInChildren<Image>().FirstOrDefault(t => t.name == "Fill");
 
-        if (handlerImage != null)
+        if (fillImage != null)
         {
             if (isBelow)
             {
-                var handlerImageColor = handlerImage.color;
-                handlerImageColor.a = 0;
-                handlerImage.color = handlerImageColor;
+                var fillImageColor = fillImage.color;
+                fillImageColor.a = 0;
+                fillImage.color = fillImageColor;
             }
             else
             {
-                var handlerImageColor = handlerImage.color;
-                handlerImageColor.a = 1;
-                handlerImage.color = handlerImageColor;
+                var fillImageColor = fillImage.color;
+                fillImageColor.a = 1;
+                fillImage.color = fillImageColor;
             }
         }
     }
