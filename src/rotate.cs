@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class rotate : MonoBehaviour
 {
-    public rotate()
-    {
-    }
-
     private void Start()
     {
     }
