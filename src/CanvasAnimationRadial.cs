@@ -112,8 +112,8 @@ public class CanvasAnimationRadial : FinishableAnimation
 
     void Calculate(float angle)
     {
-        float xPos = radius.x * Mathf.Cos(Mathf.PI / 180 * angle);
-        float yPos = radius.y * Mathf.Sin(Mathf.PI / 180 * angle);
+        float xPos = radius.x * Mathf.Cos(Mathf.Deg2Rad * angle);
+        float yPos = radius.y * Mathf.Sin(Mathf.Deg2Rad * angle);
 
         transform.position = pivot.position + new Vector3(xPos, yPos);
 
