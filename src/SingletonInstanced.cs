@@ -8,15 +8,15 @@ public class SingletonInstanced<T> : MonoBehaviour where T : MonoBehaviour
 	{
 		get
 		{
-			if(SingletonInstanced<T>._instance == null)
+			if(_instance == null)
 			{
 				GameObject gameObject = new GameObject();
 
-				SingletonInstanced<T>._instance = gameObject.AddComponent<T>();
+				_instance = gameObject.AddComponent<T>();
 
 				gameObject.name = "SingletonInstance_ " + typeof(T).ToString();
 			}
-			return SingletonInstanced<T>._instance;
+			return _instance;
 		}
 
 	}
