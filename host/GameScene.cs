@@ -1,5 +1,5 @@
 // Builds the game's scene in code, as Unity would load it from the scene file: the managers, camera, level, player
-// and menus, with the fields the jobs use and blank placeholders for art. The host and the tests build the same scene.
+// and menus, with the fields the game uses and blank placeholders for art. The host and the tests build the same scene.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -361,23 +361,23 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        private List<Keyframe> k = new List<Keyframe>();
+        private List<Keyframe> keyframes = new List<Keyframe>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-        public int length => k.Count;
+        public int length => keyframes.Count;
 
         public Keyframe[] keys
         {
-            get => k.ToArray();
+            get => keyframes.ToArray();
             set
             {
-                k.Clear();
-                if (value != null) k.AddRange(value);
-                k.Sort((p, q) => p.time.CompareTo(q.time));
+                keyframes.Clear();
+                if (value != null) keyframes.AddRange(value);
+                keyframes.Sort((p, q) => p.time.CompareTo(q.time));
             }
         }
 
@@ -396,21 +396,21 @@ namespace UnityEngine
 
         public float Evaluate(float time)
         {
-            int n = k.Count;
+            int n = keyframes.Count;
             if (n == 0) return 0f;
-            if (n == 1) return k[0].value;
-            float t0 = k[0].time, t1 = k[n - 1].time, range = t1 - t0;
+            if (n == 1) return keyframes[0].value;
+            float t0 = keyframes[0].time, t1 = keyframes[n - 1].time, range = t1 - t0;
             if (time < t0 || time > t1)
             {
                 WrapMode mode = time > t1 ? postWrapMode : preWrapMode;
-                if (range <= 0f) return time > t1 ? k[n - 1].value : k[0].value;
+                if (range <= 0f) return time > t1 ? keyframes[n - 1].value : keyframes[0].value;
                 if (mode == WrapMode.Loop) time = t0 + Mathf.Repeat(time - t0, range);
                 else if (mode == WrapMode.PingPong) time = t0 + Mathf.PingPong(time - t0, range);
-                else return time > t1 ? k[n - 1].value : k[0].value;
+                else return time > t1 ? keyframes[n - 1].value : keyframes[0].value;
             }
             int i = 0;
-            while (i < n - 2 && time > k[i + 1].time) i++;
-            Keyframe a = k[i], b = k[i + 1];
+            while (i < n - 2 && time > keyframes[i + 1].time) i++;
+            Keyframe a = keyframes[i], b = keyframes[i + 1];
             float dt = b.time - a.time;
             if (dt <= 0f) return b.value;
             if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
