@@ -46,7 +46,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 				}
 			}
 		};
-		RankingCloudAdapter.OnSaveSuccessfullyLoaded += new Action<string>(this.OnSaveSuccessfullyLoaded);
+		RankingCloudAdapter.OnSaveSuccessfullyLoaded += this.OnSaveSuccessfullyLoaded;
 	}
 
 	private void Update()
