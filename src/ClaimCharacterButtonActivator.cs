@@ -6,8 +6,6 @@ using UnityEngine.UI;
 /// </summary>
 public class ClaimCharacterButtonActivator : MonoBehaviour
 {
-    private const int CODE_LENGTH = 8;
-    
     [SerializeField] private Button button;
     
     private InputField inputField;
@@ -29,7 +27,7 @@ public class ClaimCharacterButtonActivator : MonoBehaviour
 
     private void Update()
     {
-        if (inputField.text.Length == CODE_LENGTH)
+        if (inputField.text.Length == GiftDataParse.CODE_LENGTH)
         {
             button.gameObject.SetActive(true);
         }

@@ -15,7 +15,7 @@ public class restoreStone : MonoBehaviour
         this.instancePos = this.gameObject.transform.position;
         // Once the stone falls below y = -30, it goes back to its Start position with zero
         // velocity.
-        if (this.instancePos.y >= -30.0)
+        if (this.instancePos.y >= -30f)
             return;
         this.gameObject.transform.position = this.pos;
         this.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
